@@ -1,0 +1,28 @@
+using Framework;
+using UnityEngine.EventSystems;
+
+public class FacilityPointUpgradeUI : UIView, IPointerClickHandler
+{
+    protected override UILogic GetUILogic()
+    {
+        return new FacilityPointUpgradeUI_UILogic();
+    }
+
+    public override bool IsAutoAdjustSafeArea()
+    {
+        return false;
+    }
+    
+    /// <summary>
+    /// A legal click closes the panel.
+    /// </summary>
+    public void OnPointerClick(PointerEventData eventData)
+    {
+        if (!Extension.IsPointerLegal(eventData.pointerId)) {
+            return;
+        }
+        SingletonDontDestroy<AudioManager>.Instance.PlaySound("通用点击");
+        SingletonDontDestroy<UIManager>.Instance.HideView("FacilityPointUpgradeUI");
+    }
+
+}

@@ -1,0 +1,50 @@
+using BehaviorDesigner.Runtime.Tasks;
+using BehaviorDesigner.Runtime;
+using Data;
+using Framework;
+
+/// <summary>
+/// Walks to the material spot on the rabbit's own facility that matches the item it carries;
+/// finishes once the rabbit stops moving.
+/// </summary>
+public class MoveToSelfFacilityMatPoint : BehaviorDesigner.Runtime.Tasks.Action
+{
+    public SharedRabbit Rabbit;
+    private bool isActionRunning;
+    public override void OnStart()
+    {
+        isActionRunning = true;
+        UnityEngine.Vector2Int refPos = SingletonDontDestroy<Core.CALRENOFrame>.Instance.Model.GetModel<EnvironmentModel>(Core.ModelFlag.Environment).GetBuildingRefPos(Rabbit.Value.FacilityBelongTo);
+        BaseBuildingCtrl tmpCtrl = Singleton<EnvironmentManager>.Instance.GetBuildingCtrl(Rabbit.Value.FacilityBelongTo.BuildingCode, refPos);
+        Rabbit.Value.MoveToDestination(tmpCtrl.GetMateritalPlacePoint(Rabbit.Value.ItemCarried));
+    }
+
+    public override TaskStatus OnUpdate()
+    {
+        if (!Rabbit.Value.IsMoving)
+        {
+            return TaskStatus.Success;
+        }
+        else
+        {
+            return TaskStatus.Running;
+        }
+    }
+    public override void OnEnd()
+    {
+        isActionRunning = false;
+    }
+
+    public override void OnPause(bool paused)
+    {
+        // On resume the rabbit is placed straight at the material spot instead of resuming the
+        // walk.
+        if(!paused && isActionRunning)
+        {
+            UnityEngine.Vector2Int refPos = SingletonDontDestroy<Core.CALRENOFrame>.Instance.Model.GetModel<EnvironmentModel>(Core.ModelFlag.Environment).GetBuildingRefPos(Rabbit.Value.FacilityBelongTo);
+            BaseBuildingCtrl tmpCtrl = Singleton<EnvironmentManager>.Instance.GetBuildingCtrl(Rabbit.Value.FacilityBelongTo.BuildingCode, refPos);
+            Rabbit.Value.transform.position = tmpCtrl.GetMateritalPlacePoint(Rabbit.Value.ItemCarried);
+            
+        }
+    }
+}

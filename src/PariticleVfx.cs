@@ -1,0 +1,77 @@
+using UnityEngine;
+
+/// <summary>
+/// Particle effect that returns itself to the pool once every child system has finished.
+/// </summary>
+public class PariticleVfx : VfxBase
+{
+    private ParticleSystem[] allParticles;
+
+    private void Awake()
+    {
+        allParticles = GetComponentsInChildren<ParticleSystem>();
+    }
+
+    protected override void OnPlayVfx()
+    {
+        for (int i = 0; i < allParticles.Length; i++)
+        {
+            allParticles[i].Play();
+        }
+
+        StartCoroutine(PlayVfx_IE());
+    }
+
+    private System.Collections.IEnumerator PlayVfx_IE()
+    {
+        while (true)
+        {
+            // Despite its name, this flag is true while any system is still playing.
+            bool allPlayedOut = false;
+
+            for (int i = 0; i < allParticles.Length; ++i)
+            {
+                if (allParticles[i].isPlaying)
+                {
+                    allPlayedOut = true;
+                    break;
+                }
+            }
+
+            // Finishing counts only while running, so a paused effect is never recycled even
+            // though its particles report not playing.
+            if (!allPlayedOut && isRunning)
+                break;
+
+            yield return null;
+        }
+
+        Recycle();
+    }
+
+    protected override void OnRecycle()
+    {
+
+    }
+
+    public override void PauseVfx()
+    {
+        for (int i = 0; i < allParticles.Length; i++)
+        {
+            allParticles[i].Pause();
+        }
+
+        isRunning = false;
+    }
+
+    public override void ResumeVfx()
+    {
+        for (int i = 0; i < allParticles.Length; i++)
+        {
+            // Play also resumes paused systems; systems that had already finished may start again.
+            allParticles[i].Play();
+        }
+
+        isRunning = true;
+    }
+}
