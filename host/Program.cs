@@ -1,0 +1,52 @@
+using System;
+using System.IO;
+
+namespace Host
+{
+    /// <summary>
+    /// The start: does Unity's part (builds the scene's root objects, runs frames) and reads typed commands
+    /// from standard input, one a line (see README).
+    /// </summary>
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            string dataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "farm-game");
+            for (int i = 0; i < args.Length; i++)
+            {
+                switch (args[i])
+                {
+                    case "--data": dataFolder = Path.GetFullPath(args[++i]); break;
+                    default:
+                        Console.Error.WriteLine("usage: host [--data DIR]");
+                        return 2;
+                }
+            }
+
+            var session = Session.StartGame(dataFolder);
+            Console.WriteLine("data folder: " + dataFolder);
+            string line;
+            while (!session.Quitted && (line = Console.ReadLine()) != null)
+            {
+                try
+                {
+                    string output = session.Execute(line);
+                    if (!string.IsNullOrEmpty(output))
+                    {
+                        Console.WriteLine(output);
+                    }
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine("error: " + e.Message);
+                }
+            }
+
+            if (!session.Quitted)
+            {
+                session.Quit();
+            }
+            return 0;
+        }
+    }
+}

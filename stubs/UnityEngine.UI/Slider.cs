@@ -1,0 +1,41 @@
+// Stand-in for UnityEngine.UI's Slider (the Unity engine is not available here); see README.
+using System;
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+    public class Slider : Selectable
+    {
+        [Serializable]
+        public class SliderEvent : UnityEvent<float>
+        {
+        }
+
+        [SerializeField]
+        private float m_MinValue;
+
+        [SerializeField]
+        private float m_MaxValue = 1f;
+
+        [SerializeField]
+        protected float m_Value;
+
+        [SerializeField]
+        private SliderEvent m_OnValueChanged = new SliderEvent();
+
+        public float value
+        {
+            get { return m_Value; }
+        }
+
+        public SliderEvent onValueChanged
+        {
+            get { return m_OnValueChanged; }
+        }
+
+        public virtual void SetValueWithoutNotify(float input)
+        {
+            m_Value = Mathf.Clamp(input, m_MinValue, m_MaxValue);
+        }
+    }
+}
