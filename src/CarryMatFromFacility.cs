@@ -2,6 +2,7 @@ using BehaviorDesigner.Runtime.Tasks;
 using BehaviorDesigner.Runtime;
 using Data;
 using Framework;
+using Core = Framework.Core;
 
 /// <summary>
 /// Plays the pick-up at the target facility's shelf and takes the carried amount from that

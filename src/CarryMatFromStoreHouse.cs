@@ -3,6 +3,7 @@ using BehaviorDesigner.Runtime;
 using Data;
 using Framework;
 using Framework.Core;
+using Core = Framework.Core;
 
 /// <summary>
 /// Picks from the first storehouse ("F206") and takes the carried item from storehouse stock when

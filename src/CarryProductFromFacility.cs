@@ -3,6 +3,7 @@ using BehaviorDesigner.Runtime;
 using Data;
 using Framework.Core;
 using Framework;
+using Core = Framework.Core;
 
 /// <summary>
 /// Picks up the rabbit's own facility's product and takes it from that facility's stock.

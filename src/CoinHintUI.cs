@@ -40,7 +40,7 @@ public class CoinHintUI : SerializedMonoBehaviour
 
     private IEnumerator StartAnim()
     {
-        yield return new WaitForSeconds(0.4f);
+        yield return new UnityEngine.WaitForSeconds(0.4f);
         cg.DOFade(0, 1.4f);
         transform.DOMoveY(transform.position.y + 3, 1.4f).OnComplete(EndShow);
     }

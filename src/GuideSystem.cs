@@ -243,7 +243,7 @@ public class GuideSystem : SystemBase
         public IEnumerator StartGuide()
         {
             if (waitSeconds > 0.0f)
-                yield return new WaitForSeconds(waitSeconds);
+                yield return new UnityEngine.WaitForSeconds(waitSeconds);
 
             OnStartGuide();
         }
@@ -622,7 +622,7 @@ public class GuideSystem : SystemBase
 
         IEnumerator Counter_IE()
         {
-            yield return new WaitForSeconds(duration);
+            yield return new UnityEngine.WaitForSeconds(duration);
             EndGuide();
         }
     }
@@ -646,7 +646,7 @@ public class GuideSystem : SystemBase
 
         IEnumerator Wait_IE()
         {
-            yield return new WaitForSeconds(duration);
+            yield return new UnityEngine.WaitForSeconds(duration);
             EndGuide();
         }
     }
@@ -669,7 +669,7 @@ public class GuideSystem : SystemBase
 
         IEnumerator ClearRuin_IE()
         {
-            yield return new WaitForSeconds(2f);
+            yield return new UnityEngine.WaitForSeconds(2f);
             EndGuide();
         }
     }

@@ -39,6 +39,6 @@ public class InventoryUI_UIAnim : UIAnimBase
         tweenList.Add(bgCG.DOFade(1, 0.15f).OnComplete(() => { bgCG.interactable = true; }));
         tweenList.Add(bgCG.transform.DOScale(1, 0.3f).SetEase(Ease.OutBack));
 
-        yield return new WaitForSeconds(0.2f);
+        yield return new UnityEngine.WaitForSeconds(0.2f);
     }
 }

@@ -41,10 +41,10 @@ public class MainBottomUI_UIAnim : UIAnimBase
         // about 0.6 s after start.
         buildingTF.DOLocalMoveY(ShowBtnPoint.localPosition.y, 0.4f);
 
-        yield return new WaitForSeconds(0.1f);
+        yield return new UnityEngine.WaitForSeconds(0.1f);
         layoutTF.DOLocalMoveY(ShowBtnPoint.localPosition.y, 0.4f);
 
-        yield return new WaitForSeconds(0.1f);
+        yield return new UnityEngine.WaitForSeconds(0.1f);
         formulaTF.DOLocalMoveY(ShowBtnPoint.localPosition.y, 0.4f);
     }
     /// <summary>
@@ -54,9 +54,9 @@ public class MainBottomUI_UIAnim : UIAnimBase
     private IEnumerator HideAnimCo()
     {
         formulaTF.DOLocalMoveY(HideBtnPoint.localPosition.y, 0.5f).SetEase(Ease.InBack);
-        yield return new WaitForSeconds(0.1f);
+        yield return new UnityEngine.WaitForSeconds(0.1f);
         layoutTF.DOLocalMoveY(HideBtnPoint.localPosition.y, 0.5f).SetEase(Ease.InBack);
-        yield return new WaitForSeconds(0.1f);
+        yield return new UnityEngine.WaitForSeconds(0.1f);
         buildingTF.DOLocalMoveY(HideBtnPoint.localPosition.y, 0.5f).SetEase(Ease.InBack);
     }
 }

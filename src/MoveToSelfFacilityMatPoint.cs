@@ -2,6 +2,7 @@ using BehaviorDesigner.Runtime.Tasks;
 using BehaviorDesigner.Runtime;
 using Data;
 using Framework;
+using Core = Framework.Core;
 
 /// <summary>
 /// Walks to the material spot on the rabbit's own facility that matches the item it carries;

@@ -2,6 +2,7 @@ using BehaviorDesigner.Runtime.Tasks;
 using BehaviorDesigner.Runtime;
 using Data;
 using Framework;
+using Core = Framework.Core;
 
 /// <summary>
 /// Walks to the product spot of the rabbit's own facility; finishes once the rabbit stops moving.

@@ -2,6 +2,7 @@ using BehaviorDesigner.Runtime.Tasks;
 using BehaviorDesigner.Runtime;
 using Data;
 using Framework;
+using Core = Framework.Core;
 
 /// <summary>
 /// Walks to the idle spot of the rabbit's own facility and switches to the idle animation when the

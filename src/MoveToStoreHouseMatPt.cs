@@ -3,6 +3,7 @@ using BehaviorDesigner.Runtime;
 using Data;
 using Framework;
 using Framework.Core;
+using Core = Framework.Core;
 
 /// <summary>
 /// Sets the first storehouse as the move target and walks to its material spot, passing an empty

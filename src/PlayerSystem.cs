@@ -233,7 +233,7 @@ public class PlayerSystem : SystemBase
     /// <param name="productCode"></param>
     /// <param name="amount"></param>
     /// <param name="changeInside"></param>
-    public void ReduceProductFromStoreHouse(string productCode, int amount, bool changeInside)
+    public void ReduceProductFromStoreHouse(string productCode, int amount, bool changeInside = false)
     {
         _playerModel.ReduceProductFromStoreHouse(productCode, amount, changeInside);
     }   
@@ -313,7 +313,7 @@ public class PlayerSystem : SystemBase
     {
         _playerModel.OnFacilityCompleteProduce(buildingPlaceSave);
     }
-    public string ReduceProduct(BuildingPlaceSaveData buildData, int amount, bool changeInside)
+    public string ReduceProduct(BuildingPlaceSaveData buildData, int amount, bool changeInside = false)
     {
         //检验是否是天然材料，内外都没有
         ProductData productData = DataManager.Instance.GetProductData(buildData.ProductCode);

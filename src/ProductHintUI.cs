@@ -41,7 +41,7 @@ public class ProductHintUI : MonoBehaviour
 
     private IEnumerator StartAnim()
     {
-        yield return new WaitForSeconds(0.4f);
+        yield return new UnityEngine.WaitForSeconds(0.4f);
         cg.DOFade(0, 1.4f);
         transform.DOMoveY(transform.position.y + 3, 1.4f).OnComplete(EndShow);
     }

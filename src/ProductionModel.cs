@@ -135,7 +135,7 @@ public class ProductionModel : ModelBase
     {
         BuildingData buildingData = DataManager.Instance.GetBuildingData(placeSaveData.BuildingCode);
         // Only buildings whose type differs from the enum default get production state.
-        if (buildingData.BuildingType != default(EBuildingType))
+        if (buildingData.BuildingType != default(BuildingType))
         {
             ProductionTmpData tmpData =
                 new ProductionTmpData(placeSaveData, placeSaveData.ProductCode);

@@ -30,7 +30,7 @@ public class Ruins : MonoBehaviour
     {
         // Random delay of up to 0.5 s and fade of 0.5 to 1 s stagger the ruins instead of clearing
         // them all at once.
-        yield return new WaitForSeconds(Random.Range(0f, 0.5f));
+        yield return new UnityEngine.WaitForSeconds(Random.Range(0f, 0.5f));
 
         _renderer.DOFade(0, Random.Range(0.5f, 1)).OnComplete(() =>
         {

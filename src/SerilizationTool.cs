@@ -3,7 +3,6 @@ using System.Xml.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using System.Text;
-using Game;
 using Framework;
 
 public class SerilizationTool : MonoBehaviour

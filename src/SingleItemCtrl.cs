@@ -38,7 +38,7 @@ public class SingleItemCtrl : MonoBehaviour, IPointerClickHandler
         SetItemAmount(amount);
 
         iconImg.sprite = SingletonDontDestroy<ResourceManager>.Instance.LoadSpriteAsset(productData.IconName, "Sprites/ProductIcon");
-        nameText.SetTextFormat(new System.Collections.Generic.List<LocalizationTextData>(1) { new LocalizationTextData(productData.NameKey) });
+        nameText.SetTextFormat(new System.Collections.Generic.List<LocalizationTextData>(1) { new LocalizationTextData(productData.NameKey, true) });
         nameText.OnLocalization();
     }
 
@@ -51,7 +51,7 @@ public class SingleItemCtrl : MonoBehaviour, IPointerClickHandler
         amountText.text = string.Empty;
 
         iconImg.sprite = SingletonDontDestroy<ResourceManager>.Instance.LoadSpriteAsset(productData.IconName, "Sprites/ProductIcon");
-        nameText.SetTextFormat(new System.Collections.Generic.List<LocalizationTextData>(1) { new LocalizationTextData(productData.NameKey) });
+        nameText.SetTextFormat(new System.Collections.Generic.List<LocalizationTextData>(1) { new LocalizationTextData(productData.NameKey, true) });
         nameText.OnLocalization();
     }
 

@@ -214,7 +214,7 @@ public class StrawberryField : UsualProductionalFacility
             strawBerrys_Extra[i].color = Usual.CurrentDayNightColor.WithCol(a: 0);
             tmp.DOFade(1, interval);
         }
-        yield return new WaitForSeconds(interval);
+        yield return new UnityEngine.WaitForSeconds(interval);
 
         for (int j = 1; j < strawberrySprites.Length; j++)
         {
@@ -236,7 +236,7 @@ public class StrawberryField : UsualProductionalFacility
                 yield return null;
             }
 
-            yield return new WaitForSeconds(interval);
+            yield return new UnityEngine.WaitForSeconds(interval);
         }
 
 

@@ -71,7 +71,7 @@ public class TruckDetailUI_UILogic : Framework.UILogic
         }
 
         parentUIView.gameObject.SetActive(true);
-        Data.BuildingData buildingData = DataManager.Instance.GetBuildingData(BuildingData.BuildingCode);
+        global::BuildingData buildingData = DataManager.Instance.GetBuildingData(BuildingData.BuildingCode);
         nameText.SetTextFormat(new List<LocalizationTextData>(1) { new LocalizationTextData(buildingData.NameKey, true) });
         nameText.OnLocalization();
 

@@ -27,7 +27,7 @@ public class UnlockBuildingCtrl : UnityEngine.MonoBehaviour
 
         buildingIconImg.sprite = SingletonDontDestroy<ResourceManager>.Instance.LoadSpriteAsset(buildingData.BuildingIcon, "Sprites/BuildingIcon");
 
-        nameText.SetTextFormat(new System.Collections.Generic.List<LocalizationTextData>() { new LocalizationTextData(buildingData.NameKey) });
+        nameText.SetTextFormat(new System.Collections.Generic.List<LocalizationTextData>() { new LocalizationTextData(buildingData.NameKey, true) });
         nameText.OnLocalization();
         unlockAmountText.text = unlockAmount.ToString();
     }

@@ -244,7 +244,7 @@ public class WheatField : UsualProductionalFacility
             p.DOFade(1, interval);
             p.enabled = true;
         }
-        yield return new WaitForSeconds(interval);
+        yield return new UnityEngine.WaitForSeconds(interval);
         //进度条生长
         for (int j = 1; j < wheatSprites.Length; j++)
         {
@@ -261,7 +261,7 @@ public class WheatField : UsualProductionalFacility
             {
                 yield return null;
             }
-            yield return new WaitForSeconds(interval);
+            yield return new UnityEngine.WaitForSeconds(interval);
         }
     }
     

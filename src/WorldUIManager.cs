@@ -123,7 +123,7 @@ public class WorldUIManager : Singleton<WorldUIManager>
         }
     }
 
-    public void ShowLackMatBubbleForBuilding(UsualProductionalFacility facility, string itemCode,bool isLayoutPattern)
+    public void ShowLackMatBubbleForBuilding(UsualProductionalFacility facility, string itemCode,bool isLayoutPattern = false)
     {
         if (!allShowingFacilityBubbles.TryGetValue(facility, out LackMatBubbleUI lackMatBubbleUI))
         {
@@ -133,12 +133,12 @@ public class WorldUIManager : Singleton<WorldUIManager>
         lackMatBubbleUI.LoadLackMat(itemCode);
         lackMatBubbleUI.transform.position = facility.GetFacilityLackMatBubblePoint();
     }
-    public void ShowLackMatBubbleForBuilding(BuildingPlaceSaveData buildData, string lackMatCode, bool isLayoutParttern)
+    public void ShowLackMatBubbleForBuilding(BuildingPlaceSaveData buildData, string lackMatCode, bool isLayoutParttern = false, bool isRemoveFacility = false)
     {
         Vector2Int pos = SingletonDontDestroy<CALRENOFrame>.Instance.Model.GetModel<EnvironmentModel>(ModelFlag.Environment).GetBuildingRefPos(buildData);
         // The cast throws if the building at that spot is not a UsualProductionalFacility.
         UsualProductionalFacility productionalFacility=(UsualProductionalFacility)Singleton<EnvironmentManager>.Instance.GetBuildingCtrl(buildData.BuildingCode,pos);
-        ShowLackMatBubbleForBuilding(productionalFacility, lackMatCode, isLayoutParttern);
+        ShowLackMatBubbleForBuilding(productionalFacility, lackMatCode, isLayoutParttern || isRemoveFacility);
     }
 
     /// <summary>

@@ -52,7 +52,7 @@ namespace Framework
             }
         }
 
-        public static void BroadcastEvent(InputEventEnum InputEventEnum, Touch[] touches)
+        public static void BroadcastEvent(InputEventEnum InputEventEnum, Touch[] touches = null)
         {
             lock (allUsualEventMap)
             {

@@ -26,11 +26,10 @@ namespace Framework
             textFormatCache = formatCache;
         }
 
-        public void SetTextFormat(LocalizationTextData textData)
+        public void SetTextFormat(params LocalizationTextData[] textData)
         {
-            // Replaces the whole format array with a single entry. The 5 is only the list
-            // capacity.
-            textFormatCache.SetFormatArray(new List<LocalizationTextData>(5) { textData });
+            // Replaces the whole format array with the given entries, in order.
+            textFormatCache.SetFormatArray(new List<LocalizationTextData>(textData));
         }
 
         public void SetTextFormat(List<LocalizationTextData> formatList)

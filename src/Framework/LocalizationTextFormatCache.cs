@@ -22,7 +22,7 @@ namespace Framework
         /// <summary>
         /// New entries are always visible.
         /// </summary>
-        public LocalizationTextData(string targetStr, bool isLocalizationKey)
+        public LocalizationTextData(string targetStr, bool isLocalizationKey = false)
         {
             TargetStr = targetStr;
             IsLocalizationKey = isLocalizationKey;
@@ -151,7 +151,7 @@ namespace Framework
         /// </summary>
         public object[] args;
 
-        public LocalizationTextFormatData(string targetStr, bool isLocalizationKey, object[] args) 
+        public LocalizationTextFormatData(string targetStr, bool isLocalizationKey, params object[] args) 
             : base(targetStr, isLocalizationKey)
         {
             this.args = args;

@@ -70,13 +70,13 @@ namespace Framework
         /// <summary>
         /// 加载特效Prefab资源
         /// </summary>
-        public GameObject LoadVfxAsset(string assetName, bool isCachedAsset)
+        public GameObject LoadVfxAsset(string assetName, bool isCachedAsset = true)
         {
-            // In EDITOR_LOCAL debugger mode the folder is prepended, so callers always pass bare
+            // In LocalDebugger mode the folder is prepended, so callers always pass bare
             // names. For example, "Fire" becomes "Prefabs/VFX/Fire". Other modes pass the name
             // through unchanged.
             if (SingletonDontDestroy<Debugger.DebuggerManager>.Instance.Debugger.DebuggerModel ==
-                Debugger.DebuggerManager.DEBUGGER_MODEL.EDITOR_LOCAL)
+                Debugger.DebuggerModel.LocalDebugger)
             {
                 assetName = Path.Combine("Prefabs/VFX", assetName);
             }
@@ -86,10 +86,10 @@ namespace Framework
         /// <summary>
         /// 加载文本资源
         /// </summary>
-        public TextAsset LoadTextAsset(string assetName, bool isCachedAsset)
+        public TextAsset LoadTextAsset(string assetName, bool isCachedAsset = false)
         {
             if (SingletonDontDestroy<Debugger.DebuggerManager>.Instance.Debugger.DebuggerModel ==
-                Debugger.DebuggerManager.DEBUGGER_MODEL.EDITOR_LOCAL)
+                Debugger.DebuggerModel.LocalDebugger)
             {
                 // Uses concatenation with a forward slash, so "Config" becomes "TextAsset/Config"
                 // on every platform.
@@ -101,7 +101,7 @@ namespace Framework
         public GameObject LoadUIPrefabAsset(string assetName, bool isCachedAsset)
         {
             if (SingletonDontDestroy<Debugger.DebuggerManager>.Instance.Debugger.DebuggerModel ==
-                Debugger.DebuggerManager.DEBUGGER_MODEL.EDITOR_LOCAL)
+                Debugger.DebuggerModel.LocalDebugger)
             {
                 assetName = Path.Combine("Prefabs/UI", assetName);
             }
@@ -150,7 +150,7 @@ namespace Framework
         /// <summary>
         /// 加载并实例化Prefab资源
         /// </summary>
-        public GameObject LoadPrefabInstance(string assetName, string path, Transform parentRoot, bool isCachedAsset)
+        public GameObject LoadPrefabInstance(string assetName, string path, Transform parentRoot, bool isCachedAsset = true)
         {
             // Path.Combine inserts the platform separator, so "UI" and "Icon" give "UI/Icon" where
             // the separator is a slash.
@@ -161,7 +161,7 @@ namespace Framework
         /// <summary>
         /// 加载精灵资源
         /// </summary>
-        public Sprite LoadSpriteAsset(string assetName, string path, bool isCachedAsset)
+        public Sprite LoadSpriteAsset(string assetName, string path, bool isCachedAsset = true)
         {
             return LoadSpriteAsset(Path.Combine(path, assetName), isCachedAsset);
         }
@@ -217,12 +217,12 @@ namespace Framework
         /// <summary>
         /// 加载AudioClip资源
         /// </summary>
-        public AudioClip LoadSoundAsset(string assetName, bool isCachedAsset)
+        public AudioClip LoadSoundAsset(string assetName, bool isCachedAsset = true)
         {
             if (SingletonDontDestroy<Debugger.DebuggerManager>.Instance.Debugger.DebuggerModel ==
-                Debugger.DebuggerManager.DEBUGGER_MODEL.EDITOR_LOCAL)
+                Debugger.DebuggerModel.LocalDebugger)
             {
-                // In EDITOR_LOCAL mode, "Click" becomes "Sounds/Click".
+                // In LocalDebugger mode, "Click" becomes "Sounds/Click".
                 assetName = "Sounds/" + assetName;
             }
             return SoundAssetManager.LoadAsset(assetName, isCachedAsset);

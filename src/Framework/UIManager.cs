@@ -171,7 +171,7 @@ namespace Framework
             return null;
         }
 
-        public T ShowView<T>(string uiviewName, string uiviewRoot) where T : UIView
+        public T ShowView<T>(string uiviewName, string uiviewRoot = NormalLayer) where T : UIView
         {
             // An unknown layer name throws KeyNotFoundException.
             Transform viewRoot = allUIRoots[uiviewRoot];

@@ -42,7 +42,7 @@ namespace Framework.FSM
                         data.TouchesPosition[0] = touches[0].position;
                         data.TouchesPosition[1] = touches[1].position;
                         data.MoveDeltas[0] = touches[0].deltaPosition;
-                        data.MoveDeltas[0] = touches[1].deltaPosition;
+                        data.MoveDeltas[1] = touches[1].deltaPosition;
                         float delta;
                         var newDis = Vector2.Distance(touches[0].position, touches[1].position);
                         // Positive when the fingers spread and negative when they close. Example:
