@@ -12,25 +12,36 @@ namespace Host
         public static int Main(string[] args)
         {
             string dataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "farm-game");
+            bool mapEditor = false;
+            string excelFile = null;
             for (int i = 0; i < args.Length; i++)
             {
                 switch (args[i])
                 {
                     case "--data": dataFolder = Path.GetFullPath(args[++i]); break;
+                    // The tools beside the game: the map editor's scene, or the Excel tool run once on a workbook.
+                    case "--map-editor": mapEditor = true; break;
+                    case "--excel": excelFile = Path.GetFullPath(args[++i]); break;
                     default:
-                        Console.Error.WriteLine("usage: host [--data DIR]");
+                        Console.Error.WriteLine("usage: host [--data DIR] [--map-editor | --excel FILE]");
                         return 2;
                 }
             }
 
-            var session = Session.StartGame(dataFolder);
+            if (excelFile != null)
+            {
+                ExcelTool.Run(dataFolder, excelFile);
+                return 0;
+            }
+
+            var session = mapEditor ? MapEditorScene.Start(dataFolder) : Session.StartGame(dataFolder);
             Console.WriteLine("data folder: " + dataFolder);
             string line;
             while (!session.Quitted && (line = Console.ReadLine()) != null)
             {
                 try
                 {
-                    string output = session.Execute(line);
+                    string output = mapEditor ? MapEditorScene.Execute(session, line) : session.Execute(line);
                     if (!string.IsNullOrEmpty(output))
                     {
                         Console.WriteLine(output);

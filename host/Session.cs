@@ -1,6 +1,10 @@
 using System;
+using System.Collections;
 using System.Globalization;
+using System.Reflection;
 using System.Text;
+using Framework;
+using Framework.Debugger;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -17,7 +21,7 @@ namespace Host
 
         public bool Quitted { get; private set; }
 
-        private Session()
+        internal Session()
         {
         }
 
@@ -28,9 +32,9 @@ namespace Host
         public static Session StartGame(string dataFolder)
         {
             Engine.Reset(dataFolder);
+            ResetGameStatics();
 
-            var debuggerManager = AddGameComponent(new GameObject("DebuggerManager"), "Framework.Debugger.DebuggerManager");
-            debuggerManager?.GetType().GetField("Debugger").SetValue(debuggerManager, Resources.Load("DebuggerConfig"));
+            new GameObject("DebuggerManager").AddComponent<DebuggerManager>().Debugger = Resources.Load<Debugger>("DebuggerConfig");
 
             var uiManager = new GameObject("UIManager");
             foreach (string layer in new[] { "Background", "Normal", "Tips", "GuideHint", "OutGame" })
@@ -41,7 +45,7 @@ namespace Host
                 root.AddComponent<CanvasGroup>();
                 root.transform.SetParent(uiManager.transform, false);
             }
-            AddGameComponent(uiManager, "Framework.UIManager");
+            uiManager.AddComponent<UIManager>();
 
             new GameObject("EventSystem").AddComponent<EventSystem>();
 
@@ -49,23 +53,43 @@ namespace Host
             camera.tag = "MainCamera";
             camera.AddComponent<Camera>().orthographic = true;
 
-            AddGameComponent(new GameObject("GameEntry"), "Framework.GameEntry");
+            new GameObject("GameEntry").AddComponent<GameEntry>();
             return new Session();
         }
 
         /// <summary>
-        /// Adds the game's component of that name, as a scene would; a class not in the build yet is left
-        /// out, like a missing script.
+        /// Engine.Reset clears the scene, but the game's plain singletons and static fields live on in this process:
+        /// they are set back to their first state, so a second start begins like the first. The old Log first lets go
+        /// of the log events (as it does on quit).
         /// </summary>
-        private static Component AddGameComponent(GameObject gameObject, string typeName)
+        private static void ResetGameStatics()
         {
-            var type = typeof(Engine).Assembly.GetType(typeName);
-            if (type == null)
+            const BindingFlags statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            object log = typeof(Log).GetField("_instance", statics).GetValue(null);
+            if (log != null)
             {
-                Debug.LogWarning("The referenced script on " + gameObject.name + " (" + typeName + ") is missing!");
-                return null;
+                typeof(Log).GetMethod("OnDestroy", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(log, null);
             }
-            return gameObject.AddComponent(type);
+
+            foreach (var type in new[] { typeof(Log), typeof(SettingManager), typeof(LocalizationManager), typeof(DataManager), typeof(Resource),
+                typeof(App), typeof(InputEventManager), typeof(TouchInput), typeof(EnvironmentSystem), typeof(AdBase), typeof(DalvabexSDKManager) })
+            {
+                foreach (var field in type.GetFields(statics))
+                {
+                    if (field.IsLiteral || field.IsInitOnly)
+                    {
+                        continue;
+                    }
+                    if (field.GetValue(null) is IDictionary map)
+                    {
+                        map.Clear();
+                    }
+                    else
+                    {
+                        field.SetValue(null, null);
+                    }
+                }
+            }
         }
 
         /// <summary>

@@ -74,7 +74,8 @@ public class ProductionSystem : SystemBase
             BuildingData buildingData = DataManager.Instance.GetBuildingData(facilityData.BuildingCode);
             // Roads and natural facilities have no production data, so they are skipped.
             if (buildingData.BuildingType == BuildingType.Road
-                || buildingData.BuildingType == BuildingType.NaturalFacility)
+                || buildingData.BuildingType == BuildingType.NaturalFacility
+                || buildingData.BuildingType == BuildingType.FunctionalFacility)
             {
                 continue;
             }

@@ -263,7 +263,8 @@ namespace Framework
                 return string.Empty;
             }
 
-            return "file:///Z:/FakeServer/HotfixTest/" + App.Instance.AppVersion + "/" + fileName;
+            // The stand-in update server is a folder in the data folder, on this machine.
+            return "file://" + Application.persistentDataPath + "/FakeServer/HotfixTest/" + App.Instance.AppVersion + "/" + fileName;
         }
 
         static bool IsDeviceHaveEnoughDiskSize(float sizeM)

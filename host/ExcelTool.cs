@@ -1,0 +1,23 @@
+using System.IO;
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// The Excel tool, run once on a workbook: ExcelProcess.ProcessExcel writes each table's XML (Assets/Temp),
+    /// its JSON TextAsset (Assets/Resources/TextAsset) and the generated classes (Assets/Scripts) under the data
+    /// folder, which stands for the project (these are the project's folders).
+    /// </summary>
+    public static class ExcelTool
+    {
+        public static void Run(string dataFolder, string workbook)
+        {
+            Engine.Reset(dataFolder);
+            foreach (string folder in new[] { "Temp", "Scripts", "Resources/TextAsset" })
+            {
+                Directory.CreateDirectory(Path.Combine(Application.dataPath, folder));
+            }
+            ExcelProcess.ProcessExcel(workbook, false, 0, ExcelProcess.DataFileType.文档);
+        }
+    }
+}
