@@ -1,0 +1,60 @@
+using System.Globalization;
+using System.IO;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class MapEditorTests
+    {
+        /// <summary>
+        /// "X Y": the screen point over the middle of a map cell (cells are 2.56 units wide on the ground).
+        /// </summary>
+        private static string Cell(int x, int y)
+        {
+            var point = Camera.main.WorldToScreenPoint(new Vector3((x + 0.5f) * 2.56f, 0f, (y + 0.5f) * 2.56f));
+            return point.x.ToString(CultureInfo.InvariantCulture) + " " + point.y.ToString(CultureInfo.InvariantCulture);
+        }
+
+        [Fact]
+        public void EditsAreSavedToMapJson()
+        {
+            string dir = Directory.CreateTempSubdirectory("mapeditor").FullName;
+            Directory.CreateDirectory(Path.Combine(dir, "Assets/Resources/Sprites/Decoration"));
+            File.WriteAllBytes(Path.Combine(dir, "Assets/Resources/Sprites/Decoration/树_1.png"), new byte[0]);
+            var session = MapEditorScene.Start(dir);
+            const string region1 = "MapEditorUI/MapRegionPanel/Mask/Content/Region1Info/";
+            foreach (string line in new[]
+            {
+                "click MapEditorUI/EditMapBlock", "tap " + Cell(3, 4), "select MapEditorUI/MapBlockAttrPanel/Dropdown 1",
+                "click MapEditorUI/EditRegionBlock", "select MapEditorUI/MapRegionBlockPanel/RegionDropdown 2",
+                "drag " + Cell(5, 5) + " " + Cell(8, 5),
+                "click MapEditorUI/EditRegion", "type " + region1 + "AddNewBuilding/BuildingCodeInput F002",
+                "click " + region1 + "AddNewBuilding", "type " + region1 + "InitBuildingList(Clone)/SingleBuildingInfo/XInput 10",
+                "click MapEditorUI/EditDecorator", "click MapEditorUI/MapDecorationPanel/OpenCloseBtn",
+                "click MapEditorUI/MapDecorationPanel/DecoPanel/Mask/Content/树_1", "tap " + Cell(10, 10),
+                "click MapEditorUI/SaveDataBtn",
+            })
+            {
+                MapEditorScene.Execute(session, line);
+            }
+
+            var map = JsonUtility.FromJson<MapData>(File.ReadAllText(Path.Combine(dir, "Assets/Resources/TextAsset/Map.json")));
+            Assert.Equal(32, map.Width);
+            Assert.False(map.AllBlockStat[4 * 32 + 3]);
+            Assert.Equal(1, System.Array.FindAll(map.AllBlockStat, stat => !stat).Length);
+            for (int x = 4; x <= 9; x++)
+            {
+                Assert.Equal(x >= 5 && x <= 8 ? 2 : 0, map.AllBlockRegion[5 * 32 + x]);
+            }
+            var building = Assert.Single(map.AllRegions[1].AllRegionBuildings);
+            Assert.Equal("F002", building.BuildingCode);
+            Assert.Equal(10, building.RefPosX);
+            var decoration = Assert.Single(map.AllDecorations);
+            Assert.Equal("树_1", decoration.DecorationName);
+            Assert.Equal(10.5f * 2.56f, decoration.WorldPosX, 0.01f);
+            Assert.Equal(10.5f * 2.56f, decoration.WorldPosZ, 0.01f);
+        }
+    }
+}
