@@ -16,6 +16,8 @@ namespace Tests
             Engine.Reset(Directory.CreateTempSubdirectory("data").FullName);
             new GameObject("DebuggerManager").AddComponent<DebuggerManager>().Debugger = Resources.Load<Debugger>("DebuggerConfig");
             SingletonDontDestroy<ResourceManager>.Instance.Init();
+            SettingManager.Instance.Init();
+            LocalizationManager.Instance.Init();
             DataManager.Instance.LoadGameDatas();
             return DataManager.Instance;
         }
@@ -50,6 +52,18 @@ namespace Tests
             Assert.False(data.IsBlockBuildable(border, 1));
             Assert.False(data.IsBlockUnlocked(inRegionTwo, 1));
             Assert.True(data.IsBlockUnlocked(inRegionTwo, 2));
+        }
+    
+        [Fact]
+        public void LocalisedTextFollowsTheLanguageSetting()
+        {
+            Load();
+            var texts = LocalizationManager.Instance;
+
+            Assert.Equal("Not enough coins", texts.GetLocalization("COINNOTENOUGH"));
+            SettingManager.Instance.SetLanguage(Language.SimplifiedChinese);
+            Assert.Equal("金币不足", texts.GetLocalization("COINNOTENOUGH"));
+            Assert.Equal("NOKEY Not found", texts.GetLocalization("NOKEY"));
         }
     }
 }
