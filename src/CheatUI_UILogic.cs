@@ -103,6 +103,8 @@ public class CheatUI_UILogic : UILogic
         foreach (var keyValuePair in allProductionDatas)
         {
             var tmpData = keyValuePair.Value;
+            // Functional buildings hold production state too, but they are no facilities to fill.
+            if (DataManager.Instance.GetBuildingData(keyValuePair.Key.BuildingCode).BuildingType == BuildingType.FunctionalFacility) continue;
 
             foreach (var matRequired in tmpData.MatsNeeded)
             {

@@ -121,12 +121,6 @@ public class ShelfForStoreHouse : MonoBehaviour
     //添加货物到这个店铺
     public void AddProduct(string productCode,int amount)
     {
-        // A full shelf ignores the whole amount; nothing is queued.
-        if (allShowingItemAtShelf.Count >= ShelfShowingMaxAmount)
-        {
-            return;
-        }
-
         int ableAmountOfThisGoods = ShelfShowingMaxAmount - allShowingItemAtShelf.Count;
         int counter = 0;
         // E.g. 7 showing, amount 5: 2 are shown and 3 are queued.

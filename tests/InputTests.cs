@@ -1,14 +1,12 @@
 using System.Collections.Generic;
-using System.IO;
 using Framework;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Tests
 {
     /// <summary>
-    /// Touch input as GameEntry starts it: TouchInput's statuses turn the device's touches into input events.
+    /// Touch input as the game starts it: TouchInput's statuses turn the device's touches into input events.
     /// </summary>
     public class InputTests
     {
@@ -27,10 +25,7 @@ namespace Tests
 
         private List<string> Touch(params Touch[][] frames)
         {
-            Engine.Reset(Directory.CreateTempSubdirectory("input").FullName);
-            new GameObject("EventSystem").AddComponent<EventSystem>();
-            SingletonDontDestroy<TouchInput>.Instance.Init();
-            Engine.Step();
+            GameRun.Start(GameRun.NewDataFolder());
             Record(InputEventEnum.SingleTouchDown);
             Record(InputEventEnum.SingleTouchClick);
             Record(InputEventEnum.SingleTouchUp);

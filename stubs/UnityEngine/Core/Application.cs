@@ -45,6 +45,9 @@ namespace UnityEngine
             systemLanguage = SystemLanguage.English;
             targetFrameRate = -1;
             QuitRequested = false;
+            // The old run's log listeners belong to objects that are gone.
+            logMessageReceived = null;
+            logMessageReceivedThreaded = null;
         }
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type)

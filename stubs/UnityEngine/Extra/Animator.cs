@@ -22,7 +22,8 @@
 //   -1 = none). At most one transition per frame; the new state starts at time 0 (no blending).
 //   anyStateTransitions are checked before the current state's (a trigger may re-enter the current state).
 // Parameters need no declaration: any name set with SetTrigger/SetBool/SetFloat exists; unset ones read false/0.
-// Like Unity (keepAnimatorStateOnDisable false), OnEnable restarts the default state and clears the parameters.
+// Like Unity (keepAnimatorStateOnDisable false), OnDisable drops the current state and clears the parameters: the
+// default state starts again on the next Update once enabled.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -129,7 +130,7 @@ namespace UnityEngine
             time = 0f;
         }
 
-        private void OnEnable()
+        private void OnDisable()
         {
             parameters.Clear();
             current = null;

@@ -1,0 +1,98 @@
+using System.IO;
+using System.Threading;
+using Data;
+using Framework;
+using Framework.Core;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Starts the game as the host does, on a data folder of its own.
+    /// </summary>
+    internal static class GameRun
+    {
+        public const float LoadingSeconds = 5f;
+
+        public static string NewDataFolder()
+        {
+            Debug.WriteToConsole = false;
+            return Directory.CreateTempSubdirectory("farm").FullName;
+        }
+
+        /// <summary>
+        /// The boot scene on that folder, run until the loading screen is gone.
+        /// </summary>
+        public static Session Start(string dataFolder)
+        {
+            var session = Session.StartGame(dataFolder);
+            session.Wait(LoadingSeconds);
+            return session;
+        }
+
+        /// <summary>
+        /// A game whose folder already holds a save: a new game in which, as the guide does, the bottom bar is shown
+        /// and the storehouse (17,9) and the truck station (13,6) are built, saved by GameSave and started again. It
+        /// starts on the main screen, past the guide.
+        /// </summary>
+        public static Session StartSaved(out string dataFolder)
+        {
+            dataFolder = NewDataFolder();
+            var first = Start(dataFolder);
+            SingletonDontDestroy<UIManager>.Instance.ShowView<MainBottomUI>("MainBottomUI", "Background");
+            Build(first, "F206", 17, 9);
+            Build(first, "F201", 13, 6);
+            Save(dataFolder);
+            first.Quit();
+            return Start(dataFolder);
+        }
+
+        /// <summary>
+        /// What the placement's confirm button does on a legal cell: the cells are taken and construction starts; then
+        /// the construction time passes.
+        /// </summary>
+        public static BuildingPlaceSaveData Build(Session session, string code, int x, int y)
+        {
+            var data = DataManager.Instance.GetBuildingData(code);
+            var environment = CALRENOFrame.Instance.Model.GetModel<EnvironmentModel>(ModelFlag.Environment);
+            var refPos = new Vector2Int(x, y);
+            Assert.True(environment.IsBuildingSatisfiedPlaceRule(refPos, data.PlaceData));
+            environment.AddBuildingOccupiedBlock(refPos, data);
+            CALRENOFrame.Instance.System.GetSystem<BuildSystem>(SystemFlag.Build).StartBuildConstruct(data, refPos);
+            session.Wait(DataManager.Instance.GetFacilityBuildData(code, 0).BuildTimeCost + 0.5f);
+            return environment.GetTargetBuildingData(refPos);
+        }
+
+        /// <summary>
+        /// GameSave.SaveGame, waited for.
+        /// </summary>
+        public static string Save(string dataFolder)
+        {
+            File.Delete(Path.Combine(dataFolder, GameSave.GameSaveName));
+            GameSave.SaveGame();
+            return ReadSave(dataFolder);
+        }
+
+        /// <summary>
+        /// The save file once it is there (GameSave writes it on a worker thread), or null after ten seconds.
+        /// </summary>
+        public static string ReadSave(string dataFolder)
+        {
+            string path = Path.Combine(dataFolder, GameSave.GameSaveName);
+            for (int waited = 0; !File.Exists(path); waited += 10)
+            {
+                if (waited > 10000)
+                {
+                    return null;
+                }
+                Thread.Sleep(10);
+            }
+            lock (GameSave.SaveLock)
+            {
+                return File.ReadAllText(path);
+            }
+        }
+    }
+}

@@ -1,0 +1,56 @@
+using System.IO;
+using System.Numerics;
+using Framework;
+using Framework.Core;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The game's start, from the host's boot scene: a new game, and a game whose folder holds a save.
+    /// </summary>
+    public class StartTests
+    {
+        private static string TextAt(string path)
+        {
+            return Engine.FindByPath(path).GetComponent<Text>().text;
+        }
+
+        [Fact]
+        public void NewGameShowsTheWorldAndTheGuidesFirstStep()
+        {
+            string dir = GameRun.NewDataFolder();
+            var session = GameRun.Start(dir);
+            session.Wait(1);
+
+            var ui = SingletonDontDestroy<UIManager>.Instance;
+            Assert.False(ui.IsUIShowing("LoadingUI"));
+            Assert.False(ui.IsUIShowing("MainTopUI"));
+            Assert.IsType<WaterSource>(EnvironmentManager.Instance.GetBuildingCtrl("F001", new UnityEngine.Vector2Int(8, 11)));
+            Assert.Equal(LocalizationManager.Instance.GetLocalization("GUIDETIPS_1"),
+                TextAt("UIManager/GuideHint/GuideDialogueUI(Clone)/Bg/Hint"));
+            Assert.False(File.Exists(Path.Combine(dir, GameSave.GameSaveName)));
+        }
+
+        [Fact]
+        public void SaveOfOneRunIsLoadedByTheNextAndKeptByTheAutosave()
+        {
+            var first = GameRun.StartSaved(out string dir);
+            CALRENOFrame.Instance.System.GetSystem<PlayerSystem>(SystemFlag.Player).AddCoin(new BigInteger(1234), "test", false);
+            GameRun.Save(dir);
+            first.Quit();
+
+            var second = GameRun.Start(dir);
+
+            Assert.True(SingletonDontDestroy<UIManager>.Instance.IsUIShowing("MainTopUI"));
+            Assert.Equal("1.73K", TextAt("UIManager/Tips/MainTopUI(Clone)/PlayerInfoPanel/Bottom/Coin/Text"));
+            Assert.Equal("1", TextAt("UIManager/Tips/MainTopUI(Clone)/Level/Level"));
+            Assert.NotNull(EnvironmentManager.Instance.GetBuildingCtrl("F206", new UnityEngine.Vector2Int(17, 9)));
+            File.Delete(Path.Combine(dir, GameSave.GameSaveName));
+            second.Wait(31);
+            Assert.NotNull(GameRun.ReadSave(dir));
+        }
+    }
+}
