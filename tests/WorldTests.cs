@@ -1,0 +1,36 @@
+using Data;
+using Framework;
+using Framework.Core;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The farm world: a building built through BuildSystem stands on the map and produces.
+    /// </summary>
+    public class WorldTests
+    {
+        [Fact]
+        public void BuiltMillTakesWheatAndGivesFlourAfterItsWorkClip()
+        {
+            var session = GameRun.StartSaved(out _);
+            var mill = GameRun.Build(session, "F100", 13, 11);
+
+            var building = EnvironmentManager.Instance.GetBuildingCtrl("F100", new Vector2Int(13, 11));
+            Assert.IsType<MillFacility>(building);
+            Assert.Equal(EnvironmentManager.RefPosToWorldPosition(new Vector2Int(13, 11)), building.transform.position);
+
+            var playerModel = CALRENOFrame.Instance.Model.GetModel<PlayerModel>(ModelFlag.Player);
+            CALRENOFrame.Instance.System.GetSystem<ProductionSystem>(SystemFlag.Production).AddMaterialsToFacility(mill, "I002", 2);
+            session.Wait(4);
+            var animator = building.GetComponentInChildren<Animator>();
+            Assert.Equal("Mill_Work", animator.GetCurrentAnimatorClipInfo(0)[0].clip.name);
+            Assert.Equal(0, playerModel.GetFacilityProductRealAmount(mill));
+
+            session.Wait(DataManager.Instance.GetBuildingData("F100").WorkDuration);
+            Assert.Equal(1, playerModel.GetFacilityProductRealAmount(mill));
+            Assert.NotEqual("Mill_Work", animator.GetCurrentAnimatorClipInfo(0)[0].clip.name);
+        }
+    }
+}
