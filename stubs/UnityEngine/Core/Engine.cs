@@ -171,27 +171,44 @@ namespace UnityEngine
             }
         }
 
-        // "Root/child/grandchild": a scene root of that name (active or not), then Transform.Find.
+        // "Root/child/grandchild", one object of that name at each step: the first active one (the first one when none
+        // is active), or with "Name[n]" the n-th of that name, from 0.
         public static GameObject FindByPath(string path)
         {
-            int slash = path.IndexOf('/');
-            string rootName = slash < 0 ? path : path.Substring(0, slash);
-            foreach (var root in RootObjects)
+            GameObject found = null;
+            foreach (string segment in path.Split('/'))
             {
-                if (root.name == rootName)
+                string name = segment;
+                int index = -1;
+                int open = segment.LastIndexOf('[');
+                if (open > 0 && segment.EndsWith("]") && int.TryParse(segment.Substring(open + 1, segment.Length - open - 2), out index))
                 {
-                    if (slash < 0)
+                    name = segment.Substring(0, open);
+                }
+                var named = new List<GameObject>();
+                foreach (var candidate in found == null ? RootObjects : Children(found))
+                {
+                    if (candidate.name == name)
                     {
-                        return root;
-                    }
-                    var found = root.transform.Find(path.Substring(slash + 1));
-                    if (found != null)
-                    {
-                        return found.gameObject;
+                        named.Add(candidate);
                     }
                 }
+                found = index >= 0 ? (index < named.Count ? named[index] : null)
+                    : named.Find(o => o.activeInHierarchy) ?? (named.Count > 0 ? named[0] : null);
+                if (found == null)
+                {
+                    return null;
+                }
             }
-            return null;
+            return found;
+        }
+
+        private static IEnumerable<GameObject> Children(GameObject parent)
+        {
+            foreach (Transform child in parent.transform)
+            {
+                yield return child.gameObject;
+            }
         }
 
         // Calls the method of that name on every Behaviour of the active scene objects (with args when it takes
