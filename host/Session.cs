@@ -109,6 +109,7 @@ namespace Host
                 case "click": Click(line.Trim().Substring(5).Trim()); return null;
                 case "tap": Tap(Number(parts, 1), Number(parts, 2)); return null;
                 case "drag": Drag(Number(parts, 1), Number(parts, 2), Number(parts, 3), Number(parts, 4)); return null;
+                case "slide": Slide(parts[1], Number(parts, 2)); return null;
                 case "tree": return Tree(parts.Length > 1 ? line.Trim().Substring(4).Trim() : null);
                 case "pause": Pause(true); return null;
                 case "resume": Pause(false); return null;
@@ -133,6 +134,20 @@ namespace Host
                 throw new ArgumentException("no active object at " + path);
             }
             EventSystem.current.Click(target);
+            Engine.Step(FrameTime);
+        }
+
+        /// <summary>
+        /// Moves the slider at that scene path to the value, as dragging its handle does, then one frame.
+        /// </summary>
+        public void Slide(string path, float value)
+        {
+            var target = Engine.FindByPath(path);
+            if (target == null || !target.activeInHierarchy)
+            {
+                throw new ArgumentException("no active object at " + path);
+            }
+            target.GetComponent<Slider>().value = value;
             Engine.Step(FrameTime);
         }
 

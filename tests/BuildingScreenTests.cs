@@ -21,47 +21,18 @@ namespace Tests
         private const string SpeedUp = "UIManager/Tips/BuildTimeSpeedUpUI(Clone)/Bg";
         private const string Message = "UIManager/Tips/MessageHintUI(Clone)/Bg/ContentText";
 
-        private static T Model<T>(ModelFlag flag) where T : ModelBase
-        {
-            return CALRENOFrame.Instance.Model.GetModel<T>(flag);
-        }
-
-        private static PlayerModel Player => Model<PlayerModel>(ModelFlag.Player);
+        private static PlayerModel Player => GameRun.Model<PlayerModel>(ModelFlag.Player);
 
         private static PlayerSystem PlayerSystem => CALRENOFrame.Instance.System.GetSystem<PlayerSystem>(SystemFlag.Player);
 
-        /// <summary>
-        /// As GameRun.StartSaved, with a mill and a bakery too.
-        /// </summary>
         private static Session StartFarm()
         {
-            string dataFolder = GameRun.NewDataFolder();
-            var first = GameRun.Start(dataFolder);
-            UIManager.Instance.ShowView<MainBottomUI>("MainBottomUI", "Background");
-            GameRun.Build(first, "F206", 17, 9);
-            GameRun.Build(first, "F201", 13, 6);
-            GameRun.Build(first, "F100", 11, 10);
-            GameRun.Build(first, "F103", 14, 10);
-            GameRun.Save(dataFolder);
-            first.Quit();
-            return GameRun.Start(dataFolder);
+            return GameRun.StartSaved(out _, ("F100", 11, 10), ("F103", 14, 10));
         }
 
         private static string Shown(Session session, string path)
         {
             return session.Tree(path).Split('"')[1];
-        }
-
-        /// <summary>
-        /// A tap on the middle of the building's collider, where NormalStatus's raycast finds it.
-        /// </summary>
-        private static void TapBuilding(Session session, string code)
-        {
-            var environment = Model<EnvironmentModel>(ModelFlag.Environment);
-            var ctrl = Singleton<EnvironmentManager>.Instance.GetBuildingCtrl(code, environment.GetBuildingRefPos(environment.GetTargetBuildData(code)[0]));
-            var point = Camera.main.WorldToScreenPoint(ctrl.transform.TransformPoint(ctrl.GetComponent<BoxCollider>().center));
-            session.Tap(point.x, point.y);
-            session.Wait(0.5f);
         }
 
         private static void OpenCatalogue(Session session)
@@ -80,9 +51,9 @@ namespace Tests
             session.Click("WorldUIManager/BuildingEditUI(Clone)/ConfirmBtn");
 
             Assert.Equal(400, (int)Player.Coin);
-            Assert.Equal(1, Model<BuildModel>(ModelFlag.Build).GetSpecificUnderConstructionBuildingAmount("F002"));
+            Assert.Equal(1, GameRun.Model<BuildModel>(ModelFlag.Build).GetSpecificUnderConstructionBuildingAmount("F002"));
             session.Wait(DataManager.Instance.GetFacilityBuildData("F002", 0).BuildTimeCost + 0.5f);
-            Assert.Equal(1, Model<EnvironmentModel>(ModelFlag.Environment).GetSpecificFacilityBuildingAmount("F002"));
+            Assert.Equal(1, GameRun.Model<EnvironmentModel>(ModelFlag.Environment).GetSpecificFacilityBuildingAmount("F002"));
         }
 
         [Fact]
@@ -94,7 +65,7 @@ namespace Tests
             Assert.Equal(400, (int)Player.Coin);
             session.Click("WorldUIManager/BuildingEditUI(Clone)/CancelBtn");
             Assert.Equal(500, (int)Player.Coin);
-            Assert.Equal(0, Model<BuildModel>(ModelFlag.Build).GetSpecificUnderConstructionBuildingAmount("F002"));
+            Assert.Equal(0, GameRun.Model<BuildModel>(ModelFlag.Build).GetSpecificUnderConstructionBuildingAmount("F002"));
 
             OpenCatalogue(session);
             session.Click(FirstRow + "/BuildBtn");
@@ -116,7 +87,7 @@ namespace Tests
             Assert.Equal("Not enough coins", Shown(session, Message));
             Assert.Equal(50, (int)Player.Coin);
             Assert.Contains("CreateBuildingUI", session.Tree("UIManager/Normal"));
-            Assert.Equal(0, Model<BuildModel>(ModelFlag.Build).GetSpecificUnderConstructionBuildingAmount("F002"));
+            Assert.Equal(0, GameRun.Model<BuildModel>(ModelFlag.Build).GetSpecificUnderConstructionBuildingAmount("F002"));
         }
 
         [Fact]
@@ -134,14 +105,14 @@ namespace Tests
             session.Wait(0.1f);
             session.Click(SpeedUp + "/CompleteBtn");
             Assert.Equal("Not enough diamonds", Shown(session, Message));
-            Assert.Equal(1, Model<BuildModel>(ModelFlag.Build).GetSpecificUnderConstructionBuildingAmount("F002"));
+            Assert.Equal(1, GameRun.Model<BuildModel>(ModelFlag.Build).GetSpecificUnderConstructionBuildingAmount("F002"));
 
             PlayerSystem.AddCrystal(50, "test");
             session.Wait(0.1f);
             session.Click(SpeedUp + "/CompleteBtn");
             session.Wait(0.5f);
             Assert.Equal(49, Player.Crystal);
-            Assert.Equal(1, Model<EnvironmentModel>(ModelFlag.Environment).GetSpecificFacilityBuildingAmount("F002"));
+            Assert.Equal(1, GameRun.Model<EnvironmentModel>(ModelFlag.Environment).GetSpecificFacilityBuildingAmount("F002"));
             Assert.DoesNotContain("BuildTimeSpeedUpUI", session.Tree("UIManager/Tips"));
         }
 
@@ -149,11 +120,11 @@ namespace Tests
         public void UpgradingTheBakeryFromItsPanelChargesTheUpgradePrice()
         {
             var session = StartFarm();
-            TapBuilding(session, "F103");
+            GameRun.TapBuilding(session, "F103");
             Assert.Equal("Bakery", Shown(session, Detail + "/NameBottom/Name"));
             session.Click(Detail + "/UpgradeBtn");
 
-            Assert.Equal(2, Model<EnvironmentModel>(ModelFlag.Environment).GetTargetBuildData("F103")[0].BuildingLevel);
+            Assert.Equal(2, GameRun.Model<EnvironmentModel>(ModelFlag.Environment).GetTargetBuildData("F103")[0].BuildingLevel);
             Assert.Equal(300, (int)Player.Coin);
             Assert.Equal("Level: 2", Shown(session, Detail + "/LevelBottom/BuildingLevel"));
             Assert.Equal("500", Shown(session, Detail + "/UpgradeBtn/CoinAmount"));
@@ -164,16 +135,16 @@ namespace Tests
         {
             var session = StartFarm();
             PlayerSystem.ConsumeCoin(400, "test");
-            TapBuilding(session, "F103");
+            GameRun.TapBuilding(session, "F103");
             session.Click(Detail + "/UpgradeBtn");
             Assert.Equal("Not enough coins", Shown(session, Message));
-            Assert.Equal(1, Model<EnvironmentModel>(ModelFlag.Environment).GetTargetBuildData("F103")[0].BuildingLevel);
+            Assert.Equal(1, GameRun.Model<EnvironmentModel>(ModelFlag.Environment).GetTargetBuildData("F103")[0].BuildingLevel);
             Assert.Equal(100, (int)Player.Coin);
 
             PlayerSystem.AddCoin(600, "test");
             session.Click(Detail + "/UpgradeBtn");
             session.Click(Detail + "/UpgradeBtn");
-            Assert.Equal(3, Model<EnvironmentModel>(ModelFlag.Environment).GetTargetBuildData("F103")[0].BuildingLevel);
+            Assert.Equal(3, GameRun.Model<EnvironmentModel>(ModelFlag.Environment).GetTargetBuildData("F103")[0].BuildingLevel);
             Assert.Equal(0, (int)Player.Coin);
             string panel = session.Tree(Detail);
             Assert.DoesNotContain("UpgradeBtn", panel);

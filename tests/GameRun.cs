@@ -5,6 +5,7 @@ using Framework;
 using Framework.Core;
 using Host;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -34,16 +35,20 @@ namespace Tests
 
         /// <summary>
         /// A game whose folder already holds a save: a new game in which, as the guide does, the bottom bar is shown
-        /// and the storehouse (17,9) and the truck station (13,6) are built, saved by GameSave and started again. It
-        /// starts on the main screen, past the guide.
+        /// and the storehouse (17,9) and the truck station (13,6) are built, and any other buildings given, saved by
+        /// GameSave and started again. It starts on the main screen, past the guide.
         /// </summary>
-        public static Session StartSaved(out string dataFolder)
+        public static Session StartSaved(out string dataFolder, params (string Code, int X, int Y)[] buildings)
         {
             dataFolder = NewDataFolder();
             var first = Start(dataFolder);
             SingletonDontDestroy<UIManager>.Instance.ShowView<MainBottomUI>("MainBottomUI", "Background");
             Build(first, "F206", 17, 9);
             Build(first, "F201", 13, 6);
+            foreach (var building in buildings)
+            {
+                Build(first, building.Code, building.X, building.Y);
+            }
             Save(dataFolder);
             first.Quit();
             return Start(dataFolder);
@@ -63,6 +68,31 @@ namespace Tests
             CALRENOFrame.Instance.System.GetSystem<BuildSystem>(SystemFlag.Build).StartBuildConstruct(data, refPos);
             session.Wait(DataManager.Instance.GetFacilityBuildData(code, 0).BuildTimeCost + 0.5f);
             return environment.GetTargetBuildingData(refPos);
+        }
+
+        public static T Model<T>(ModelFlag flag) where T : ModelBase
+        {
+            return CALRENOFrame.Instance.Model.GetModel<T>(flag);
+        }
+
+        public static string TextAt(string path)
+        {
+            return Engine.FindByPath(path).GetComponent<Text>().text;
+        }
+
+        /// <summary>
+        /// A tap on the middle of the building's collider, where NormalStatus's raycast finds it, after a drag that
+        /// brings it to the middle of the screen.
+        /// </summary>
+        public static void TapBuilding(Session session, string code)
+        {
+            var environment = Model<EnvironmentModel>(ModelFlag.Environment);
+            var building = Singleton<EnvironmentManager>.Instance.GetBuildingCtrl(code, environment.GetBuildingRefPos(environment.GetTargetBuildData(code)[0]));
+            Vector3 point = Camera.main.WorldToScreenPoint(building.transform.TransformPoint(building.BoxCollider.center));
+            session.Drag(540, 960, 1080 - point.x, 1920 - point.y);
+            point = Camera.main.WorldToScreenPoint(building.transform.TransformPoint(building.BoxCollider.center));
+            session.Tap(point.x, point.y);
+            session.Wait(0.5f);
         }
 
         /// <summary>

@@ -16,26 +16,7 @@ namespace Tests
     /// </summary>
     public class RabbitTests
     {
-        private static T Model<T>(ModelFlag flag) where T : ModelBase
-        {
-            return CALRENOFrame.Instance.Model.GetModel<T>(flag);
-        }
-
         private static PlayerSystem Player => CALRENOFrame.Instance.System.GetSystem<PlayerSystem>(SystemFlag.Player);
-
-        /// <summary>
-        /// A tap on the building, after a drag that brings it on screen.
-        /// </summary>
-        private static void TapBuilding(Session session, string code)
-        {
-            var environment = Model<EnvironmentModel>(ModelFlag.Environment);
-            var data = environment.GetTargetBuildData(code)[0];
-            var building = Singleton<EnvironmentManager>.Instance.GetBuildingCtrl(code, environment.GetBuildingRefPos(data));
-            Vector3 point = Camera.main.WorldToScreenPoint(building.transform.TransformPoint(building.BoxCollider.center));
-            session.Drag(540, 960, 1080 - point.x, 1920 - point.y);
-            point = Camera.main.WorldToScreenPoint(building.transform.TransformPoint(building.BoxCollider.center));
-            session.Tap(point.x, point.y);
-        }
 
         private static bool WaitFor(Session session, Func<bool> condition, float seconds)
         {
@@ -48,13 +29,13 @@ namespace Tests
 
         private static Rabbit RabbitOf(BuildingPlaceSaveData facility)
         {
-            return Model<RabbitModel>(ModelFlag.Rabbit).GetRabbitList(facility).Single();
+            return GameRun.Model<RabbitModel>(ModelFlag.Rabbit).GetRabbitList(facility).Single();
         }
 
         private static int InStorehouse(string productCode)
         {
             ProductType type = DataManager.Instance.GetProductData(productCode).ProductType;
-            return Model<PlayerModel>(ModelFlag.Player).GetStoreHouseSpecificProductTypeShowToPlayerInfo(type).TryGetValue(productCode, out int amount) ? amount : 0;
+            return GameRun.Model<PlayerModel>(ModelFlag.Player).GetStoreHouseSpecificProductTypeShowToPlayerInfo(type).TryGetValue(productCode, out int amount) ? amount : 0;
         }
 
         [Fact]
@@ -68,9 +49,9 @@ namespace Tests
             Assert.Equal("2", session.Tree("UIManager/Tips/MainTopUI(Clone)/PlayerInfoPanel/Bottom/RabbitAmount/Text").Split('"')[1]);
 
             Assert.True(WaitFor(session, () => InStorehouse("I002") == RabbitOf(field).RabbitCarryAmount, 40));
-            Assert.Equal(InStorehouse("I002"), Model<PlayerModel>(ModelFlag.Player).AllProductInStoreHouse["I002"]);
+            Assert.Equal(InStorehouse("I002"), GameRun.Model<PlayerModel>(ModelFlag.Player).AllProductInStoreHouse["I002"]);
 
-            TapBuilding(session, "F206");
+            GameRun.TapBuilding(session, "F206");
             string inventory = session.Tree("UIManager/Normal/InventoryUI(Clone)/Bg/ItemRoot");
             Assert.Contains("Icon [image I002]", inventory);
             Assert.Contains("Amount \"×" + InStorehouse("I002") + "\"", inventory);
@@ -80,15 +61,15 @@ namespace Tests
         public void TruckRabbitFillsTheTruckWhichSellsItsLoadLeavesAndComesBack()
         {
             var session = GameRun.StartSaved(out _);
-            var truck = Model<TruckModel>(ModelFlag.Truck);
-            var rabbit = (TruckRabbit)RabbitOf(Model<EnvironmentModel>(ModelFlag.Environment).GetTargetBuildData("F201")[0]);
+            var truck = GameRun.Model<TruckModel>(ModelFlag.Truck);
+            var rabbit = (TruckRabbit)RabbitOf(GameRun.Model<EnvironmentModel>(ModelFlag.Environment).GetTargetBuildData("F201")[0]);
             ProductData bread = DataManager.Instance.GetProductData("I006");
             var price = bread.Value + DataManager.Instance.GetFormulaLevelData(ProductType.Bread, 0).ProductValue.Value;
-            var coins = Model<PlayerModel>(ModelFlag.Player).Coin;
+            var coins = GameRun.Model<PlayerModel>(ModelFlag.Player).Coin;
             Player.RabbitPutProductToStoreHouseShelf("I006", truck.MaxTruckCapcity + 1);
 
             Assert.True(WaitFor(session, () => truck.IsTruckRealFull && truck.AllProductsInTruckShowToPlayer.Count == 0, 120));
-            Assert.Equal(coins + price * truck.MaxTruckCapcity, Model<PlayerModel>(ModelFlag.Player).Coin);
+            Assert.Equal(coins + price * truck.MaxTruckCapcity, GameRun.Model<PlayerModel>(ModelFlag.Player).Coin);
             Assert.Equal(1, InStorehouse("I006"));
 
             Assert.True(WaitFor(session, () => rabbit.IsRabbitWorking, 10));
@@ -107,10 +88,10 @@ namespace Tests
                 .Any(bubble => bubble.transform.position == rabbit.bubblePt.position);
             Assert.True(WaitFor(session, bubbleShown, 10));
 
-            Model<PlayerModel>(ModelFlag.Player).IncreaseProductToStoreHouse("I002", 4);
+            GameRun.Model<PlayerModel>(ModelFlag.Player).IncreaseProductToStoreHouse("I002", 4);
 
             Assert.True(WaitFor(session, () => !bubbleShown(), 5));
-            Assert.True(WaitFor(session, () => InStorehouse("I002") == 0 && Model<PlayerModel>(ModelFlag.Player).GetFacilityProductRealAmount(mill) > 0, 40));
+            Assert.True(WaitFor(session, () => InStorehouse("I002") == 0 && GameRun.Model<PlayerModel>(ModelFlag.Player).GetFacilityProductRealAmount(mill) > 0, 40));
         }
 
         [Fact]
@@ -140,7 +121,7 @@ namespace Tests
             session.Click("WorldUIManager/BuildingEditUI(Clone)/CancelBtn");
 
             Assert.True(rabbit.gameObject.activeSelf);
-            Assert.True(WaitFor(session, () => Model<ProductionModel>(ModelFlag.Production).GetFacilityMaterials(field)["I001"] > 0, 5));
+            Assert.True(WaitFor(session, () => GameRun.Model<ProductionModel>(ModelFlag.Production).GetFacilityMaterials(field)["I001"] > 0, 5));
         }
     }
 }

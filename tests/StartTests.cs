@@ -13,11 +13,6 @@ namespace Tests
     /// </summary>
     public class StartTests
     {
-        private static string TextAt(string path)
-        {
-            return Engine.FindByPath(path).GetComponent<Text>().text;
-        }
-
         [Fact]
         public void NewGameShowsTheWorldAndTheGuidesFirstStep()
         {
@@ -30,7 +25,7 @@ namespace Tests
             Assert.False(ui.IsUIShowing("MainTopUI"));
             Assert.IsType<WaterSource>(EnvironmentManager.Instance.GetBuildingCtrl("F001", new UnityEngine.Vector2Int(8, 11)));
             Assert.Equal(LocalizationManager.Instance.GetLocalization("GUIDETIPS_1"),
-                TextAt("UIManager/GuideHint/GuideDialogueUI(Clone)/Bg/Hint"));
+                GameRun.TextAt("UIManager/GuideHint/GuideDialogueUI(Clone)/Bg/Hint"));
             Assert.False(File.Exists(Path.Combine(dir, GameSave.GameSaveName)));
         }
 
@@ -45,8 +40,8 @@ namespace Tests
             var second = GameRun.Start(dir);
 
             Assert.True(SingletonDontDestroy<UIManager>.Instance.IsUIShowing("MainTopUI"));
-            Assert.Equal("1.73K", TextAt("UIManager/Tips/MainTopUI(Clone)/PlayerInfoPanel/Bottom/Coin/Text"));
-            Assert.Equal("1", TextAt("UIManager/Tips/MainTopUI(Clone)/Level/Level"));
+            Assert.Equal("1.73K", GameRun.TextAt("UIManager/Tips/MainTopUI(Clone)/PlayerInfoPanel/Bottom/Coin/Text"));
+            Assert.Equal("1", GameRun.TextAt("UIManager/Tips/MainTopUI(Clone)/Level/Level"));
             Assert.NotNull(EnvironmentManager.Instance.GetBuildingCtrl("F206", new UnityEngine.Vector2Int(17, 9)));
             File.Delete(Path.Combine(dir, GameSave.GameSaveName));
             second.Wait(31);

@@ -23,9 +23,19 @@ namespace UnityEngine.UI
         [SerializeField]
         private SliderEvent m_OnValueChanged = new SliderEvent();
 
+        // Setting the value, as dragging the handle does, notifies when it changes.
         public float value
         {
             get { return m_Value; }
+            set
+            {
+                float old = m_Value;
+                SetValueWithoutNotify(value);
+                if (m_Value != old)
+                {
+                    m_OnValueChanged.Invoke(m_Value);
+                }
+            }
         }
 
         public SliderEvent onValueChanged

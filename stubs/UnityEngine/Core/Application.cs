@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine's Application (the Unity engine is not available here); see README.
 // The paths point into the data folder given to Engine.Reset. Quit() only sets QuitRequested for the host to see.
+using System;
 using System.IO;
 
 namespace UnityEngine
@@ -50,10 +51,23 @@ namespace UnityEngine
             logMessageReceivedThreaded = null;
         }
 
+        // A listener that throws does not reach the code that logged: its exception goes to the console only.
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
-            logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
-            logMessageReceived?.Invoke(condition, stackTrace, type);
+            foreach (var listeners in new[] { logMessageReceivedThreaded, logMessageReceived })
+            {
+                foreach (LogCallback listener in listeners?.GetInvocationList() ?? Array.Empty<Delegate>())
+                {
+                    try
+                    {
+                        listener(condition, stackTrace, type);
+                    }
+                    catch (Exception e)
+                    {
+                        Console.Error.WriteLine("[Exception in a log listener] " + e);
+                    }
+                }
+            }
         }
     }
 }
