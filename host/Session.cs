@@ -194,10 +194,22 @@ namespace Host
             Engine.Step(FrameTime);
         }
 
+        /// <summary>
+        /// OnApplicationQuit, then a wait for the save GameSave may still be writing on a worker thread (a device's
+        /// process outlives that write).
+        /// </summary>
         public void Quit()
         {
             Engine.SendMessageToAll("OnApplicationQuit");
             Quitted = true;
+            while (System.Threading.ThreadPool.PendingWorkItemCount > 0)
+            {
+                System.Threading.Thread.Sleep(10);
+            }
+            System.Threading.Thread.Sleep(50);
+            lock (GameSave.SaveLock)
+            {
+            }
         }
 
         /// <summary>
