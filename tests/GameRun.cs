@@ -29,7 +29,19 @@ namespace Tests
         public static Session Start(string dataFolder)
         {
             var session = Session.StartGame(dataFolder);
+            var errors = new System.Text.StringBuilder();
+            Application.logMessageReceived += (message, stackTrace, type) =>
+            {
+                if (type == LogType.Error || type == LogType.Exception)
+                {
+                    errors.AppendLine(message).AppendLine(stackTrace);
+                }
+            };
             session.Wait(LoadingSeconds);
+            // Loaded: the guide has begun (a new game) or the flow chart is shown (a saved one), with nothing logged
+            // as an error on the way.
+            var ui = SingletonDontDestroy<UIManager>.Instance;
+            Assert.True(errors.Length == 0 && (ui.IsUIShowing("GuideClickHintUI") || ui.IsUIShowing("FarmFlowChartUI")), "not loaded: " + errors);
             return session;
         }
 

@@ -38,6 +38,7 @@ namespace UnityEngine
         private static int s_Phase;
 
         // Raised by Reset after the scene is cleared, so other stand-ins drop their static state.
+        private static int s_MainThread;
         public static event Action Resetting;
 
         // Raised once a frame, after coroutines and before LateUpdate.
@@ -64,6 +65,7 @@ namespace UnityEngine
         // Input, points Application's paths into dataFolder, then raises Resetting.
         public static void Reset(string dataFolder)
         {
+            s_MainThread = Environment.CurrentManagedThreadId;
             foreach (var go in s_Objects)
             {
                 go.m_Destroyed = true;
@@ -235,8 +237,18 @@ namespace UnityEngine
             }
         }
 
+        // As in Unity, the scene is only reached from the main thread (the one that reset the engine).
+        internal static void CheckMainThread(string api)
+        {
+            if (s_MainThread != 0 && Environment.CurrentManagedThreadId != s_MainThread)
+            {
+                throw new InvalidOperationException(api + " can only be called from the main thread.");
+            }
+        }
+
         internal static IEnumerable<Object> FindObjects(Type type)
         {
+            CheckMainThread("FindObjectsOfType");
             foreach (var go in s_Objects)
             {
                 if (go.m_Destroyed || !go.activeInHierarchy)
@@ -260,6 +272,7 @@ namespace UnityEngine
         // Puts a built tree (new, or a finished clone) into the scene, then wakes what is active.
         internal static void AddToScene(GameObject root)
         {
+            CheckMainThread("Creating a GameObject");
             Register(root);
             if (root.activeInHierarchy)
             {
