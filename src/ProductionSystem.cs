@@ -72,7 +72,7 @@ public class ProductionSystem : SystemBase
             BuildingPlaceSaveData facilityData = entry.Value;
             
             BuildingData buildingData = DataManager.Instance.GetBuildingData(facilityData.BuildingCode);
-            // Roads and natural facilities have no production data, so they are skipped.
+            // Roads, natural and functional facilities have no production controller, so they are skipped.
             if (buildingData.BuildingType == BuildingType.Road
                 || buildingData.BuildingType == BuildingType.NaturalFacility
                 || buildingData.BuildingType == BuildingType.FunctionalFacility)
