@@ -89,7 +89,7 @@ namespace Framework
             SDKManager.Instance.LastTimeGameStartTime();
             Login();
 
-            Singleton<NavMeshBaker>.Instance.Init();
+            //导航网格已在EnvironmentManager.Init中初始化（注册系统时）
             yield return environmentSystem.LoadAllBlocks();
             loadingUILogic.SetProgress(0.3f);
             yield return environmentSystem.LoadAllDecorations();
