@@ -2,11 +2,13 @@
 // not available here); see README and BehaviorTree.cs.
 namespace BehaviorDesigner.Runtime.Tasks
 {
-    // Runs the children in order until one fails; ends with the last child's status.
-    public class Sequence : Composite
+    // Runs the children in order until one ends with StopStatus; ends with the last child's status.
+    public abstract class OrderedComposite : Composite
     {
         int index;
         TaskStatus status;
+
+        protected abstract TaskStatus StopStatus { get; }
 
         public override void OnStart()
         {
@@ -21,7 +23,7 @@ namespace BehaviorDesigner.Runtime.Tasks
 
         public override bool CanExecute()
         {
-            return index < children.Count && status != TaskStatus.Failure;
+            return index < children.Count && status != StopStatus;
         }
 
         public override void OnChildExecuted(TaskStatus childStatus)
@@ -31,33 +33,16 @@ namespace BehaviorDesigner.Runtime.Tasks
         }
     }
 
-    // Runs the children in order until one succeeds; ends with the last child's status.
-    public class Selector : Composite
+    // Runs the children in order until one fails.
+    public class Sequence : OrderedComposite
     {
-        int index;
-        TaskStatus status;
+        protected override TaskStatus StopStatus => TaskStatus.Failure;
+    }
 
-        public override void OnStart()
-        {
-            index = 0;
-            status = TaskStatus.Inactive;
-        }
-
-        public override int CurrentChildIndex()
-        {
-            return index;
-        }
-
-        public override bool CanExecute()
-        {
-            return index < children.Count && status != TaskStatus.Success;
-        }
-
-        public override void OnChildExecuted(TaskStatus childStatus)
-        {
-            index++;
-            status = childStatus;
-        }
+    // Runs the children in order until one succeeds.
+    public class Selector : OrderedComposite
+    {
+        protected override TaskStatus StopStatus => TaskStatus.Success;
     }
 
     // Runs its one child Count times, or for ever with RepeatForever; EndOnFailure stops at a failed run.
