@@ -40,8 +40,7 @@ namespace Tests
             session.Wait(LoadingSeconds);
             // Loaded: the guide has begun (a new game) or the flow chart is shown (a saved one), with nothing logged
             // as an error on the way.
-            var ui = SingletonDontDestroy<UIManager>.Instance;
-            Assert.True(errors.Length == 0 && (ui.IsUIShowing("GuideClickHintUI") || ui.IsUIShowing("FarmFlowChartUI")), "not loaded: " + errors);
+            Assert.True(errors.Length == 0 && (Showing("GuideClickHintUI") || Showing("FarmFlowChartUI")), "not loaded: " + errors);
             return session;
         }
 
@@ -85,6 +84,11 @@ namespace Tests
         public static T Model<T>(ModelFlag flag) where T : ModelBase
         {
             return CALRENOFrame.Instance.Model.GetModel<T>(flag);
+        }
+
+        public static bool Showing(string view)
+        {
+            return SingletonDontDestroy<UIManager>.Instance.IsUIShowing(view);
         }
 
         public static string TextAt(string path)

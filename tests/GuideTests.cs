@@ -21,11 +21,6 @@ namespace Tests
         private const string Catalogue = "UIManager/Normal/CreateBuildingUI(Clone)/Bg/BuildingType/";
         private const string Confirm = "WorldUIManager/BuildingEditUI(Clone)/ConfirmBtn";
 
-        private static bool Showing(string view)
-        {
-            return SingletonDontDestroy<UIManager>.Instance.IsUIShowing(view);
-        }
-
         private static GuideSystem Guide => CALRENOFrame.Instance.System.GetSystem<GuideSystem>(SystemFlag.Guide);
 
         /// <summary>
@@ -99,7 +94,7 @@ namespace Tests
 
             Build(session, "RawMatBtn", "F002");
             Build(session, "RawMatBtn", "F100");
-            Assert.True(Showing("GuideDialogueUI"));
+            Assert.True(GameRun.Showing("GuideDialogueUI"));
             Next(session);
             Build(session, "ProductionBtn", "F103");
             Next(session);
@@ -120,13 +115,13 @@ namespace Tests
             Next(session);
 
             Assert.False(Guide.isSystemRunning);
-            Assert.False(Showing("GuideClickHintUI"));
+            Assert.False(GameRun.Showing("GuideClickHintUI"));
             Assert.NotNull(GameRun.ReadSave(dir));
             session.Quit();
             GameRun.Start(dir);
             Assert.False(Guide.isSystemRunning);
-            Assert.False(Showing("GuideDialogueUI"));
-            Assert.True(Showing("MainTopUI"));
+            Assert.False(GameRun.Showing("GuideDialogueUI"));
+            Assert.True(GameRun.Showing("MainTopUI"));
             Assert.Equal(2, CALRENOFrame.Instance.Model.GetModel<PlayerModel>(ModelFlag.Player).CurrentLevel);
         }
 
@@ -141,9 +136,9 @@ namespace Tests
 
             session.Click(Overlay);
             session.Wait(1);
-            Assert.False(Showing("CreateBuildingUI"));
+            Assert.False(GameRun.Showing("CreateBuildingUI"));
             session.Click(ClickHint);
-            Assert.True(Showing("CreateBuildingUI"));
+            Assert.True(GameRun.Showing("CreateBuildingUI"));
         }
     }
 }

@@ -21,11 +21,6 @@ namespace Tests
 
         private static PlayerModel Player => GameRun.Model<PlayerModel>(ModelFlag.Player);
 
-        private static bool Showing(string view)
-        {
-            return SingletonDontDestroy<UIManager>.Instance.IsUIShowing(view);
-        }
-
         private static void OpenCheats(Session session)
         {
             session.Click("UIManager/Tips/MainTopUI(Clone)/SettingBtn");
@@ -100,7 +95,7 @@ namespace Tests
             Assert.Equal(Price.PriceTranslation(income), GameRun.TextAt(Offline + "/Bg/Amount"));
             session.Click(Offline + "/Bg/Btn");
             Assert.Equal(coins + income, Player.Coin);
-            Assert.False(Showing("OfflineResourceUI"));
+            Assert.False(GameRun.Showing("OfflineResourceUI"));
 
             BeAway(session, 10);
             session.Click(Offline + "/Bg/WatchAdBtn");
@@ -116,7 +111,7 @@ namespace Tests
             var offline = GameRun.Model<OfflineIncomeModel>(ModelFlag.OfflineIncome);
 
             BeAway(session, DataManager.Instance.SValue.minOfflineMin - 1);
-            Assert.False(Showing("OfflineResourceUI"));
+            Assert.False(GameRun.Showing("OfflineResourceUI"));
             Assert.Equal(0, offline.OfflineIncomeAccu);
 
             BeAway(session, DataManager.Instance.SValue.maxOfflineMin);
@@ -135,7 +130,7 @@ namespace Tests
             BigInteger income = GameRun.Model<OfflineIncomeModel>(ModelFlag.OfflineIncome).OfflineIncomeAccu;
 
             session.Click(Offline);
-            Assert.True(Showing("OfflineIncomeUI"));
+            Assert.True(GameRun.Showing("OfflineIncomeUI"));
             BeAway(session, 10);
             session.Click(Offline);
             session.Click("UIManager/Normal/OfflineIncomeUI(Clone)/Image");
@@ -143,7 +138,7 @@ namespace Tests
             session.Click(Offline + "/Bg/Btn");
 
             Assert.Equal(coins + income * 2, Player.Coin);
-            Assert.False(Showing("OfflineIncomeUI"));
+            Assert.False(GameRun.Showing("OfflineIncomeUI"));
         }
 
         [Fact]
