@@ -195,11 +195,12 @@ namespace Host
         }
 
         /// <summary>
-        /// OnApplicationQuit, then a wait for the save GameSave may still be writing on a worker thread (a device's
-        /// process outlives that write).
+        /// The app left as on a device: OnApplicationPause(true), then OnApplicationQuit, then a wait for the save
+        /// GameSave may still be writing on a worker thread (a device's process outlives that write).
         /// </summary>
         public void Quit()
         {
+            Engine.SendMessageToAll("OnApplicationPause", true);
             Engine.SendMessageToAll("OnApplicationQuit");
             Quitted = true;
             while (System.Threading.ThreadPool.PendingWorkItemCount > 0)

@@ -47,5 +47,36 @@ namespace Tests
             second.Wait(31);
             Assert.NotNull(GameRun.ReadSave(dir));
         }
+
+        [Fact]
+        public void QuittingSavesTheGame()
+        {
+            var first = GameRun.StartSaved(out string dir);
+            CALRENOFrame.Instance.System.GetSystem<PlayerSystem>(SystemFlag.Player).AddCoin(new BigInteger(1234), "test", false);
+            BigInteger coins = GameRun.Model<PlayerModel>(ModelFlag.Player).Coin;
+            first.Quit();
+
+            GameRun.Start(dir);
+
+            Assert.Equal(coins, GameRun.Model<PlayerModel>(ModelFlag.Player).Coin);
+        }
+
+        [Fact]
+        public void OfflineIncomeIsPaidOnceForTheTimeAway()
+        {
+            GameRun.StartSaved(out string dir, ("F103", 14, 10));
+            var offline = GameRun.Model<OfflineIncomeModel>(ModelFlag.OfflineIncome);
+            offline.LastOfflineDate = offline.LastOfflineDate.AddMinutes(-10);
+            GameRun.Save(dir);
+
+            var second = GameRun.Start(dir);
+            Assert.True(GameRun.Model<OfflineIncomeModel>(ModelFlag.OfflineIncome).OfflineIncomeAccu > 0);
+            second.Click("UIManager/Tips/OfflineResourceUI(Clone)/Bg/Btn");
+            second.Quit();
+
+            GameRun.Start(dir);
+            Assert.Equal(0, GameRun.Model<OfflineIncomeModel>(ModelFlag.OfflineIncome).OfflineIncomeAccu);
+            Assert.False(GameRun.Showing("OfflineResourceUI"));
+        }
     }
 }

@@ -141,11 +141,15 @@ namespace Framework
         }
 
         /// <summary>
-        /// 进入后台记为登出（上报本轮时长），回到前台记为登录
+        /// 进入后台记为登出（上报本轮时长）并存档，回到前台记为登录
         /// </summary>
         private void OnApplicationPause(bool pauseStatus)
         {
             OnAppPauseEvent?.Invoke(pauseStatus);
+            if (pauseStatus)
+            {
+                SaveOnLeave();
+            }
 
             if (!SDKManager.Instance.IsInitialized)
             {
@@ -165,6 +169,19 @@ namespace Framework
         private void OnApplicationQuit()
         {
             AppQuitEvent?.Invoke();
+            SaveOnLeave();
+        }
+
+        /// <summary>
+        /// 离开游戏（进入后台、退出）时存档；与自动存档一样，游戏开始前和引导中不存
+        /// </summary>
+        private void SaveOnLeave()
+        {
+            var guideSystem = CALRENOFrame.Instance.System.GetSystem<GuideSystem>(SystemFlag.Guide);
+            if (guideSystem != null && !guideSystem.isSystemRunning)
+            {
+                GameSave.SaveGame();
+            }
         }
     }
 }
