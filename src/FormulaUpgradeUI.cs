@@ -42,6 +42,14 @@ public class FormulaUpgradeUI : UIView, IPointerClickHandler
         SingletonDontDestroy<AudioManager>.Instance.PlaySound("通用点击");
         SingletonDontDestroy<UIManager>.Instance.HideView("FormulaUpgradeUI");
         SingletonDontDestroy<UIManager>.Instance.ShowView<MainBottomUI>("MainBottomUI", "Background");
-        SingletonDontDestroy<UIManager>.Instance.GetView<MainTopUI>("MainTopUI").ShowOtherView();
+    }
+
+    /// <summary>
+    /// 无论怎样关闭（点击外部、引导），顶栏都恢复完整
+    /// </summary>
+    public override void Hide()
+    {
+        base.Hide();
+        SingletonDontDestroy<UIManager>.Instance.GetView<MainTopUI>("MainTopUI")?.ShowOtherView();
     }
 }
