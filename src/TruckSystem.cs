@@ -42,14 +42,27 @@ public class TruckSystem : SystemBase
 
     protected override void OnStartSystem()
     {
-        
+        CALRENOFrame.Instance.System.GetSystem<EnvironmentSystem>(SystemFlag.Environment).UpgradeFacilityLevelEvent += OnUpgradeFacilityLevel;
     }
     
     protected override void OnStopSystem()
     {
-        
+        CALRENOFrame.Instance.System.GetSystem<EnvironmentSystem>(SystemFlag.Environment).UpgradeFacilityLevelEvent -= OnUpgradeFacilityLevel;
     }
     #endregion
+
+    /// <summary>
+    /// 卡车站升级后，容量立即取新等级的升级表 para
+    /// </summary>
+    private void OnUpgradeFacilityLevel(BuildingPlaceSaveData buildingData)
+    {
+        if (buildingData.BuildingCode != "F201")
+        {
+            return;
+        }
+        _truckModel.SetTruckMaxCapcity(DataManager.Instance.GetFacilityUpgradeData(buildingData.BuildingCode, buildingData.PlaceTime, buildingData.BuildingLevel - 1).para);
+        _truckModel.IsTruckRealFull = _truckModel.CapcityRemain == 0;
+    }
 
     /// <summary>
     /// 进入游戏后判断是否需要启动卡车

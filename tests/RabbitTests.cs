@@ -79,6 +79,22 @@ namespace Tests
         }
 
         [Fact]
+        public void TruckLeavesFullAtTheCapacityOfItsStationsNewLevel()
+        {
+            var session = GameRun.StartSaved(out _);
+            var truck = GameRun.Model<TruckModel>(ModelFlag.Truck);
+            Player.AddCoin(1000, "test", false);
+            GameRun.TapBuilding(session, "F201");
+            session.Click("UIManager/Normal/TruckDetailUI(Clone)/Bg/UpgradeBtn");
+            Assert.Equal(15, truck.MaxTruckCapcity);
+
+            Player.RabbitPutProductToStoreHouseShelf("I006", 16);
+
+            Assert.True(WaitFor(session, () => truck.IsTruckRealFull && truck.AllProductsInTruckShowToPlayer.Count == 0, 180));
+            Assert.Equal(15, truck.ProductRealAmount);
+        }
+
+        [Fact]
         public void RabbitShowsTheLackBubbleUntilTheStorehouseHoldsTheMaterialThenBringsIt()
         {
             var session = GameRun.StartSaved(out _);
