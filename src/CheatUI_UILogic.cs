@@ -87,6 +87,7 @@ public class CheatUI_UILogic : UILogic
 
     private void OnClickUnlockNextRegion()
     {
+        SingletonDontDestroy<CALRENOFrame>.Instance.System.GetSystem<EnvironmentSystem>(SystemFlag.Environment).UnlockNextRegion();
     }
 
     /// <summary>

@@ -22,6 +22,8 @@ public class EnvironmentManager : Singleton<EnvironmentManager>
 
     private Dictionary<Vector2Int, BlockCtrl> allBlocks = new Dictionary<Vector2Int, BlockCtrl>();
 
+    private Dictionary<DecorationData, SpriteRenderer> allDecorations = new Dictionary<DecorationData, SpriteRenderer>();
+
     /// <summary>
     /// Placed buildings by building code, then by ref position.
     /// </summary>
@@ -172,6 +174,28 @@ public class EnvironmentManager : Singleton<EnvironmentManager>
         decoRenderer.transform.position = new Vector3(decorationData.WorldPosX, 0, decorationData.WorldPosZ);
         decoRenderer.sprite = SingletonDontDestroy<ResourceManager>.Instance.LoadSpriteAsset(decorationData.DecorationName, "Sprites/Decoration");
         decoRenderer.sortingOrder = GetSortingOrderByWorldPosZ(decorationData.WorldPosZ);
+        allDecorations[decorationData] = decoRenderer;
+    }
+
+    /// <summary>
+    /// After a region is unlocked: every block's region edge follows the new unlocked area, and the region's
+    /// decorations go unless KeepWhenUnlockRegion (as EnvironmentView.LoadAllDecoration leaves them out at load).
+    /// </summary>
+    public void OnRegionUnlocked(int regionIndex)
+    {
+        MapSave mapSave = CALRENOFrame.Instance.Model.GetModel<EnvironmentModel>(ModelFlag.Environment).MapSave;
+        foreach (var block in allBlocks)
+        {
+            block.Value.LoadBlockRegion(mapSave, block.Key);
+        }
+        foreach (var decoration in new List<DecorationData>(allDecorations.Keys))
+        {
+            if (decoration.RegionIndex == regionIndex && !decoration.isRuins && !decoration.KeepWhenUnlockRegion)
+            {
+                Singleton<FactoryManager>.Instance.DecorationFactory.RecycleInstance(allDecorations[decoration]);
+                allDecorations.Remove(decoration);
+            }
+        }
     }
 
     #endregion

@@ -195,6 +195,52 @@ public class EnvironmentSystem : SystemBase, Framework.FSM.IFSM
 
     #endregion
 
+    #region 解锁区域
+
+    /// <summary>
+    /// 解锁下一个区域（还有未解锁的区域时）：该区域的格子按表开放（同 MapSave.CreateDefaultMapSave 开放第一个区域），
+    /// 放置该区域的初始建筑（最基础形态），地块和装饰物随之更新，并存档
+    /// </summary>
+    public void UnlockNextRegion()
+    {
+        MapData mapData = DataManager.Instance.MapData;
+        MapSave mapSave = _environmentModel.MapSave;
+        if (mapSave.UnlockMaxRegionIndex >= mapData.AllRegions.Count)
+        {
+            return;
+        }
+        mapSave.UnlockMaxRegionIndex++;
+        for (int i = 0; i < mapData.AllBlockRegion.Length; i++)
+        {
+            if (mapData.AllBlockRegion[i] == mapSave.UnlockMaxRegionIndex)
+            {
+                mapSave.AllBlockStatus[i] = mapData.AllBlockStat[i];
+            }
+        }
+        var allBuildings = mapData.AllRegions[mapSave.UnlockMaxRegionIndex - 1].AllRegionBuildings;
+        for (int i = 0; i < allBuildings.Count; i++)
+        {
+            BuildingData buildingData = DataManager.Instance.GetBuildingData(allBuildings[i].BuildingCode);
+            Vector2Int refPos = new Vector2Int(allBuildings[i].RefPosX, allBuildings[i].RefPosY);
+            BuildingPlaceSaveData buildingPlaceData = new BuildingPlaceSaveData(buildingData.BuildingCode, 1, buildingData.ProductCode, 1);
+            _environmentModel.AddBuildingFromInventory(refPos, buildingPlaceData, buildingData);
+            BaseBuildingCtrl buildingCtrl = _environmentView.AddNewBuilding(buildingPlaceData, refPos);
+            buildingCtrl.OnFacilityUpgrade(DataManager.Instance.GetFacilityUpgradeData(buildingPlaceData.BuildingCode, buildingPlaceData.PlaceTime, 0).BuildingStage, 1);
+            if (buildingData.BuildingType == BuildingType.ProductionFacility)
+            {
+                ((UsualProductionalFacility)buildingCtrl).OnFacilityChangeFormula(buildingPlaceData.ProductCode);
+            }
+            CALRENOFrame.Instance.System.GetSystem<ProductionSystem>(SystemFlag.Production).OnBuildingAddToMap(buildingPlaceData, false);
+            CALRENOFrame.Instance.System.GetSystem<PlayerSystem>(SystemFlag.Player).OnBuildingPlaced(refPos, buildingData);
+            CALRENOFrame.Instance.System.GetSystem<RabbitSystem>(SystemFlag.Rabbit).AddRabbitForFacility(buildingPlaceData, false, true, true);
+        }
+        Singleton<EnvironmentManager>.Instance.OnRegionUnlocked(mapSave.UnlockMaxRegionIndex);
+        ReCalculateNavMesh();
+        GameSave.SaveGame();
+    }
+
+    #endregion
+
     #region Expose 提供给子类用的函数
 
     /// <summary>

@@ -222,5 +222,51 @@ namespace Tests
             Assert.Equal(2, production.ContainMats["I001"]);
             Assert.False(Engine.FindByPath("UIManager/OutGame/ErrorLogUI(Clone)/Root").activeSelf);
         }
+
+        private static bool RegionTwoTreeShown()
+        {
+            return System.Array.Exists(Engine.FindByPath("EnvironmentManager/Decoration").GetComponentsInChildren<SpriteRenderer>(),
+                decoration => decoration.transform.position == new Vector3(6.4f, 0, 25.6f));
+        }
+
+        [Fact]
+        public void TheNextRegionUnlockedByTheCheatOpensItsCellsPlacesItsBuildingsAndStays()
+        {
+            var session = GameRun.StartSaved(out string dir);
+            int regionCell = 3 + 3 * 28;
+            Assert.False(GameRun.Model<EnvironmentModel>(ModelFlag.Environment).MapSave.IsBlockBuildable(regionCell));
+            Assert.True(RegionTwoTreeShown());
+            OpenCheats(session);
+
+            session.Click(Cheats + "UnlockNextRegion");
+
+            var mapSave = GameRun.Model<EnvironmentModel>(ModelFlag.Environment).MapSave;
+            Assert.Equal(2, mapSave.UnlockMaxRegionIndex);
+            Assert.True(mapSave.IsBlockBuildable(regionCell));
+            Assert.NotNull(Singleton<EnvironmentManager>.Instance.GetBuildingCtrl("F001", new Vector2Int(2, 5)));
+            Assert.False(RegionTwoTreeShown());
+            session.Quit();
+            session = GameRun.Start(dir);
+            Assert.Equal(2, GameRun.Model<EnvironmentModel>(ModelFlag.Environment).MapSave.UnlockMaxRegionIndex);
+            Assert.NotNull(Singleton<EnvironmentManager>.Instance.GetBuildingCtrl("F001", new Vector2Int(2, 5)));
+            Assert.False(RegionTwoTreeShown());
+        }
+
+        [Fact]
+        public void EveryCatalogueTabListsItsRowsAfterUnlockingAllFacilities()
+        {
+            var session = GameRun.StartSaved(out _);
+            OpenCheats(session);
+            session.Click(Cheats + "UnlockAllFacility");
+            session.Click("UIManager/OutGame/CheatUI(Clone)/OpenCloseBtn");
+            session.Click("UIManager/Background/MainBottomUI(Clone)/BuildingPanel");
+
+            foreach (string tab in new[] { "RawMatBtn", "ProductionBtn", "FunctionalBtn" })
+            {
+                session.Click("UIManager/Normal/CreateBuildingUI(Clone)/Bg/BuildingType/" + tab);
+                Assert.NotEmpty(Engine.FindByPath("UIManager/Normal/CreateBuildingUI(Clone)/Bg/BuildingList/Mask/Content").GetComponentsInChildren<SingleBuildingInfoCtrl>());
+            }
+            Assert.False(Engine.FindByPath("UIManager/OutGame/ErrorLogUI(Clone)/Root").activeSelf);
+        }
     }
 }
