@@ -70,7 +70,27 @@ public class MapEditor : Framework.Singleton<MapEditor>
 
     public void OnMapSizeChanged(int newWidth, int newHeight)
     {
+        // Cells inside both sizes keep their state and region; new cells take MapData's defaults.
+        MapData newMapData = new MapData(newWidth, newHeight) { AllRegions = CurrentMapData.AllRegions, AllDecorations = CurrentMapData.AllDecorations };
+        for (int h = 0; h < Mathf.Min(newHeight, CurrentMapData.Height); h++)
+        {
+            for (int w = 0; w < Mathf.Min(newWidth, CurrentMapData.Width); w++)
+            {
+                newMapData.AllBlockStat[h * newWidth + w] = CurrentMapData.AllBlockStat[h * CurrentMapData.Width + w];
+                newMapData.AllBlockRegion[h * newWidth + w] = CurrentMapData.AllBlockRegion[h * CurrentMapData.Width + w];
+            }
+        }
+        CurrentMapData = newMapData;
+        CurrentEditBlockIndex = -1;
 
+        // The old blocks and region colours go, and both are built again at the new size.
+        Transform environment = Framework.Singleton<MapEditorEnvironmentManager>.Instance.transform;
+        foreach (Transform block in environment.Find("Block"))
+            Destroy(block.gameObject);
+        foreach (Transform block in environment.Find("BlockRegion"))
+            Destroy(block.gameObject);
+        Framework.Singleton<MapEditorEnvironmentManager>.Instance.LoadAllBlocks(newWidth, newHeight);
+        Framework.Singleton<MapEditorEnvironmentManager>.Instance.LoadAllBlockRegion(newWidth, newHeight);
     }
     #endregion
 

@@ -1,5 +1,6 @@
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -55,6 +56,32 @@ namespace Tests
             Assert.Equal("树_1", decoration.DecorationName);
             Assert.Equal(10.5f * 2.56f, decoration.WorldPosX, 0.01f);
             Assert.Equal(10.5f * 2.56f, decoration.WorldPosZ, 0.01f);
+        }
+
+        [Fact]
+        public void ResizeKeepsTheCellsInsideBothSizes()
+        {
+            string dir = Directory.CreateTempSubdirectory("mapeditor").FullName;
+            var session = MapEditorScene.Start(dir);
+            foreach (string line in new[]
+            {
+                "click MapEditorUI/EditMapBlock", "tap " + Cell(3, 4), "select MapEditorUI/MapBlockAttrPanel/Dropdown 1",
+                "click MapEditorUI/EditRegionBlock", "select MapEditorUI/MapRegionBlockPanel/RegionDropdown 2",
+                "drag " + Cell(5, 5) + " " + Cell(8, 5),
+                "click MapEditorUI/EditMapAttr", "type MapEditorUI/MapAttrPanel/MapWidthInput 6",
+                "type MapEditorUI/MapAttrPanel/MapHeightInput 40", "click MapEditorUI/MapAttrPanel/VarifyMapBtn",
+                "click MapEditorUI/SaveDataBtn",
+            })
+            {
+                MapEditorScene.Execute(session, line);
+            }
+
+            var map = JsonUtility.FromJson<MapData>(File.ReadAllText(Path.Combine(dir, "Assets/Resources/TextAsset/Map.json")));
+            Assert.Equal((6, 40), (map.Width, map.Height));
+            Assert.Equal(240, map.AllBlockStat.Length);
+            Assert.Equal(new[] { 4 * 6 + 3 }, Enumerable.Range(0, 240).Where(i => !map.AllBlockStat[i]));
+            Assert.Equal(new[] { 5 * 6 + 5 }, Enumerable.Range(0, 240).Where(i => map.AllBlockRegion[i] == 2));
+            Assert.Equal(240, MapEditorScene.Execute(session, "tree MapEditorEnvironmentManager/Block").Split("Block(Clone)").Length - 1);
         }
     }
 }
