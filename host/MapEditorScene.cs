@@ -9,8 +9,9 @@ namespace Host
 {
     /// <summary>
     /// The map editor's scene: its root objects instead of the game's, driven by the game's commands plus what
-    /// the editor reads: it reads the mouse, not touches, so here `tap` and `drag` press the left mouse button;
-    /// `type PATH TEXT` types into an input field and ends the edit; `select PATH N` picks a dropdown option.
+    /// the editor reads: it reads the mouse, not touches, so here `tap` and `drag` press the left mouse button,
+    /// `rdrag` the right one; `wheel V N` turns the scroll wheel; `type PATH TEXT` types into an input field and
+    /// ends the edit; `select PATH N` picks a dropdown option.
     /// </summary>
     public static class MapEditorScene
     {
@@ -51,6 +52,8 @@ namespace Host
             {
                 case "tap": Tap(Number(parts, 1), Number(parts, 2)); return null;
                 case "drag": Drag(Number(parts, 1), Number(parts, 2), Number(parts, 3), Number(parts, 4)); return null;
+                case "rdrag": Drag(Number(parts, 1), Number(parts, 2), Number(parts, 3), Number(parts, 4), true); return null;
+                case "wheel": Wheel(Number(parts, 1), (int)Number(parts, 2)); return null;
                 case "type": Type(typed[1], typed.Length > 2 ? typed[2] : string.Empty); return null;
                 case "select": Select(parts[1], (int)Number(parts, 2)); return null;
                 default: return session.Execute(line);
@@ -69,25 +72,38 @@ namespace Host
         }
 
         /// <summary>
-        /// The left button held while the mouse moves from one screen point to another over half a second.
+        /// The left (or right) button held while the mouse moves from one screen point to another over half a second.
         /// </summary>
-        public static void Drag(float x1, float y1, float x2, float y2)
+        public static void Drag(float x1, float y1, float x2, float y2, bool right = false)
         {
             const int steps = 30;
             var from = new Vector3(x1, y1, 0f);
             var to = new Vector3(x2, y2, 0f);
-            Mouse(from, true);
+            Mouse(from, !right, right);
             for (int i = 1; i <= steps; i++)
             {
-                Mouse(from + (to - from) * ((float)i / steps), true);
+                Mouse(from + (to - from) * ((float)i / steps), !right, right);
             }
             Mouse(to, false);
             Engine.Step(Session.FrameTime);
         }
 
-        private static void Mouse(Vector3 position, bool pressed)
+        private static void Mouse(Vector3 position, bool left, bool right = false)
         {
-            Input.SetMouse(position, pressed);
+            Input.SetMouse(position, left, right);
+            Engine.Step(Session.FrameTime);
+        }
+
+        /// <summary>
+        /// The scroll wheel ("Mouse ScrollWheel" axis) at value V for N frames, then one frame.
+        /// </summary>
+        public static void Wheel(float value, int frames)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                Input.SetAxis("Mouse ScrollWheel", value);
+                Engine.Step(Session.FrameTime);
+            }
             Engine.Step(Session.FrameTime);
         }
 
