@@ -258,6 +258,7 @@ namespace Host
                         }
                         text.Append(']');
                         break;
+                    case SpriteRenderer renderer when renderer.enabled: text.Append(" [sprite ").Append(renderer.sprite != null ? renderer.sprite.name : "-").Append(']'); break;
                     case Toggle toggle: text.Append(toggle.isOn ? " [on]" : " [off]"); break;
                     case Slider slider: text.Append(" [slider ").Append(slider.value.ToString("0.00", CultureInfo.InvariantCulture)).Append(']'); break;
                     case Button button: text.Append(button.interactable ? " [button]" : " [button disabled]"); break;
