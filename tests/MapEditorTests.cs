@@ -58,6 +58,37 @@ namespace Tests
             Assert.Equal(10.5f * 2.56f, decoration.WorldPosZ, 0.01f);
         }
 
+        /// <summary>
+        /// The editor edits the game's map (copied into the data folder's Assets/Resources), and a new game on that
+        /// folder reads the saved Map.json: its region 1 building moved, its new decoration in the world.
+        /// </summary>
+        [Fact]
+        public void TheSavedMapIsTheNewGamesMap()
+        {
+            string dir = GameRun.NewDataFolder();
+            Directory.CreateDirectory(Path.Combine(dir, "Assets/Resources/TextAsset"));
+            Directory.CreateDirectory(Path.Combine(dir, "Assets/Resources/Sprites/Decoration"));
+            File.Copy(Path.Combine(Resources.RootPath, "TextAsset/Map.json"), Path.Combine(dir, "Assets/Resources/TextAsset/Map.json"));
+            File.WriteAllBytes(Path.Combine(dir, "Assets/Resources/Sprites/Decoration/花_1.png"), new byte[0]);
+            var session = MapEditorScene.Start(dir);
+            const string row = "MapEditorUI/MapRegionPanel/Mask/Content/Region0Info/InitBuildingList(Clone)/SingleBuildingInfo/";
+            foreach (string line in new[]
+            {
+                "click MapEditorUI/EditRegion", "type " + row + "XInput 5", "type " + row + "YInput 13",
+                "click MapEditorUI/EditDecorator", "click MapEditorUI/MapDecorationPanel/OpenCloseBtn",
+                "click MapEditorUI/MapDecorationPanel/DecoPanel/Mask/Content/花_1", "tap " + Cell(16, 16),
+                "type MapEditorUI/MapDecorationPanel/RegionIndexInput 4", "click MapEditorUI/SaveDataBtn",
+            })
+            {
+                MapEditorScene.Execute(session, line);
+            }
+
+            var game = GameRun.Start(dir);
+            var placed = GameRun.Model<EnvironmentModel>(Framework.Core.ModelFlag.Environment).MapSave.AllPlacedBuildings;
+            Assert.Equal("F001", Assert.Single(placed, pair => pair.Key == 5 + 13 * 28).Value.BuildingCode);
+            Assert.Contains("Decoration [sprite 花_1]", game.Tree("EnvironmentManager/Decoration"));
+        }
+
         [Fact]
         public void ResizeKeepsTheCellsInsideBothSizes()
         {

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine's Resources, ResourceRequest and Resources-folder loading (the Unity engine is not
-// available here); see README. Files under Resources.RootPath (src/Resources is copied there by the build):
+// available here); see README. Files under Application.dataPath/Resources (the project's Assets/Resources, where
+// the tools write), else under Resources.RootPath (src/Resources is copied there by the build):
 //   TextAsset          <path>.json / .txt / .bytes / .xml (read fresh each time); missing -> null
 //   GameObject         <path>.prefab, a prefab description (PrefabLoader.cs); a Component type gives that
 //                      component of the prefab's root. Cached per path; no file -> an empty GameObject named
@@ -36,28 +37,27 @@ namespace UnityEngine
         public static Object Load(string path, Type systemTypeInstance)
         {
             var type = systemTypeInstance;
-            string file = Path.Combine(RootPath, path);
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
-                var prefab = LoadPrefab(path, file);
+                var prefab = LoadPrefab(path);
                 return type == typeof(GameObject) ? prefab : prefab.GetComponent(type);
             }
             if (typeof(TextAsset).IsAssignableFrom(type))
             {
-                return LoadText(path, file);
+                return LoadText(path);
             }
             if (typeof(ScriptableObject).IsAssignableFrom(type))
             {
-                var asset = LoadScriptableObject(path, file, type);
+                var asset = LoadScriptableObject(path, type);
                 return type.IsInstanceOfType(asset) ? asset : null;
             }
             if (type == typeof(Object))
             {
-                if (s_Prefabs.ContainsKey(path) || File.Exists(file + ".prefab"))
+                if (s_Prefabs.ContainsKey(path) || File.Exists(Find(path, ".prefab")))
                 {
-                    return LoadPrefab(path, file);
+                    return LoadPrefab(path);
                 }
-                return LoadScriptableObject(path, file, typeof(ScriptableObject)) ?? (Object)LoadText(path, file);
+                return LoadScriptableObject(path, typeof(ScriptableObject)) ?? (Object)LoadText(path);
             }
             if (!s_Placeholders.TryGetValue((path, type), out var placeholder))
             {
@@ -81,13 +81,20 @@ namespace UnityEngine
             s_Placeholders.Clear();
         }
 
-        private static GameObject LoadPrefab(string path, string file)
+        // In Unity both are Resources folders of the project: its Assets/Resources is looked in first.
+        private static string Find(string path, string extension)
+        {
+            string file = Path.Combine(Application.dataPath, "Resources", path + extension);
+            return File.Exists(file) ? file : Path.Combine(RootPath, path + extension);
+        }
+
+        private static GameObject LoadPrefab(string path)
         {
             if (!s_Prefabs.TryGetValue(path, out var prefab))
             {
-                if (File.Exists(file + ".prefab"))
+                if (File.Exists(Find(path, ".prefab")))
                 {
-                    prefab = PrefabLoader.LoadPrefab(path, file + ".prefab", s_Prefabs);
+                    prefab = PrefabLoader.LoadPrefab(path, Find(path, ".prefab"), s_Prefabs);
                 }
                 else
                 {
@@ -98,22 +105,22 @@ namespace UnityEngine
             return prefab;
         }
 
-        private static ScriptableObject LoadScriptableObject(string path, string file, Type type)
+        private static ScriptableObject LoadScriptableObject(string path, Type type)
         {
-            if (!s_ScriptableObjects.TryGetValue(path, out var asset) && File.Exists(file + ".asset"))
+            if (!s_ScriptableObjects.TryGetValue(path, out var asset) && File.Exists(Find(path, ".asset")))
             {
-                asset = PrefabLoader.LoadScriptableObject(path, file + ".asset", type, s_ScriptableObjects);
+                asset = PrefabLoader.LoadScriptableObject(path, Find(path, ".asset"), type, s_ScriptableObjects);
             }
             return asset;
         }
 
-        private static TextAsset LoadText(string path, string file)
+        private static TextAsset LoadText(string path)
         {
             foreach (string extension in s_TextExtensions)
             {
-                if (File.Exists(file + extension))
+                if (File.Exists(Find(path, extension)))
                 {
-                    return new TextAsset(File.ReadAllBytes(file + extension)) { name = Path.GetFileName(path) };
+                    return new TextAsset(File.ReadAllBytes(Find(path, extension))) { name = Path.GetFileName(path) };
                 }
             }
             return null;
