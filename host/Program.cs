@@ -14,6 +14,7 @@ namespace Host
             string dataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "farm-game");
             bool mapEditor = false;
             string excelFile = null;
+            bool scriptsOnly = false;
             for (int i = 0; i < args.Length; i++)
             {
                 switch (args[i])
@@ -22,15 +23,16 @@ namespace Host
                     // The tools beside the game: the map editor's scene, or the Excel tool run once on a workbook.
                     case "--map-editor": mapEditor = true; break;
                     case "--excel": excelFile = Path.GetFullPath(args[++i]); break;
+                    case "--scripts-only": scriptsOnly = true; break;
                     default:
-                        Console.Error.WriteLine("usage: host [--data DIR] [--map-editor | --excel FILE]");
+                        Console.Error.WriteLine("usage: host [--data DIR] [--map-editor | --excel FILE [--scripts-only]]");
                         return 2;
                 }
             }
 
             if (excelFile != null)
             {
-                ExcelTool.Run(dataFolder, excelFile);
+                ExcelTool.Run(dataFolder, excelFile, scriptsOnly);
                 return 0;
             }
 
