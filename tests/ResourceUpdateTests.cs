@@ -70,6 +70,28 @@ namespace Tests
             Assert.Equal(Path.Combine(root, "packed"), Resource.Instance.GetAssetBundlePath("packed"));
         }
 
+        /// <summary>
+        /// The update brings a bundle, its manifest bundle and UIPrefab.json naming an asset in it: the next start's
+        /// ResourceManager loads that asset from the bundle.
+        /// </summary>
+        [Fact]
+        public void AnAssetListedInADownloadedConfigLoadsFromItsBundle()
+        {
+            var manager = Device(out _, out string server);
+            Directory.CreateDirectory(server);
+            File.WriteAllText(Path.Combine(server, "AssetBundle"), "manifest");
+            File.WriteAllText(Path.Combine(server, "ui"), "ui bundle");
+            var config = new AllAssetData { AllDatas = new[] { new AssetData("Prefabs/UI/AgeNoteUI", "ui") } };
+            File.WriteAllText(Path.Combine(server, "UIPrefab.json"), JsonUtility.ToJson(config));
+            File.WriteAllText(Path.Combine(server, "ABMD5.json"), JsonUtility.ToJson(List(Pack("AssetBundle", "1"), Pack("ui", "2"), Pack("UIPrefab.json", "3"))));
+            manager.StartCoroutine(Resource.Instance.ResourceHotfix_IE(new NetRequestResult()));
+            Engine.Run(0.5f);
+
+            var resources = SingletonDontDestroy<ResourceManager>.Instance;
+            resources.Init();
+            Assert.NotNull(resources.LoadUIPrefabAsset("AgeNoteUI", true).GetComponent<AgeNoteUI>());
+        }
+
         [Fact]
         public void WithoutTheServerFolderTheFailureIsRecorded()
         {

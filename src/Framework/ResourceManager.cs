@@ -55,7 +55,9 @@ namespace Framework
         /// <summary>
         /// 资源包管理器
         /// </summary>
-        public AssetBundleManager AssetBundleManager { get; private set; }
+        public AssetBundleManager AssetBundleManager { get { return assetBundleManager ?? (assetBundleManager = new AssetBundleManager(this)); } }
+        // Made at the first bundle load: its manifest bundle's path comes from the resource info, read after Init.
+        private AssetBundleManager assetBundleManager;
         #region 	资源加载管理器声明
 
         private AssetBaseManager<GameObject> VfxAssetManager;
