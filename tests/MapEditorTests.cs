@@ -1,5 +1,6 @@
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -55,6 +56,63 @@ namespace Tests
             Assert.Equal("树_1", decoration.DecorationName);
             Assert.Equal(10.5f * 2.56f, decoration.WorldPosX, 0.01f);
             Assert.Equal(10.5f * 2.56f, decoration.WorldPosZ, 0.01f);
+        }
+
+        /// <summary>
+        /// The editor edits the game's map (copied into the data folder's Assets/Resources), and a new game on that
+        /// folder reads the saved Map.json: its region 1 building moved, its new decoration in the world.
+        /// </summary>
+        [Fact]
+        public void TheSavedMapIsTheNewGamesMap()
+        {
+            string dir = GameRun.NewDataFolder();
+            Directory.CreateDirectory(Path.Combine(dir, "Assets/Resources/TextAsset"));
+            Directory.CreateDirectory(Path.Combine(dir, "Assets/Resources/Sprites/Decoration"));
+            File.Copy(Path.Combine(Resources.RootPath, "TextAsset/Map.json"), Path.Combine(dir, "Assets/Resources/TextAsset/Map.json"));
+            File.WriteAllBytes(Path.Combine(dir, "Assets/Resources/Sprites/Decoration/花_1.png"), new byte[0]);
+            var session = MapEditorScene.Start(dir);
+            const string row = "MapEditorUI/MapRegionPanel/Mask/Content/Region0Info/InitBuildingList(Clone)/SingleBuildingInfo/";
+            foreach (string line in new[]
+            {
+                "click MapEditorUI/EditRegion", "type " + row + "XInput 5", "type " + row + "YInput 13",
+                "click MapEditorUI/EditDecorator", "click MapEditorUI/MapDecorationPanel/OpenCloseBtn",
+                "click MapEditorUI/MapDecorationPanel/DecoPanel/Mask/Content/花_1", "tap " + Cell(16, 16),
+                "type MapEditorUI/MapDecorationPanel/RegionIndexInput 4", "click MapEditorUI/SaveDataBtn",
+            })
+            {
+                MapEditorScene.Execute(session, line);
+            }
+
+            var game = GameRun.Start(dir);
+            var placed = GameRun.Model<EnvironmentModel>(Framework.Core.ModelFlag.Environment).MapSave.AllPlacedBuildings;
+            Assert.Equal("F001", Assert.Single(placed, pair => pair.Key == 5 + 13 * 28).Value.BuildingCode);
+            Assert.Contains("Decoration [sprite 花_1]", game.Tree("EnvironmentManager/Decoration"));
+        }
+
+        [Fact]
+        public void ResizeKeepsTheCellsInsideBothSizes()
+        {
+            string dir = Directory.CreateTempSubdirectory("mapeditor").FullName;
+            var session = MapEditorScene.Start(dir);
+            foreach (string line in new[]
+            {
+                "click MapEditorUI/EditMapBlock", "tap " + Cell(3, 4), "select MapEditorUI/MapBlockAttrPanel/Dropdown 1",
+                "click MapEditorUI/EditRegionBlock", "select MapEditorUI/MapRegionBlockPanel/RegionDropdown 2",
+                "drag " + Cell(5, 5) + " " + Cell(8, 5),
+                "click MapEditorUI/EditMapAttr", "type MapEditorUI/MapAttrPanel/MapWidthInput 6",
+                "type MapEditorUI/MapAttrPanel/MapHeightInput 40", "click MapEditorUI/MapAttrPanel/VarifyMapBtn",
+                "click MapEditorUI/SaveDataBtn",
+            })
+            {
+                MapEditorScene.Execute(session, line);
+            }
+
+            var map = JsonUtility.FromJson<MapData>(File.ReadAllText(Path.Combine(dir, "Assets/Resources/TextAsset/Map.json")));
+            Assert.Equal((6, 40), (map.Width, map.Height));
+            Assert.Equal(240, map.AllBlockStat.Length);
+            Assert.Equal(new[] { 4 * 6 + 3 }, Enumerable.Range(0, 240).Where(i => !map.AllBlockStat[i]));
+            Assert.Equal(new[] { 5 * 6 + 5 }, Enumerable.Range(0, 240).Where(i => map.AllBlockRegion[i] == 2));
+            Assert.Equal(240, MapEditorScene.Execute(session, "tree MapEditorEnvironmentManager/Block").Split("Block(Clone)").Length - 1);
         }
     }
 }
