@@ -86,9 +86,13 @@ public class MapEditor : Framework.Singleton<MapEditor>
         // The old blocks and region colours go, and both are built again at the new size.
         Transform environment = Framework.Singleton<MapEditorEnvironmentManager>.Instance.transform;
         foreach (Transform block in environment.Find("Block"))
+        {
             Destroy(block.gameObject);
+        }
         foreach (Transform block in environment.Find("BlockRegion"))
+        {
             Destroy(block.gameObject);
+        }
         Framework.Singleton<MapEditorEnvironmentManager>.Instance.LoadAllBlocks(newWidth, newHeight);
         Framework.Singleton<MapEditorEnvironmentManager>.Instance.LoadAllBlockRegion(newWidth, newHeight);
     }
