@@ -116,6 +116,7 @@ namespace Tests
 
             Assert.False(Guide.isSystemRunning);
             Assert.False(GameRun.Showing("GuideClickHintUI"));
+            Assert.Contains("SettingBtn", session.Tree("UIManager/Tips/MainTopUI(Clone)"));
             Assert.NotNull(GameRun.ReadSave(dir));
             session.Quit();
             GameRun.Start(dir);
