@@ -92,9 +92,10 @@ namespace UnityEngine
         {
             if (!s_Prefabs.TryGetValue(path, out var prefab))
             {
-                if (File.Exists(Find(path, ".prefab")))
+                string file = Find(path, ".prefab");
+                if (File.Exists(file))
                 {
-                    prefab = PrefabLoader.LoadPrefab(path, Find(path, ".prefab"), s_Prefabs);
+                    prefab = PrefabLoader.LoadPrefab(path, file, s_Prefabs);
                 }
                 else
                 {
@@ -107,9 +108,13 @@ namespace UnityEngine
 
         private static ScriptableObject LoadScriptableObject(string path, Type type)
         {
-            if (!s_ScriptableObjects.TryGetValue(path, out var asset) && File.Exists(Find(path, ".asset")))
+            if (!s_ScriptableObjects.TryGetValue(path, out var asset))
             {
-                asset = PrefabLoader.LoadScriptableObject(path, Find(path, ".asset"), type, s_ScriptableObjects);
+                string file = Find(path, ".asset");
+                if (File.Exists(file))
+                {
+                    asset = PrefabLoader.LoadScriptableObject(path, file, type, s_ScriptableObjects);
+                }
             }
             return asset;
         }
@@ -118,9 +123,10 @@ namespace UnityEngine
         {
             foreach (string extension in s_TextExtensions)
             {
-                if (File.Exists(Find(path, extension)))
+                string file = Find(path, extension);
+                if (File.Exists(file))
                 {
-                    return new TextAsset(File.ReadAllBytes(Find(path, extension))) { name = Path.GetFileName(path) };
+                    return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
                 }
             }
             return null;
