@@ -224,14 +224,7 @@ public class EnvironmentSystem : SystemBase, Framework.FSM.IFSM
             Vector2Int refPos = new Vector2Int(allBuildings[i].RefPosX, allBuildings[i].RefPosY);
             BuildingPlaceSaveData buildingPlaceData = new BuildingPlaceSaveData(buildingData.BuildingCode, 1, buildingData.ProductCode, 1);
             _environmentModel.AddBuildingFromInventory(refPos, buildingPlaceData, buildingData);
-            BaseBuildingCtrl buildingCtrl = _environmentView.AddNewBuilding(buildingPlaceData, refPos);
-            buildingCtrl.OnFacilityUpgrade(DataManager.Instance.GetFacilityUpgradeData(buildingPlaceData.BuildingCode, buildingPlaceData.PlaceTime, 0).BuildingStage, 1);
-            if (buildingData.BuildingType == BuildingType.ProductionFacility)
-            {
-                ((UsualProductionalFacility)buildingCtrl).OnFacilityChangeFormula(buildingPlaceData.ProductCode);
-            }
-            CALRENOFrame.Instance.System.GetSystem<ProductionSystem>(SystemFlag.Production).OnBuildingAddToMap(buildingPlaceData, false);
-            CALRENOFrame.Instance.System.GetSystem<PlayerSystem>(SystemFlag.Player).OnBuildingPlaced(refPos, buildingData);
+            OnNewBuildingPlaced(buildingPlaceData, buildingData, refPos);
             CALRENOFrame.Instance.System.GetSystem<RabbitSystem>(SystemFlag.Rabbit).AddRabbitForFacility(buildingPlaceData, false, true, true);
         }
         Singleton<EnvironmentManager>.Instance.OnRegionUnlocked(mapSave.UnlockMaxRegionIndex);
@@ -265,6 +258,16 @@ public class EnvironmentSystem : SystemBase, Framework.FSM.IFSM
         BuildingData buildingData = DataManager.Instance.GetBuildingData(saveData.BuildingCode);
         Vector2Int refPos = _environmentModel.GetRefPos(saveData.BuildRefPosIndex);
         BuildingPlaceSaveData buildingPlaceData = _environmentModel.AddNewBuilding(refPos, buildingData);
+        OnNewBuildingPlaced(buildingPlaceData, buildingData, refPos);
+        CALRENOFrame.Instance.System.GetSystem<PlayerSystem>(SystemFlag.Player).OnBuildingConstructOver(saveData.BuildingCode);
+        CALRENOFrame.Instance.System.GetSystem<RabbitSystem>(SystemFlag.Rabbit).AddRabbitForFacility(buildingPlaceData, false, true, true);
+    }
+
+    /// <summary>
+    /// 新建筑（建造完成、解锁区域的初始建筑）已加入地图数据后：显示在场景中（最基础形态），并加入生产和玩家数据
+    /// </summary>
+    private void OnNewBuildingPlaced(BuildingPlaceSaveData buildingPlaceData, BuildingData buildingData, Vector2Int refPos)
+    {
         BaseBuildingCtrl buildingCtrl = _environmentView.AddNewBuilding(buildingPlaceData, refPos);
         
         buildingCtrl.OnFacilityUpgrade(DataManager.Instance.GetFacilityUpgradeData(buildingPlaceData.BuildingCode, buildingPlaceData.PlaceTime, 0).BuildingStage, 1);
@@ -276,8 +279,6 @@ public class EnvironmentSystem : SystemBase, Framework.FSM.IFSM
         }
         CALRENOFrame.Instance.System.GetSystem<ProductionSystem>(SystemFlag.Production).OnBuildingAddToMap(buildingPlaceData, false);
         CALRENOFrame.Instance.System.GetSystem<PlayerSystem>(SystemFlag.Player).OnBuildingPlaced(refPos, buildingData);
-        CALRENOFrame.Instance.System.GetSystem<PlayerSystem>(SystemFlag.Player).OnBuildingConstructOver(saveData.BuildingCode);
-        CALRENOFrame.Instance.System.GetSystem<RabbitSystem>(SystemFlag.Rabbit).AddRabbitForFacility(buildingPlaceData, false, true, true);
     }
 
     public void UpgradeFacilityLevel(BuildingPlaceSaveData buildingData, Action updateUIAction)
