@@ -2,6 +2,7 @@ using System.IO;
 using System.Numerics;
 using Framework;
 using Framework.Core;
+using Model;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -77,6 +78,25 @@ namespace Tests
             GameRun.Start(dir);
             Assert.Equal(0, GameRun.Model<OfflineIncomeModel>(ModelFlag.OfflineIncome).OfflineIncomeAccu);
             Assert.False(GameRun.Showing("OfflineResourceUI"));
+        }
+
+        [Fact]
+        public void AConstructionDueDuringTheLoadingEndsAfterItWithTheBuildingPlacedOnce()
+        {
+            var first = GameRun.StartSaved(out string dir);
+            var bakery = DataManager.Instance.GetBuildingData("F103");
+            var refPos = new Vector2Int(14, 10);
+            GameRun.Model<EnvironmentModel>(ModelFlag.Environment).AddBuildingOccupiedBlock(refPos, bakery);
+            CALRENOFrame.Instance.System.GetSystem<BuildSystem>(SystemFlag.Build).StartBuildConstruct(bakery, refPos);
+            var construction = GameRun.Model<BuildModel>(ModelFlag.Build).AllUnderConstructionBuilding[0];
+            construction.PassBuildTime = construction.TotalBuildTime - 0.5f;
+            first.Quit();
+
+            GameRun.Start(dir);
+
+            Assert.Empty(GameRun.Model<BuildModel>(ModelFlag.Build).AllUnderConstructionBuilding);
+            Assert.Single(GameRun.Model<EnvironmentModel>(ModelFlag.Environment).GetTargetBuildData("F103"));
+            Assert.IsType<BreadBakeryFacility>(EnvironmentManager.Instance.GetBuildingCtrl("F103", refPos));
         }
     }
 }

@@ -70,6 +70,8 @@ namespace Framework
             var system = CALRENOFrame.Instance.System;
             var environmentSystem = system.GetSystem<EnvironmentSystem>(SystemFlag.Environment);
             var guideSystem = system.GetSystem<GuideSystem>(SystemFlag.Guide);
+            //各系统注册即开始运行；建造计时等到存档里的建筑都在场景中运作后再继续，以免加载中完成的建造被重复放置
+            system.PauseSystem(SystemFlag.Build);
 
             //资源热更新，失败（如没有服务器）只记录，游戏继续
             NetRequestResult hotfixResult = new NetRequestResult();
@@ -109,6 +111,7 @@ namespace Framework
             loadingUILogic.SetProgress(0.9f);
             system.GetSystem<ProductionSystem>(SystemFlag.Production).StartProductionOnStart();
             system.GetSystem<TruckSystem>(SystemFlag.Truck).TryLuanchTruckOnStart();
+            system.ResumeSystem(SystemFlag.Build);
 
             SingletonDontDestroy<UIManager>.Instance.SetUICamera(SingletonDontDestroy<CameraController>.Instance.MainCamera);
             //开始计算游戏时长（首次访问时创建）
