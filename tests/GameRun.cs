@@ -66,19 +66,27 @@ namespace Tests
         }
 
         /// <summary>
-        /// What the placement's confirm button does on a legal cell: the cells are taken and construction starts; then
+        /// What the placement's confirm button does on a legal cell (the cells are taken and construction starts); then
         /// the construction time passes.
         /// </summary>
         public static BuildingPlaceSaveData Build(Session session, string code, int x, int y)
         {
+            StartConstruction(code, x, y);
+            session.Wait(DataManager.Instance.GetFacilityBuildData(code, 0).BuildTimeCost + 0.5f);
+            return Model<EnvironmentModel>(ModelFlag.Environment).GetTargetBuildingData(new Vector2Int(x, y));
+        }
+
+        /// <summary>
+        /// What the placement's confirm button does on a legal cell: the cells are taken and construction starts.
+        /// </summary>
+        public static void StartConstruction(string code, int x, int y)
+        {
             var data = DataManager.Instance.GetBuildingData(code);
-            var environment = CALRENOFrame.Instance.Model.GetModel<EnvironmentModel>(ModelFlag.Environment);
+            var environment = Model<EnvironmentModel>(ModelFlag.Environment);
             var refPos = new Vector2Int(x, y);
             Assert.True(environment.IsBuildingSatisfiedPlaceRule(refPos, data.PlaceData));
             environment.AddBuildingOccupiedBlock(refPos, data);
             CALRENOFrame.Instance.System.GetSystem<BuildSystem>(SystemFlag.Build).StartBuildConstruct(data, refPos);
-            session.Wait(DataManager.Instance.GetFacilityBuildData(code, 0).BuildTimeCost + 0.5f);
-            return environment.GetTargetBuildingData(refPos);
         }
 
         public static T Model<T>(ModelFlag flag) where T : ModelBase

@@ -84,10 +84,7 @@ namespace Tests
         public void AConstructionDueDuringTheLoadingEndsAfterItWithTheBuildingPlacedOnce()
         {
             var first = GameRun.StartSaved(out string dir);
-            var bakery = DataManager.Instance.GetBuildingData("F103");
-            var refPos = new Vector2Int(14, 10);
-            GameRun.Model<EnvironmentModel>(ModelFlag.Environment).AddBuildingOccupiedBlock(refPos, bakery);
-            CALRENOFrame.Instance.System.GetSystem<BuildSystem>(SystemFlag.Build).StartBuildConstruct(bakery, refPos);
+            GameRun.StartConstruction("F103", 14, 10);
             var construction = GameRun.Model<BuildModel>(ModelFlag.Build).AllUnderConstructionBuilding[0];
             construction.PassBuildTime = construction.TotalBuildTime - 0.5f;
             first.Quit();
@@ -96,7 +93,7 @@ namespace Tests
 
             Assert.Empty(GameRun.Model<BuildModel>(ModelFlag.Build).AllUnderConstructionBuilding);
             Assert.Single(GameRun.Model<EnvironmentModel>(ModelFlag.Environment).GetTargetBuildData("F103"));
-            Assert.IsType<BreadBakeryFacility>(EnvironmentManager.Instance.GetBuildingCtrl("F103", refPos));
+            Assert.IsType<BreadBakeryFacility>(EnvironmentManager.Instance.GetBuildingCtrl("F103", new Vector2Int(14, 10)));
         }
     }
 }
