@@ -38,9 +38,9 @@ namespace Tests
             return events;
         }
 
-        private static Touch At(float x, float y, TouchPhase phase, int finger = 0)
+        private static Touch At(float x, float y, TouchPhase phase, int finger = 0, float moved = 0)
         {
-            return new Touch { fingerId = finger, position = new Vector2(x, y), phase = phase };
+            return new Touch { fingerId = finger, position = new Vector2(x, y), deltaPosition = new Vector2(moved, moved), phase = phase };
         }
 
         [Fact]
@@ -70,6 +70,16 @@ namespace Tests
             Assert.Equal("SingleTouchDown", seen[0]);
             Assert.Contains("DoubleTouches", seen);
             Assert.DoesNotContain("SingleTouchClick", seen);
+        }
+
+        [Fact]
+        public void PinchKeepsBothFingersMoves()
+        {
+            Touch(new[] { At(500, 900, TouchPhase.Began), At(700, 1100, TouchPhase.Began, 1) },
+                new[] { At(480, 880, TouchPhase.Moved, 0, -20), At(720, 1120, TouchPhase.Moved, 1, 20) });
+
+            Assert.Equal(new Vector3(-20, -20, 0), TouchInput.Instance.GetTouchDelta(0));
+            Assert.Equal(new Vector3(20, 20, 0), TouchInput.Instance.GetTouchDelta(1));
         }
     }
 }
