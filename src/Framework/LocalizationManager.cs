@@ -115,12 +115,12 @@ namespace Framework
 
         #region 国际化监听器管理
         /// <summary>
-        /// Reloads the tables for the current language; registered components are not refreshed
-        /// here.
+        /// Reloads the tables for the current language, then refreshes the registered components.
         /// </summary>
         public void OnLanguageChanged()
         {
             LoadLocalizationData();
+            RelocalizeAllCompoenents();
         }
         public void RegistLocalizationComponent(ILocalizationComponent component)
         {
