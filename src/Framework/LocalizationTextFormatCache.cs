@@ -158,11 +158,16 @@ namespace Framework
         }
 
         /// <summary>
-        /// Ignores IsHideStr and always shows the text. Throws FormatException if the text has more
-        /// placeholders than args.
+        /// Hidden entries give an empty string, as in the base. Throws FormatException if the text has
+        /// more placeholders than args.
         /// </summary>
         public override string ToString()
         {
+            if (IsHideStr)
+            {
+                return string.Empty;
+            }
+
             return string.Format(IsLocalizationKey ? LocalizationManager.Instance.GetLocalization(TargetStr) 
                 : TargetStr, args);
         }
