@@ -150,9 +150,9 @@ namespace Framework
             {
                 for (int i = 0; i < touches.Length; i++)
                 {
-                    // Uses the loop position as the pointer id, which assumes touch ids match
-                    // their order in the array.
-                    if (EventSystem.current.IsPointerOverGameObject(i))
+                    // Each touch is asked by its own finger id, which need not match its place in
+                    // the array (the second finger keeps id 1 after the first is lifted).
+                    if (EventSystem.current.IsPointerOverGameObject(touches[i].fingerId))
                     {
                         return true;
                     }
