@@ -85,7 +85,7 @@ namespace Framework
             foreach (var uiRoot in allUIRoots.Values)
             {
                 Canvas rootCanvas = uiRoot.GetComponent<Canvas>();
-                rootCanvas.worldCamera = CameraController.Instance.MainCamera;
+                rootCanvas.worldCamera = camera;
                 rootCanvas.planeDistance = 0.5f;
             }
         }
