@@ -219,7 +219,7 @@ namespace Framework
             RectTransform rectTransform = view.GetComponent<RectTransform>();
             rectTransform.anchorMin = new Vector2(0, 0);
             rectTransform.anchorMax = new Vector2(1f, 1f);
-            rectTransform.pivot = Vector2.zero * 0.5f;
+            rectTransform.pivot = Vector2.one * 0.5f;
             rectTransform.offsetMin = new Vector2(0, screenSafeBottomHeight);
             rectTransform.offsetMax = new Vector2(0, -screenSafeTopHeight);
         }
