@@ -26,10 +26,10 @@ namespace Framework
         }
 
         /// <summary>
-        /// False lets worker-thread messages reach this output too; it then drives UI from that
-        /// thread.
+        /// True: this output drives UI, so Log drops the messages of worker threads and only main-thread
+        /// messages reach it.
         /// </summary>
-        public bool LogSyncFlag { get { return false; } }
+        public bool LogSyncFlag { get { return true; } }
 
         public void Log(Log.LogData logData)
         {
