@@ -38,13 +38,14 @@ namespace Framework
                 return;
             }
 
-            // Only ERROR reaches the panel, which includes Unity exceptions.
+            // Only ERROR reaches the panel, which includes Unity exceptions; none while the settings'
+            // log toggle has hidden the panel.
             if (logData.Level == Framework.Log.LogLevel.ERROR)
             {
                 string context = loghead + string.Format("DateTime：{0}\n{1}\n{2}"
                 , DateTime.Now.ToString(), logData.Log, logData.Track);
 
-                SingletonDontDestroy<UIManager>.Instance.GetView<ErrorLogUI>("ErrorLogUI").OnErrorOccur(context);
+                SingletonDontDestroy<UIManager>.Instance.GetView<ErrorLogUI>("ErrorLogUI")?.OnErrorOccur(context);
             }
         }
 
