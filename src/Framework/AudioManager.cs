@@ -43,13 +43,14 @@ namespace Framework
 
         public void PlayMusic(string musicClipName)
         {
+            // A name already playing is stopped and recycled first, so it starts again on one tracked source.
+            StopMusic(musicClipName);
             AudioBase audioBase = Singleton<FactoryManager>.Instance.AudioFactory.GetInstance(transform, AudioType.Music);
             audioBase.SetLoop(true);
             audioBase.SetAutoRecycle(false);
             AudioClip audioClip = SingletonDontDestroy<ResourceManager>.Instance.LoadSoundAsset(musicClipName, true);
             audioBase.SetPriority(1f);
             audioBase.Play(audioClip);
-            // Playing the same name twice throws on Add, so StopMusic must run first.
             allPlayingMusic.Add(musicClipName, audioBase);
         }
 
