@@ -19,10 +19,10 @@ namespace Framework
             {
                 if (!isConvertValue)
                 {
-                    isConvertValue = true;
                     // NumberStyles.Float accepts exponent text such as "1e5" as 100000; a
-                    // fractional value throws.
+                    // fractional value throws, and then the next read tries again.
                     value = BigInteger.Parse(ValueStr, NumberStyles.Float);
+                    isConvertValue = true;
                 }
 
                 return value;
