@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Framework;
 using Framework.Debugger;
 using UnityEngine;
@@ -90,6 +92,33 @@ namespace Tests
             var resources = SingletonDontDestroy<ResourceManager>.Instance;
             resources.Init();
             Assert.NotNull(resources.LoadUIPrefabAsset("AgeNoteUI", true).GetComponent<AgeNoteUI>());
+        }
+
+        /// <summary>
+        /// A sprite named in Sprite.json (from its bundle) and one that is not (from Resources), each loaded
+        /// asynchronously twice at once with caching: every callback gets its sprite.
+        /// </summary>
+        [Fact]
+        public void SpritesLoadedAsynchronouslyTwiceAtOnceReachEveryCallback()
+        {
+            Device(out string root, out _);
+            File.WriteAllText(Path.Combine(root, "AssetBundle"), "manifest");
+            File.WriteAllText(Path.Combine(root, "art"), "art bundle");
+            File.WriteAllText(Path.Combine(root, "ABMD5.json"), JsonUtility.ToJson(List(Pack("AssetBundle", "1"), Pack("art", "2"))));
+            var config = new AllAssetData { AllDatas = new[] { new AssetData("Sprites/Coin", "art") } };
+            File.WriteAllText(Path.Combine(root, "Sprite.json"), JsonUtility.ToJson(config));
+            Resource.Instance.ReadResourceInfo();
+            var resources = SingletonDontDestroy<ResourceManager>.Instance;
+            resources.Init();
+
+            var loaded = new List<string>();
+            foreach (string name in new[] { "Sprites/Coin", "Sprites/Coin", "Sprites/Diamond", "Sprites/Diamond" })
+            {
+                resources.LoadSpriteAssetAsync(name, sprite => loaded.Add(sprite?.name), true);
+            }
+            Engine.Run(0.5f);
+
+            Assert.Equal(new[] { "Coin", "Coin", "Diamond", "Diamond" }, loaded.OrderBy(name => name));
         }
 
         [Fact]

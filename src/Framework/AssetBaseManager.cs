@@ -131,16 +131,17 @@ namespace Framework
                 }
                 else //非打包资源
                 {
-                    UnityEngine.ResourceRequest request = UnityEngine.Resources.LoadAsync(assetName);
+                    // Typed, so an asset of another type under the same name (a sprite's texture) is not the one loaded.
+                    UnityEngine.ResourceRequest request = UnityEngine.Resources.LoadAsync<T>(assetName);
                     yield return request;
-                    // A failed load gives null; the cast throws if the loaded asset is not a T.
+                    // A failed load gives null.
                     asset = (T)request.asset;
                 }
 
                 if (isCacheAsset && isAllowCachedAsset)
                 {
-                    // Add throws if two concurrent loads of the same name both reach this point.
-                    allAssetCache.Add(assetName, asset);
+                    // Set, not added: two concurrent loads of the same name both reach this point.
+                    allAssetCache[assetName] = asset;
                 }
             }
             // Always called, even with null, so callers must handle failures.

@@ -301,14 +301,15 @@ namespace Framework
         }
         public IEnumerator LoadAssetAsync<T>(string assetName, Action<T> assetProcessAction) where T : UnityEngine.Object
         {
-            AssetBundleRequest request = CachedBundle.LoadAssetAsync(assetName);
+            // Typed, so a texture and its sprite of the same name give the sprite.
+            AssetBundleRequest request = CachedBundle.LoadAssetAsync<T>(assetName);
             // Polled once per frame, so the callback fires on the first frame after the request
             // completes.
             while (!request.isDone)
             {
                 yield return null;
             }
-            // A null asset is passed on as null. An asset of another type makes this cast throw.
+            // A null asset is passed on as null.
             assetProcessAction((T)request.asset);
         }
         public void UnloadAssetBundle()

@@ -74,6 +74,11 @@ namespace UnityEngine
             return new ResourceRequest(Load(path));
         }
 
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object
+        {
+            return new ResourceRequest(Load<T>(path));
+        }
+
         internal static void ClearCache()
         {
             s_Prefabs.Clear();

@@ -30,6 +30,11 @@ namespace UnityEngine
             return new AssetBundleRequest(Resources.Load(name));
         }
 
+        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object
+        {
+            return new AssetBundleRequest(Resources.Load<T>(name));
+        }
+
         // What a bundle holds is not known here.
         public Object[] LoadAllAssets()
         {
