@@ -120,17 +120,21 @@ namespace Framework
             string[] dependencies = BundleManifest.GetAllDependencies(bundleName);
             if (dependencies != null && dependencies.Length > 0)
             {
-                // 在依赖包大于0的时候，先把依赖包名添加到正在加载队列
-                allLoadingAssetBundles.AddRange(dependencies);
-
                 for (int i = 0; i < dependencies.Length; i++)
                 {
+                    // 其他加载已在加载此依赖包时等待它加载完成，不再重复加载
+                    while (allLoadingAssetBundles.Contains(dependencies[i]))
+                    {
+                        yield return null;
+                    }
+
                     if (allLoadedBundles.ContainsKey(dependencies[i]))
                     {
-                        allLoadingAssetBundles.Remove(dependencies[i]);
                         continue;
                     }
 
+                    // 开始加载前把依赖包名添加到正在加载队列
+                    allLoadingAssetBundles.Add(dependencies[i]);
                     // Loaded one after another, so the dependency chain adds up in time.
                     yield return LoadAssetBundleAsync(dependencies[i]);
                 }
@@ -144,6 +148,11 @@ namespace Framework
         /// <returns></returns>
         private SingleAssetBundle LoadAssetBundle(string bundleName)
         {
+            SingleAssetBundle assetBundle = new SingleAssetBundle(AssetBundle.LoadFromFile(Resource.Instance.GetAssetBundlePath(bundleName)));
+            // Add throws if the name is already stored, unlike the indexer used by the async path.
+            // Stored before its dependencies load, so a cycle in the dependencies ends here.
+            allLoadedBundles.Add(bundleName, assetBundle);
+
             string[] dependencies = BundleManifest.GetAllDependencies(bundleName);
             if (dependencies != null && dependencies.Length > 0)
             {
@@ -151,17 +160,13 @@ namespace Framework
                 {
                     if (!allLoadedBundles.ContainsKey(dependencies[i]))
                     {
-                        // Recursive; a cycle in the dependencies would recurse without end. A
-                        // bundle that is still loading asynchronously is loaded here again, and
-                        // Add then throws on the duplicate key.
+                        // Recursive. A bundle that is still loading asynchronously is loaded here
+                        // again, and Add then throws on the duplicate key.
                         LoadAssetBundle(dependencies[i]);
                     }
                 }
             }
 
-            SingleAssetBundle assetBundle = new SingleAssetBundle(AssetBundle.LoadFromFile(Resource.Instance.GetAssetBundlePath(bundleName)));
-            // Add throws if the name is already stored, unlike the indexer used by the async path.
-            allLoadedBundles.Add(bundleName, assetBundle);
             return assetBundle;
         }
             
