@@ -13,8 +13,8 @@ namespace Framework
 		public static void CompressFileLZMA(string inFile, string outFile)
 		{
 			Encoder coder = new Encoder();
-			FileStream input = new FileStream(inFile, FileMode.Open);
-			FileStream output = new FileStream(outFile, FileMode.Create);
+			using FileStream input = new FileStream(inFile, FileMode.Open);
+			using FileStream output = new FileStream(outFile, FileMode.Create);
 
 			coder.WriteCoderProperties(output);
 
@@ -31,7 +31,7 @@ namespace Framework
 		{
 			Encoder coder = new Encoder();
 			MemoryStream input = new MemoryStream(bytes);
-			FileStream output = new FileStream(outFile, FileMode.Create);
+			using FileStream output = new FileStream(outFile, FileMode.Create);
 
 			coder.WriteCoderProperties(output);
 
@@ -45,8 +45,8 @@ namespace Framework
 		public static void DecompressFileLZMA(string inFile, string outFile)
 		{
 			Decoder coder = new Decoder();
-			FileStream input = new FileStream(inFile, FileMode.Open);
-			FileStream output = new FileStream(outFile, FileMode.Create);
+			using FileStream input = new FileStream(inFile, FileMode.Open);
+			using FileStream output = new FileStream(outFile, FileMode.Create);
 
 			// These 5 + 8 header bytes must match what the compress methods wrote.
 			byte[] properties = new byte[5];
@@ -68,7 +68,7 @@ namespace Framework
 		{
 			Decoder coder = new Decoder();
 			MemoryStream input = new MemoryStream(bytes);
-			FileStream output = new FileStream(outFile, FileMode.Create);
+			using FileStream output = new FileStream(outFile, FileMode.Create);
 
 			byte[] properties = new byte[5];
 			input.Read(properties, 0, 5);
