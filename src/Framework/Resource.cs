@@ -89,7 +89,7 @@ namespace Framework
 
         public IEnumerator ResourceHotfix_IE(NetRequestResult result)
         {
-            UnityWebRequest request = UnityWebRequest.Get(GetResourceServerUrl(ResourceInfoFileName));
+            using UnityWebRequest request = UnityWebRequest.Get(GetResourceServerUrl(ResourceInfoFileName));
             request.timeout = 30;
             yield return request.SendWebRequest();
             if (request.isHttpError || request.isNetworkError)
@@ -189,7 +189,7 @@ namespace Framework
                 Dictionary<string, byte[]> allNeedDecompressDatas = new Dictionary<string, byte[]>(differentAssets.Count);
                 for (int i = 0; i < differentAssets.Count; i++)
                 {
-                    UnityWebRequest assetRequest = UnityWebRequest.Get(GetResourceServerUrl(differentAssets[i].IsCompressed ? differentAssets[i].CompressedName : differentAssets[i].Name));
+                    using UnityWebRequest assetRequest = UnityWebRequest.Get(GetResourceServerUrl(differentAssets[i].IsCompressed ? differentAssets[i].CompressedName : differentAssets[i].Name));
                     assetRequest.SendWebRequest();
                     while (!assetRequest.isDone)
                     {
@@ -197,9 +197,8 @@ namespace Framework
                         yield return null;
                     }
 
-                    // The running total adds the unpacked size even though the progress line
-                    // scales by the compressed size.
-                    downloadSizeM += differentAssets[i].Size;  //按原大小，而不是压缩后的大小
+                    // The running total adds the transferred size, as the total and the progress line do.
+                    downloadSizeM += differentAssets[i].IsCompressed ? differentAssets[i].CompressedSize : differentAssets[i].Size;  //按下载的大小（压缩的按压缩后的大小）
 
                     // A failed download stops the update without writing the list, so the next run
                     // compares against the old hashes again; files already replaced stay replaced.
@@ -225,7 +224,7 @@ namespace Framework
                     }
                     else
                     {
-                        Stream fileStream = new FileStream(path, FileMode.Create);
+                        using Stream fileStream = new FileStream(path, FileMode.Create);
                         fileStream.Write(assetData, 0, assetData.Length);
                         fileStream.Close();
                     }

@@ -6,7 +6,7 @@ using System.Text;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest
+    public class UnityWebRequest : System.IDisposable
     {
         private readonly string m_Url;
         private UnityWebRequestAsyncOperation m_Operation;
@@ -43,6 +43,11 @@ namespace UnityEngine.Networking
             else
                 error = path == null ? "Cannot resolve destination host" : "Cannot open " + path;
             return m_Operation = new UnityWebRequestAsyncOperation();
+        }
+
+        // No native buffers here to free.
+        public void Dispose()
+        {
         }
     }
 
