@@ -40,6 +40,7 @@ public static class DalvabexSDKManager
         Debug.LogError("OnSDKInitFail : " + error);
         isInitializeSuccess = false;
         isInitialized = true;
+        Application.Quit();
     }
 
     private static void ShowRealNameUI()
