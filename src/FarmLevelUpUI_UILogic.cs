@@ -71,13 +71,16 @@ public class FarmLevelUpUI_UILogic : UILogic
         // listed the unlocks for the level just reached belongs to the previous level. For
         // example, on reaching level 3 it reads row 1.
         FarmLevel prevFarm = DataManager.Instance.GetFarmLevel(playerModel.CurrentLevel - 2);
-        // Unlike FarmDetailUI, rewardType is not checked for null here, and more than two rewards
+        // As in FarmDetailUI, a row without rewards leaves rewardType null; more than two rewards
         // run the pool dry.
-        for (int i = 0; i < prevFarm.rewardType.Length; i++)
+        if (prevFarm.rewardType != null)
         {
-            UnlockBuildingCtrl unlockBuildingCtrl = GetBuildingCtrl();
-            unlockBuildingCtrl.LoadBuilding(prevFarm.rewardType[i], prevFarm.rewardNumber[i]);
-            allShowingBuildingCtrls.Add(unlockBuildingCtrl);
+            for (int i = 0; i < prevFarm.rewardType.Length; i++)
+            {
+                UnlockBuildingCtrl unlockBuildingCtrl = GetBuildingCtrl();
+                unlockBuildingCtrl.LoadBuilding(prevFarm.rewardType[i], prevFarm.rewardNumber[i]);
+                allShowingBuildingCtrls.Add(unlockBuildingCtrl);
+            }
         }
     }
 

@@ -223,6 +223,21 @@ namespace Tests
             Assert.False(Engine.FindByPath("UIManager/OutGame/ErrorLogUI(Clone)/Root").activeSelf);
         }
 
+        [Fact]
+        public void ALevelReachedAfterARowWithoutRewardsStillShowsTheLevelUpNotice()
+        {
+            var session = GameRun.StartSaved(out _);
+            // The first row as a table without its reward columns loads: no reward arrays.
+            DataManager.Instance.GetFarmLevel(0).rewardType = null;
+            DataManager.Instance.GetFarmLevel(0).rewardNumber = null;
+            OpenCheats(session);
+
+            session.Click(Cheats + "LevelUp");
+
+            Assert.True(GameRun.Showing("FarmLevelUpUI"));
+            Assert.Equal("2", GameRun.TextAt("UIManager/Tips/FarmLevelUpUI(Clone)/Bg/CurrentLevelHint"));
+        }
+
         private static bool RegionTwoTreeShown()
         {
             return System.Array.Exists(Engine.FindByPath("EnvironmentManager/Decoration").GetComponentsInChildren<SpriteRenderer>(),
