@@ -51,14 +51,14 @@ public class SingleMusicCtrl : MonoBehaviour
     }
 
     /// <summary>
-    /// The play button is disabled for the track already playing, so it cannot be restarted from
-    /// here.
+    /// The play button is disabled for a locked track and for the track already playing, so
+    /// neither can be started from here.
     /// </summary>
     public void LoadMusicBox(MusicBoxData musicBoxData, bool isUnlocked, bool isPlaying)
     {
         MusicName = musicBoxData.MusicName;
         nameText.text = MusicName;
-        playBtn.interactable = !isPlaying;
+        playBtn.interactable = isUnlocked && !isPlaying;
 
         iconImg.sprite = SingletonDontDestroy<ResourceManager>.Instance.LoadSpriteAsset(musicBoxData.IconName, "Sprites/MusicBox");
 

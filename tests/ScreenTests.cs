@@ -191,6 +191,8 @@ namespace Tests
             session.Tap(point.x, point.y);
             var rows = Engine.FindByPath("UIManager/Normal/MusicBoxUI(Clone)/Bg/Mask/Content").transform;
             Assert.False(rows.GetChild(0).Find("PlayBtn").GetComponent<Button>().interactable);
+            // The third track costs diamonds and is not unlocked.
+            Assert.False(rows.GetChild(2).Find("PlayBtn").GetComponent<Button>().interactable);
 
             // The second row's button, pressed as Session.Click presses (the rows share one name).
             UnityEngine.EventSystems.EventSystem.current.Click(rows.GetChild(1).Find("PlayBtn").gameObject);
