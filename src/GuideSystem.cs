@@ -63,6 +63,8 @@ public class GuideSystem : SystemBase
 
     bool isLayoutBtnShow;
 
+    bool isSpeedUpStageQueued;
+
     /// <summary>
     /// Drives the later stages of the tutorial from buildings the player starts. These steps are
     /// appended to the queue, so they run after whatever is still queued.
@@ -92,10 +94,11 @@ public class GuideSystem : SystemBase
             StartNextGuideStep();
         }
 
-        // Appends the speed-up, upgrade and ending stage. Nothing guards this block, so every
-        // construction start of "F103" enqueues the whole stage again.
-        if (buildingCode == "F103")
+        // Appends the speed-up, upgrade and ending stage once. isSpeedUpStageQueued stops a second
+        // construction start of "F103" from enqueuing the whole stage again.
+        if (buildingCode == "F103" && !isSpeedUpStageQueued)
         {
+            isSpeedUpStageQueued = true;
             allSteps.Enqueue(new DataReturnStep(this, 6));
             allSteps.Enqueue(new GuideHintRaycastStep(this, true));
             // The build system is paused while the player is steered to the speed-up button and

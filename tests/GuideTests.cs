@@ -97,6 +97,8 @@ namespace Tests
             Assert.True(GameRun.Showing("GuideDialogueUI"));
             Next(session);
             Build(session, "ProductionBtn", "F103");
+            // A second bakery started meanwhile (the cheat panel grants one) does not queue the guide's last stage again.
+            GameRun.StartConstruction("F103", 5, 3);
             Next(session);
             // The guide holds the bakery's construction until its speed-up is confirmed.
             var timer = Singleton<WorldUIManager>.Instance.GetBuildTimeUI("F103").transform.Find("TimeText").GetComponent<Text>();
