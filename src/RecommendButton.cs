@@ -27,7 +27,8 @@ public class RecommendButton : MonoBehaviour, IPointerDownHandler, IPointerUpHan
     public bool IsInteractive
     {
         get { return isInteractive; }
-        set { Btn.interactable = value; isInteractive = value; }
+        // Turning it off also stops a repeat still running from a held press.
+        set { Btn.interactable = value; isInteractive = value; if (!value) updateAction = null; }
     }
 
     public event Action<bool> PressEvent;
@@ -39,6 +40,9 @@ public class RecommendButton : MonoBehaviour, IPointerDownHandler, IPointerUpHan
 
     public void OnPointerDown(PointerEventData eventData)
     {
+        // A disabled button neither fires nor starts repeating.
+        if (!isInteractive)
+            return;
         PressEvent?.Invoke(false);
         timeCounter = 0;
         updateAction = CounterAction;

@@ -174,8 +174,9 @@ namespace Tests
             var session = StartFarm();
             PlayerSystem.ConsumeCoin(450, "test");
             session.Click("UIManager/Background/MainBottomUI(Clone)/FormulaPanel");
+            // The recommended upgrade's button is off without the coins: a press does nothing.
             session.Click(Formulas + "/RecommendedFormula/UpgradeBtn");
-            Assert.Equal("Not enough coins", Shown(session, Message));
+            Assert.False(GameRun.Showing("MessageHintUI"));
             Assert.Equal(1, Player.GetFormulaLevel(ProductType.Bread));
 
             PlayerSystem.AddCoin(3150, "test");
