@@ -117,9 +117,9 @@ public class MissionSystem : SystemBase
 
         if (!TryStartMission(nexIndex))
         {
-            // When no further mission data exists, the button is hidden only while some mission is
-            // still running.
-            if (_missionModel.IsAnyMissionGoingOn())
+            // When no further mission data exists, the button is hidden once no mission is left
+            // running.
+            if (!_missionModel.IsAnyMissionGoingOn())
             {
                 UIManager.Instance.ForceGetView<MainBottomUI>("MainBottomUI").HideMissionBtn();
             }
