@@ -16,12 +16,16 @@ public class LoadingUI_UILogic : UILogic
     }
 
     /// <summary>
-    /// Progress is reset to empty on every show; a tween left from a previous showing may still be
-    /// running at that moment.
+    /// Progress is reset to empty on every show; a tween left from a previous showing is killed
+    /// first so it cannot move the fill back to its old target.
     /// </summary>
     public override void Show()
     {
         parentUIView.gameObject.SetActive(true);
+        if (loadProgressTween != null && loadProgressTween.IsActive())
+        {
+            loadProgressTween.Kill();
+        }
         loadProgressImg.fillAmount = 0;
     }
 
