@@ -30,6 +30,16 @@ public class ResourceCollectUI_UILogic : Framework.UILogic
     }
     public override void Hide()
     {
+        // Hiding stops the flights, so the images still flying go back to the pool here.
+        Transform itemRoot = parentUIView.transform;
+        for (int i = 0; i < itemRoot.childCount; i++)
+        {
+            if (itemRoot.GetChild(i).gameObject.activeSelf)
+            {
+                itemRoot.GetChild(i).gameObject.SetActive(false);
+                allResourceImgPool.Enqueue(itemRoot.GetChild(i).GetComponent<Image>());
+            }
+        }
         parentUIView.gameObject.SetActive(false);
     }
 
@@ -50,8 +60,8 @@ public class ResourceCollectUI_UILogic : Framework.UILogic
             Image tempImg = GetResouorceImg();
             tempImg.sprite = sprite;
             tempImg.transform.localPosition = startPos;
-            // Each image runs its own coroutine on the view, so a hidden, inactive view stops them
-            // before the images return to the pool.
+            // Each image runs its own coroutine on the view, so a hidden, inactive view stops them;
+            // Hide returns those images to the pool.
             parentUIView.StartCoroutine(ResourceMove_IE(tempImg, startPos, endPos));
         }
     }
