@@ -128,8 +128,8 @@ public class TruckDetailUI_UILogic : Framework.UILogic
         {
             if (allShowingItemCtrls.Count == 0)
             {
-                // The status hint is cleared only when the first item arrives; a full-load hint is
-                // not refreshed here.
+                // The status hint is cleared when the first item arrives; the full-load hint is
+                // shown below once the cargo reaches capacity.
                 cargoStatusHintText.text = string.Empty;
             }
             for (int i = allShowingItemCtrls.Count; i < allCargos.Count; i++)
@@ -138,6 +138,12 @@ public class TruckDetailUI_UILogic : Framework.UILogic
                 tempCtrl.LoadItem(DataManager.Instance.GetProductData(allCargos[i]));
                 tempCtrl.transform.SetSiblingIndex(allShowingItemCtrls.Count);
                 allShowingItemCtrls.Add(tempCtrl);
+            }
+            // Full load as LoadTruckCargo shows it.
+            if (allCargos.Count == DataManager.Instance.GetFacilityUpgradeData(BuildingData.BuildingCode, BuildingData.PlaceTime, BuildingData.BuildingLevel - 1).para)
+            {
+                cargoStatusHintText.SetTextFormat(new List<LocalizationTextData>(1) { new LocalizationTextData("TRUCKFULLLOAD", true) });
+                cargoStatusHintText.OnLocalization();
             }
         }
         else
@@ -257,8 +263,9 @@ public class TruckDetailUI_UILogic : Framework.UILogic
         // instead of stacking them.
         shiningBG.DOKill();
         shiningBG.Fade(1, 0, 0.5f);
-        shiningStripe.DOKill();
-        // The stripe is reset to the first point only after the sweep finishes, ready for the next
+        // Completing the killed sweep runs its reset, so a new sweep starts from the first point.
+        shiningStripe.DOKill(true);
+        // The stripe is reset to the first point after the sweep finishes, ready for the next
         // flash.
         shiningStripe.DOLocalMoveX(shiningPoints[1].localPosition.x, 0.4f).OnComplete(() => { shiningStripe.localPosition = shiningPoints[0].localPosition; });
     }
