@@ -39,13 +39,14 @@ public class MainBottomUI_UIAnim : UIAnimBase
     {
         // Buttons rise one after another, 0.1 s apart, each over 0.4 s, so the last one lands
         // about 0.6 s after start.
-        buildingTF.DOLocalMoveY(ShowBtnPoint.localPosition.y, 0.4f);
+        // Kept in tweenList so a restart's Reset kills them.
+        tweenList.Add(buildingTF.DOLocalMoveY(ShowBtnPoint.localPosition.y, 0.4f));
 
         yield return new UnityEngine.WaitForSeconds(0.1f);
-        layoutTF.DOLocalMoveY(ShowBtnPoint.localPosition.y, 0.4f);
+        tweenList.Add(layoutTF.DOLocalMoveY(ShowBtnPoint.localPosition.y, 0.4f));
 
         yield return new UnityEngine.WaitForSeconds(0.1f);
-        formulaTF.DOLocalMoveY(ShowBtnPoint.localPosition.y, 0.4f);
+        tweenList.Add(formulaTF.DOLocalMoveY(ShowBtnPoint.localPosition.y, 0.4f));
     }
     /// <summary>
     /// Reverse order of the show, with an InBack ease; nothing in this class starts this coroutine,
