@@ -191,6 +191,8 @@ namespace Tests
             session.Tap(point.x, point.y);
             var rows = Engine.FindByPath("UIManager/Normal/MusicBoxUI(Clone)/Bg/Mask/Content").transform;
             Assert.False(rows.GetChild(0).Find("PlayBtn").GetComponent<Button>().interactable);
+            // The third track costs diamonds and is not unlocked.
+            Assert.False(rows.GetChild(2).Find("PlayBtn").GetComponent<Button>().interactable);
 
             // The second row's button, pressed as Session.Click presses (the rows share one name).
             UnityEngine.EventSystems.EventSystem.current.Click(rows.GetChild(1).Find("PlayBtn").gameObject);
@@ -221,6 +223,21 @@ namespace Tests
             Assert.True(production.IsUnderProduction);
             Assert.Equal(2, production.ContainMats["I001"]);
             Assert.False(Engine.FindByPath("UIManager/OutGame/ErrorLogUI(Clone)/Root").activeSelf);
+        }
+
+        [Fact]
+        public void ALevelReachedAfterARowWithoutRewardsStillShowsTheLevelUpNotice()
+        {
+            var session = GameRun.StartSaved(out _);
+            // The first row as a table without its reward columns loads: no reward arrays.
+            DataManager.Instance.GetFarmLevel(0).rewardType = null;
+            DataManager.Instance.GetFarmLevel(0).rewardNumber = null;
+            OpenCheats(session);
+
+            session.Click(Cheats + "LevelUp");
+
+            Assert.True(GameRun.Showing("FarmLevelUpUI"));
+            Assert.Equal("2", GameRun.TextAt("UIManager/Tips/FarmLevelUpUI(Clone)/Bg/CurrentLevelHint"));
         }
 
         private static bool RegionTwoTreeShown()
