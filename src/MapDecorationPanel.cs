@@ -264,22 +264,31 @@ public class MapDecorationPanel : MonoBehaviour
 
     #region 绑定回调
     /// <summary>
-    /// These three handlers write to CurrentEditDecorationData without a null check, so they rely
-    /// on a decoration being selected while the widgets can be edited.
+    /// The widgets stay editable with nothing selected, so these three handlers write only while a
+    /// decoration is selected.
     /// </summary>
     private void OnExtraScriptsInputEnd(string value)
     {
-        Framework.Singleton<MapEditor>.Instance.CurrentEditDecorationData.ExtraScripts = value;
+        if (Framework.Singleton<MapEditor>.Instance.CurrentEditDecorationData != null)
+        {
+            Framework.Singleton<MapEditor>.Instance.CurrentEditDecorationData.ExtraScripts = value;
+        }
     }
 
     private void OnKeepWhenUnclockRegionToggleChanged(bool value)
     {
-        Framework.Singleton<MapEditor>.Instance.CurrentEditDecorationData.KeepWhenUnlockRegion = value;
+        if (Framework.Singleton<MapEditor>.Instance.CurrentEditDecorationData != null)
+        {
+            Framework.Singleton<MapEditor>.Instance.CurrentEditDecorationData.KeepWhenUnlockRegion = value;
+        }
     }
 
     private void OnIsRuinValueChanged(bool value)
     {
-        Framework.Singleton<MapEditor>.Instance.CurrentEditDecorationData.isRuins = value;
+        if (Framework.Singleton<MapEditor>.Instance.CurrentEditDecorationData != null)
+        {
+            Framework.Singleton<MapEditor>.Instance.CurrentEditDecorationData.isRuins = value;
+        }
     }
     private void OnRegionIndexInputChanged(string value)
     {

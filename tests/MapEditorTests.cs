@@ -59,6 +59,27 @@ namespace Tests
         }
 
         /// <summary>
+        /// With no decoration chosen, the decoration panel's toggles and extra-scripts field write nothing and throw nothing.
+        /// </summary>
+        [Fact]
+        public void DecorationFieldsWithNothingChosenChangeNothing()
+        {
+            var session = MapEditorScene.Start(Directory.CreateTempSubdirectory("mapeditor").FullName);
+            var errors = new System.Text.StringBuilder();
+            Application.logMessageReceived += (message, stackTrace, type) => errors.Append(type == LogType.Exception ? message : "");
+            const string panel = "MapEditorUI/MapDecorationPanel/";
+            foreach (string line in new[]
+            {
+                "click MapEditorUI/EditDecorator", "click " + panel + "IsRuin/Toggle", "click " + panel + "KeepWhenUnlockRegion/Toggle",
+                "type " + panel + "ExtraScriptsInput A",
+            })
+            {
+                MapEditorScene.Execute(session, line);
+            }
+            Assert.Equal("", errors.ToString());
+        }
+
+        /// <summary>
         /// The editor edits the game's map (copied into the data folder's Assets/Resources), and a new game on that
         /// folder reads the saved Map.json: its region 1 building moved, its new decoration in the world.
         /// </summary>
