@@ -196,9 +196,9 @@ public class MapEditor : Framework.Singleton<MapEditor>
                         Framework.Singleton<MapEditorEnvironmentManager>.Instance.HighlightDecoration(dd);
         }
 
-        // The event fires on both select and deselect, and throws if nothing is subscribed, which
-        // is the case while the decoration panel is hidden.
-        EditDecorationChangeEvent.Invoke();
+        // The event fires on both select and deselect; nothing is subscribed while the decoration
+        // panel is hidden.
+        EditDecorationChangeEvent?.Invoke();
     }
 
     public void TryChangeEditDeocrationPosition(Vector3 worldMouseDeltaPos)
