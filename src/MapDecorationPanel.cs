@@ -37,6 +37,7 @@ public class MapDecorationPanel : MonoBehaviour
     {
         #region 私有字段
         private Vector3 preWorldPosRecord;
+        private bool isPressedInWorld;
         #endregion
 
         #region 构造方法
@@ -55,7 +56,11 @@ public class MapDecorationPanel : MonoBehaviour
         public override void Update()
         {
             // Clicks over UI are ignored so that pressing a panel button never also selects or
-            // drags something in the world.
+            // drags something in the world: only a press made outside UI drags while held.
+            if (Input.GetMouseButtonDown(0))
+            {
+                isPressedInWorld = !UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject();
+            }
             if (Input.GetMouseButtonDown(0) && !UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject())
             {
                 Vector3 worldMousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
@@ -64,7 +69,7 @@ public class MapDecorationPanel : MonoBehaviour
                 preWorldPosRecord = worldMousePos;
                 Framework.Singleton<MapEditor>.Instance.TryChooseEditDecoration(worldMousePos);
             }
-            else if (Input.GetMouseButton(0) && !UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject())
+            else if (Input.GetMouseButton(0) && isPressedInWorld && !UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject())
             {
                 Vector3 currentWorldMousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
                 Vector3 worldDelta = currentWorldMousePos - preWorldPosRecord;

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Host;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Tests
@@ -77,6 +78,33 @@ namespace Tests
                 MapEditorScene.Execute(session, line);
             }
             Assert.Equal("", errors.ToString());
+        }
+
+        /// <summary>
+        /// A press on a panel button held and dragged into the world leaves the chosen decoration where it is.
+        /// </summary>
+        [Fact]
+        public void APressOverThePanelDragsNoDecoration()
+        {
+            string dir = Directory.CreateTempSubdirectory("mapeditor").FullName;
+            Directory.CreateDirectory(Path.Combine(dir, "Assets/Resources/Sprites/Decoration"));
+            File.WriteAllBytes(Path.Combine(dir, "Assets/Resources/Sprites/Decoration/树_1.png"), new byte[0]);
+            var session = MapEditorScene.Start(dir);
+            foreach (string line in new[]
+            {
+                "click MapEditorUI/EditDecorator", "click MapEditorUI/MapDecorationPanel/OpenCloseBtn",
+                "click MapEditorUI/MapDecorationPanel/DecoPanel/Mask/Content/树_1", "tap " + Cell(10, 10),
+            })
+            {
+                MapEditorScene.Execute(session, line);
+            }
+            var press = Camera.main.WorldToScreenPoint(new Vector3(5f, 0f, 5f));
+            EventSystem.current.PointerOverUI = true;
+            Input.SetMouse(press, true);
+            Engine.Step(Session.FrameTime);
+            EventSystem.current.PointerOverUI = false;
+            MapEditorScene.Drag(press.x, press.y, press.x + 200f, press.y);
+            Assert.Equal(10.5f * 2.56f, Framework.Singleton<MapEditor>.Instance.CurrentEditDecorationData.WorldPosX, 0.01f);
         }
 
         /// <summary>
