@@ -145,8 +145,13 @@ public class MapEditor : Framework.Singleton<MapEditor>
         int refPosX = Mathf.FloorToInt(groundPos.x / 2.56f);
         int refPosY = Mathf.FloorToInt(groundPos.z / 2.56f);
 
-        // The result is not range-checked, so a click off the map gives an index outside the grid,
-        // or one that wraps into another row.
+        // A click off the map selects no block, since its index would lie outside the grid or wrap
+        // into another row.
+        if (refPosX < 0 || refPosX >= CurrentMapData.Width || refPosY < 0 || refPosY >= CurrentMapData.Height)
+        {
+            CurrentEditBlockIndex = -1;
+            return;
+        }
         CurrentEditBlockIndex = refPosY * CurrentMapData.Width + refPosX;
         // The event is invoked directly and throws if no one subscribed.
         OnEditBlockChangeEvent.Invoke();

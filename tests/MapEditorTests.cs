@@ -138,6 +138,20 @@ namespace Tests
             Assert.Contains("Decoration [sprite 花_1]", game.Tree("EnvironmentManager/Decoration"));
         }
 
+        /// <summary>
+        /// A click past the map's right edge chooses no block, so the state set next changes none (not the next row's first).
+        /// </summary>
+        [Fact]
+        public void AClickOffTheMapChoosesNoBlock()
+        {
+            var session = MapEditorScene.Start(Directory.CreateTempSubdirectory("mapeditor").FullName);
+            foreach (string line in new[] { "click MapEditorUI/EditMapBlock", "tap " + Cell(32, 3), "select MapEditorUI/MapBlockAttrPanel/Dropdown 1" })
+            {
+                MapEditorScene.Execute(session, line);
+            }
+            Assert.All(Framework.Singleton<MapEditor>.Instance.CurrentMapData.AllBlockStat, Assert.True);
+        }
+
         [Fact]
         public void ResizeKeepsTheCellsInsideBothSizes()
         {
