@@ -32,6 +32,8 @@ public class MapEditorCameraController : MonoBehaviour
         //若在UI摁下，就不响应场景操作
         if (EventSystem.current.IsPointerOverGameObject())
         {
+            // The drag start still follows the pointer, so a pan resumed outside UI does not jump.
+            preDragMousePos = Input.mousePosition;
             return;
         }
 
