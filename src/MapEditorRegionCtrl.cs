@@ -83,9 +83,10 @@ public class MapEditorRegionCtrl : MonoBehaviour
     public void DeleteBuilding(RegionBuildData buildData)
     {
         Framework.Singleton<MapEditor>.Instance.DeleteBuilding(RegionIndex,buildData);
-        // The entry is hidden but stays in allShowingBuildingCtrls and is not put back in
-        // allBuildingPool.
+        // The entry is hidden and put back in allBuildingPool for the next add.
         allShowingBuildingCtrls[buildData].gameObject.SetActive(false);
+        allBuildingPool.Enqueue(allShowingBuildingCtrls[buildData]);
+        allShowingBuildingCtrls.Remove(buildData);
 
         LayoutRebuilder.ForceRebuildLayoutImmediate(m_RectTransform);
         parentPanel.ForceRebuildLayout();
