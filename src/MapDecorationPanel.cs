@@ -85,19 +85,19 @@ public class MapDecorationPanel : MonoBehaviour
             //键盘控制移动
             if (Input.GetKeyDown(KeyCode.LeftArrow))
             {
-                Framework.Singleton<MapEditor>.Instance.TryChangeEditDeocrationPosition(Vector3.left * (parentPanel.KeyBoradCtrlDelta * Time.deltaTime));
+                Framework.Singleton<MapEditor>.Instance.TryChangeEditDeocrationPosition(Vector3.left * parentPanel.KeyBoradCtrlDelta);
             }
             else if (Input.GetKeyDown(KeyCode.RightArrow))
             {
-                Framework.Singleton<MapEditor>.Instance.TryChangeEditDeocrationPosition(Vector3.right * (parentPanel.KeyBoradCtrlDelta * Time.deltaTime));
+                Framework.Singleton<MapEditor>.Instance.TryChangeEditDeocrationPosition(Vector3.right * parentPanel.KeyBoradCtrlDelta);
             }
             else if (Input.GetKeyDown(KeyCode.UpArrow))
             {
-                Framework.Singleton<MapEditor>.Instance.TryChangeEditDeocrationPosition(Vector3.up * (parentPanel.KeyBoradCtrlDelta * Time.deltaTime));
+                Framework.Singleton<MapEditor>.Instance.TryChangeEditDeocrationPosition(Vector3.up * parentPanel.KeyBoradCtrlDelta);
             }
             else if (Input.GetKeyDown(KeyCode.DownArrow))
             {
-                Framework.Singleton<MapEditor>.Instance.TryChangeEditDeocrationPosition(Vector3.down * (parentPanel.KeyBoradCtrlDelta * Time.deltaTime));
+                Framework.Singleton<MapEditor>.Instance.TryChangeEditDeocrationPosition(Vector3.down * parentPanel.KeyBoradCtrlDelta);
             }
         }
         #endregion
