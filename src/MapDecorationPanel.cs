@@ -37,6 +37,7 @@ public class MapDecorationPanel : MonoBehaviour
     {
         #region 私有字段
         private Vector3 preWorldPosRecord;
+        private bool isPressedInWorld;
         #endregion
 
         #region 构造方法
@@ -55,7 +56,11 @@ public class MapDecorationPanel : MonoBehaviour
         public override void Update()
         {
             // Clicks over UI are ignored so that pressing a panel button never also selects or
-            // drags something in the world.
+            // drags something in the world: only a press made outside UI drags while held.
+            if (Input.GetMouseButtonDown(0))
+            {
+                isPressedInWorld = !UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject();
+            }
             if (Input.GetMouseButtonDown(0) && !UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject())
             {
                 Vector3 worldMousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
@@ -64,7 +69,7 @@ public class MapDecorationPanel : MonoBehaviour
                 preWorldPosRecord = worldMousePos;
                 Framework.Singleton<MapEditor>.Instance.TryChooseEditDecoration(worldMousePos);
             }
-            else if (Input.GetMouseButton(0) && !UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject())
+            else if (Input.GetMouseButton(0) && isPressedInWorld && !UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject())
             {
                 Vector3 currentWorldMousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
                 Vector3 worldDelta = currentWorldMousePos - preWorldPosRecord;
@@ -80,19 +85,19 @@ public class MapDecorationPanel : MonoBehaviour
             //键盘控制移动
             if (Input.GetKeyDown(KeyCode.LeftArrow))
             {
-                Framework.Singleton<MapEditor>.Instance.TryChangeEditDeocrationPosition(Vector3.left * (parentPanel.KeyBoradCtrlDelta * Time.deltaTime));
+                Framework.Singleton<MapEditor>.Instance.TryChangeEditDeocrationPosition(Vector3.left * parentPanel.KeyBoradCtrlDelta);
             }
             else if (Input.GetKeyDown(KeyCode.RightArrow))
             {
-                Framework.Singleton<MapEditor>.Instance.TryChangeEditDeocrationPosition(Vector3.right * (parentPanel.KeyBoradCtrlDelta * Time.deltaTime));
+                Framework.Singleton<MapEditor>.Instance.TryChangeEditDeocrationPosition(Vector3.right * parentPanel.KeyBoradCtrlDelta);
             }
             else if (Input.GetKeyDown(KeyCode.UpArrow))
             {
-                Framework.Singleton<MapEditor>.Instance.TryChangeEditDeocrationPosition(Vector3.up * (parentPanel.KeyBoradCtrlDelta * Time.deltaTime));
+                Framework.Singleton<MapEditor>.Instance.TryChangeEditDeocrationPosition(Vector3.up * parentPanel.KeyBoradCtrlDelta);
             }
             else if (Input.GetKeyDown(KeyCode.DownArrow))
             {
-                Framework.Singleton<MapEditor>.Instance.TryChangeEditDeocrationPosition(Vector3.down * (parentPanel.KeyBoradCtrlDelta * Time.deltaTime));
+                Framework.Singleton<MapEditor>.Instance.TryChangeEditDeocrationPosition(Vector3.down * parentPanel.KeyBoradCtrlDelta);
             }
         }
         #endregion
@@ -264,22 +269,31 @@ public class MapDecorationPanel : MonoBehaviour
 
     #region 绑定回调
     /// <summary>
-    /// These three handlers write to CurrentEditDecorationData without a null check, so they rely
-    /// on a decoration being selected while the widgets can be edited.
+    /// The widgets stay editable with nothing selected, so these three handlers write only while a
+    /// decoration is selected.
     /// </summary>
     private void OnExtraScriptsInputEnd(string value)
     {
-        Framework.Singleton<MapEditor>.Instance.CurrentEditDecorationData.ExtraScripts = value;
+        if (Framework.Singleton<MapEditor>.Instance.CurrentEditDecorationData != null)
+        {
+            Framework.Singleton<MapEditor>.Instance.CurrentEditDecorationData.ExtraScripts = value;
+        }
     }
 
     private void OnKeepWhenUnclockRegionToggleChanged(bool value)
     {
-        Framework.Singleton<MapEditor>.Instance.CurrentEditDecorationData.KeepWhenUnlockRegion = value;
+        if (Framework.Singleton<MapEditor>.Instance.CurrentEditDecorationData != null)
+        {
+            Framework.Singleton<MapEditor>.Instance.CurrentEditDecorationData.KeepWhenUnlockRegion = value;
+        }
     }
 
     private void OnIsRuinValueChanged(bool value)
     {
-        Framework.Singleton<MapEditor>.Instance.CurrentEditDecorationData.isRuins = value;
+        if (Framework.Singleton<MapEditor>.Instance.CurrentEditDecorationData != null)
+        {
+            Framework.Singleton<MapEditor>.Instance.CurrentEditDecorationData.isRuins = value;
+        }
     }
     private void OnRegionIndexInputChanged(string value)
     {

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Host;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Tests
@@ -59,6 +60,54 @@ namespace Tests
         }
 
         /// <summary>
+        /// With no decoration chosen, the decoration panel's toggles and extra-scripts field write nothing and throw nothing.
+        /// </summary>
+        [Fact]
+        public void DecorationFieldsWithNothingChosenChangeNothing()
+        {
+            var session = MapEditorScene.Start(Directory.CreateTempSubdirectory("mapeditor").FullName);
+            var errors = new System.Text.StringBuilder();
+            Application.logMessageReceived += (message, stackTrace, type) => errors.Append(type == LogType.Exception ? message : "");
+            const string panel = "MapEditorUI/MapDecorationPanel/";
+            foreach (string line in new[]
+            {
+                "click MapEditorUI/EditDecorator", "click " + panel + "IsRuin/Toggle", "click " + panel + "KeepWhenUnlockRegion/Toggle",
+                "type " + panel + "ExtraScriptsInput A",
+            })
+            {
+                MapEditorScene.Execute(session, line);
+            }
+            Assert.Equal("", errors.ToString());
+        }
+
+        /// <summary>
+        /// A press on a panel button held and dragged into the world leaves the chosen decoration where it is.
+        /// </summary>
+        [Fact]
+        public void APressOverThePanelDragsNoDecoration()
+        {
+            string dir = Directory.CreateTempSubdirectory("mapeditor").FullName;
+            Directory.CreateDirectory(Path.Combine(dir, "Assets/Resources/Sprites/Decoration"));
+            File.WriteAllBytes(Path.Combine(dir, "Assets/Resources/Sprites/Decoration/树_1.png"), new byte[0]);
+            var session = MapEditorScene.Start(dir);
+            foreach (string line in new[]
+            {
+                "click MapEditorUI/EditDecorator", "click MapEditorUI/MapDecorationPanel/OpenCloseBtn",
+                "click MapEditorUI/MapDecorationPanel/DecoPanel/Mask/Content/树_1", "tap " + Cell(10, 10),
+            })
+            {
+                MapEditorScene.Execute(session, line);
+            }
+            var press = Camera.main.WorldToScreenPoint(new Vector3(5f, 0f, 5f));
+            EventSystem.current.PointerOverUI = true;
+            Input.SetMouse(press, true);
+            Engine.Step(Session.FrameTime);
+            EventSystem.current.PointerOverUI = false;
+            MapEditorScene.Drag(press.x, press.y, press.x + 200f, press.y);
+            Assert.Equal(10.5f * 2.56f, Framework.Singleton<MapEditor>.Instance.CurrentEditDecorationData.WorldPosX, 0.01f);
+        }
+
+        /// <summary>
         /// The editor edits the game's map (copied into the data folder's Assets/Resources), and a new game on that
         /// folder reads the saved Map.json: its region 1 building moved, its new decoration in the world.
         /// </summary>
@@ -87,6 +136,20 @@ namespace Tests
             var placed = GameRun.Model<EnvironmentModel>(Framework.Core.ModelFlag.Environment).MapSave.AllPlacedBuildings;
             Assert.Equal("F001", Assert.Single(placed, pair => pair.Key == 5 + 13 * 28).Value.BuildingCode);
             Assert.Contains("Decoration [sprite 花_1]", game.Tree("EnvironmentManager/Decoration"));
+        }
+
+        /// <summary>
+        /// A click past the map's right edge chooses no block, so the state set next changes none (not the next row's first).
+        /// </summary>
+        [Fact]
+        public void AClickOffTheMapChoosesNoBlock()
+        {
+            var session = MapEditorScene.Start(Directory.CreateTempSubdirectory("mapeditor").FullName);
+            foreach (string line in new[] { "click MapEditorUI/EditMapBlock", "tap " + Cell(32, 3), "select MapEditorUI/MapBlockAttrPanel/Dropdown 1" })
+            {
+                MapEditorScene.Execute(session, line);
+            }
+            Assert.All(Framework.Singleton<MapEditor>.Instance.CurrentMapData.AllBlockStat, Assert.True);
         }
 
         [Fact]
