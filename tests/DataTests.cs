@@ -53,6 +53,20 @@ namespace Tests
             Assert.False(data.IsBlockUnlocked(inRegionTwo, 1));
             Assert.True(data.IsBlockUnlocked(inRegionTwo, 2));
         }
+
+        /// <summary>
+        /// On a map with no closed border (as the map editor can make), a footprint past the right or top edge does
+        /// not fit: it neither wraps into the next row nor runs past the cells.
+        /// </summary>
+        [Fact]
+        public void FootprintPastTheMapEdgeDoesNotFit()
+        {
+            var map = new Data.MapSave { Width = 2, Height = 2, AllBlockStatus = new[] { true, true, true, true } };
+
+            Assert.False(map.IsBuildingSatisfiedPlaceRule(new Vector2Int(1, 0), new[] { 2, 1 }));
+            Assert.False(map.IsBuildingSatisfiedPlaceRule(new Vector2Int(0, 1), new[] { 1, 2 }));
+            Assert.True(map.IsBuildingSatisfiedPlaceRule(Vector2Int.zero, new[] { 2, 2 }));
+        }
     
         [Fact]
         public void LocalisedTextFollowsTheLanguageSetting()

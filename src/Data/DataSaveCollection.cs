@@ -416,10 +416,12 @@ namespace Data
 
         /// <summary>
         /// PlaceData[0] is the footprint width and PlaceData[1] its height, both from refPos toward
-        /// larger x and y. Cells past the grid are not bounds-checked here.
+        /// larger x and y. A footprint reaching past the grid does not fit.
         /// </summary>
         public bool IsBuildingSatisfiedPlaceRule(Vector2Int refPos, int[] placeData)
         {
+            if (refPos.x < 0 || refPos.y < 0 || refPos.x + placeData[0] > Width || refPos.y + placeData[1] > Height)
+                return false;
             for (int i = 0; i < placeData[0]; i++)
             {
                 int lineCoord = refPos.x + i;
