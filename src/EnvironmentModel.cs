@@ -49,9 +49,9 @@ public class EnvironmentModel : ModelBase
     #region 功能性函数
 
     #region 添加
-    public BuildingPlaceSaveData AddNewBuilding(Vector2Int refPos, BuildingData buildingData)
+    public BuildingPlaceSaveData AddNewBuilding(Vector2Int refPos, BuildingData buildingData, int placeTime)
     {
-        return MapSave.AddNewBuilding(refPos, buildingData);
+        return MapSave.AddNewBuilding(refPos, buildingData, placeTime);
     }
 
     public void AddBuildingFromInventory(Vector2Int refPos, BuildingPlaceSaveData buildingPlaceSaveData, BuildingData buildingData)

@@ -257,7 +257,7 @@ public class EnvironmentSystem : SystemBase, Framework.FSM.IFSM
     {
         BuildingData buildingData = DataManager.Instance.GetBuildingData(saveData.BuildingCode);
         Vector2Int refPos = _environmentModel.GetRefPos(saveData.BuildRefPosIndex);
-        BuildingPlaceSaveData buildingPlaceData = _environmentModel.AddNewBuilding(refPos, buildingData);
+        BuildingPlaceSaveData buildingPlaceData = _environmentModel.AddNewBuilding(refPos, buildingData, saveData.PlaceTime);
         OnNewBuildingPlaced(buildingPlaceData, buildingData, refPos);
         CALRENOFrame.Instance.System.GetSystem<PlayerSystem>(SystemFlag.Player).OnBuildingConstructOver(saveData.BuildingCode);
         CALRENOFrame.Instance.System.GetSystem<RabbitSystem>(SystemFlag.Rabbit).AddRabbitForFacility(buildingPlaceData, false, true, true);

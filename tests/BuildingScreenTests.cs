@@ -76,6 +76,26 @@ namespace Tests
             Assert.DoesNotContain("BuildBtn", session.Tree(FirstRow));
         }
 
+        /// <summary>
+        /// The mill put away in the inventory from the layout screen is copy 1, so a mill built after it is copy 2.
+        /// </summary>
+        [Fact]
+        public void AMillBuiltWhileOneIsInTheInventoryIsTheNextCopy()
+        {
+            var session = StartFarm();
+            session.Click("UIManager/Background/MainBottomUI(Clone)/ChangeBuildingLayout");
+            var mill = Singleton<EnvironmentManager>.Instance.GetBuildingCtrl("F100", new Vector2Int(11, 10));
+            Vector3 point = Camera.main.WorldToScreenPoint(mill.transform.TransformPoint(mill.BoxCollider.center));
+            session.Tap(point.x, point.y);
+            session.Click("UIManager/Normal/EditLayoutUI(Clone)/RecycleBtn");
+            session.Click("UIManager/Normal/EditLayoutUI(Clone)/CompleteBtn");
+            Assert.Equal(1, Player.GetBuildingAmountInInventory("F100"));
+
+            GameRun.StartConstruction("F100", 11, 10);
+            session.Wait(DataManager.Instance.GetFacilityBuildData("F100", 1).BuildTimeCost + 0.5f);
+            Assert.Equal(2, GameRun.Model<EnvironmentModel>(ModelFlag.Environment).GetTargetBuildingData(new Vector2Int(11, 10)).PlaceTime);
+        }
+
         [Fact]
         public void ShortOfCoinsTheBuildButtonOnlyShowsTheMessage()
         {

@@ -542,14 +542,13 @@ namespace Data
         }
         
         /// <summary>
-        /// New copies get PlaceTime one more than the count already placed; with two F001 already
-        /// down, the next one gets 3.
+        /// New copies get the PlaceTime their construction was started with (BuildSaveData.PlaceTime:
+        /// one more than the copies placed, in the inventory and under construction at that time).
         /// </summary>
-        public BuildingPlaceSaveData AddNewBuilding(Vector2Int refPos, BuildingData buildingData)
+        public BuildingPlaceSaveData AddNewBuilding(Vector2Int refPos, BuildingData buildingData, int placeTime)
         {
             AddBuildingOccupiedBlock(refPos, buildingData);
-            int amount = GetSameBuildingAmount(buildingData.BuildingCode);
-            BuildingPlaceSaveData buildingPlaceSaveData= new BuildingPlaceSaveData(buildingData.BuildingCode, 1, buildingData.ProductCode, amount + 1);
+            BuildingPlaceSaveData buildingPlaceSaveData= new BuildingPlaceSaveData(buildingData.BuildingCode, 1, buildingData.ProductCode, placeTime);
             // Add throws if a building already has its reference cell at this index.
             AllPlacedBuildings.Add(refPos.x + refPos.y * Width, buildingPlaceSaveData);
             return buildingPlaceSaveData;
