@@ -188,7 +188,7 @@ public class ProductionModel : ModelBase
 
         foreach (var kv in allProductionTmpDataDictionary)
         {
-            if (kv.Value.MatsNeeded.ContainsKey(matCode))
+            if (kv.Value.MatsNeeded != null && kv.Value.MatsNeeded.ContainsKey(matCode))
             {
                 allFacilities.Add(kv.Key);
             }

@@ -109,7 +109,7 @@ namespace Data
         /// </summary>
         public void AddMaterials(string matCode, int amount)
         {
-            if (containMats.ContainsKey(matCode))
+            if (containMats != null && containMats.ContainsKey(matCode))
             {
                 containMats[matCode] += amount;
             }
@@ -157,6 +157,9 @@ namespace Data
         /// </summary>
         public bool IsKeepMaxMats()
         {
+            if (matsNeeded == null)
+                return true;
+
             var upgradeData = Framework.DataManager.Instance.GetFacilityUpgradeData(BuildingPlaceSave.BuildingCode, BuildingPlaceSave.PlaceTime, BuildingPlaceSave.BuildingLevel - 1);
             // Each material must cover three batches at the current rate. A quantity of 2 at
             // CostRate 1 requires 6 stored.
@@ -175,9 +178,11 @@ namespace Data
         /// </summary>
         public string GetNeededMatCode()
         {
-            // An empty containMats returns an empty string.
+            // A null (no materials) or empty containMats returns an empty string.
             var minCode = string.Empty;
             var minRatio = float.MaxValue;
+            if (containMats == null)
+                return minCode;
             foreach (var pair in containMats)
             {
                 // The lowest stored-to-needed ratio wins. Holding 3 of 6 gives 0.5, which beats 4
