@@ -129,7 +129,6 @@ public class ExcelProcess
         {
             if (worksheet.Cells[1, j].Text == "")          //记住空行，表格判定
             {
-                j++;
                 continue;
             }
             string p = worksheet.Cells[3, j].Text;

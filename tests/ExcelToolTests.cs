@@ -10,7 +10,8 @@ namespace Tests
         /// <summary>
         /// The layout ExcelProcess reads: the first worksheet is not read (the loop starts at index 1); in a table
         /// sheet row 1 marks a column, row 2 is its type, row 3 its field name (in the order of the class's
-        /// fields), rows 4 on are records; the SValue sheet has TYPE / NAME / VALUE columns, one field a row.
+        /// fields), rows 4 on are records; the SValue sheet has TYPE / NAME / VALUE columns, one field a row (here with an
+        /// unmarked column between TYPE and NAME, passed over).
         /// </summary>
         [Fact]
         public void WorkbookBecomesXmlJsonAndClasses()
@@ -31,15 +32,15 @@ namespace Tests
                 };
                 Fill(table, rows);
                 var values = package.Workbook.Worksheets.Add("SValue");
-                Fill(values, new object[,] { { "类型", "名字", "值" }, { "string", "string", "string" }, { "TYPE", "NAME", "VALUE" } });
+                Fill(values, new object[,] { { "类型", null, "名字", "值" }, { "string", null, "string", "string" }, { "TYPE", null, "NAME", "VALUE" } });
                 string[] names = { "productStackLimit", "adTimeInterval", "initCoin", "initDiamond", "maxOfflineMin", "minOfflineMin",
                     "offlineRewardRatio", "fullTruckRewardRatio", "AdCoolDown", "AdDiaGet", "ADCoinRatio", "BoostSecPerDiamond", "TruckOffline" };
                 for (int i = 0; i < names.Length; i++)
                 {
                     bool array = names[i].EndsWith("Ratio") && names[i] != "ADCoinRatio";
                     values.Cells[4 + i, 1].Value = array ? "int[]" : "int";
-                    values.Cells[4 + i, 2].Value = names[i];
-                    values.Cells[4 + i, 3].Value = array ? "1,2,3" : (10 + i).ToString();
+                    values.Cells[4 + i, 3].Value = names[i];
+                    values.Cells[4 + i, 4].Value = array ? "1,2,3" : (10 + i).ToString();
                 }
                 package.Save();
             }
