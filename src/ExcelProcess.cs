@@ -44,12 +44,18 @@ public class ExcelProcess
         // 复制一个文件作为临时打开的表，否则会报错
         File.Copy(path, path + "Temp");
         FileStream fs = File.Open(templatePath, FileMode.Open, FileAccess.Read, FileShare.Read);
-        using (ExcelPackage package = new ExcelPackage(fs))
+        try
         {
-            AnalyzeExcelData(package.Workbook, isOnlyCreateScripts, tableCounts, dataFileType);
+            using (ExcelPackage package = new ExcelPackage(fs))
+            {
+                AnalyzeExcelData(package.Workbook, isOnlyCreateScripts, tableCounts, dataFileType);
+            }
         }
-        fs.Close();
-        File.Delete(templatePath);
+        finally
+        {
+            fs.Close();
+            File.Delete(templatePath);
+        }
         Debug.Log("<color=cyan>解析完成 生成数据成功</color>");
     }
 
