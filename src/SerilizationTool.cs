@@ -91,7 +91,10 @@ public class SerilizationTool : MonoBehaviour
     /// </summary>
     public static bool HasBinaryFile(string fileName, string path = null)
     {
-        path = GetPathForWWWLoad(path);
+        if (string.IsNullOrEmpty(path))
+        {
+            path = StreamingFilePath;
+        }
         return File.Exists(path + "/" + fileName + ".bytes");
     }
 
@@ -112,7 +115,7 @@ public class SerilizationTool : MonoBehaviour
         }
         else
         {
-            path = "file:///" + path;
+            path = "file:///" + path + "/";
         }
         return path;
     }
