@@ -40,9 +40,14 @@ public class SerilizationTool : MonoBehaviour
         }
         FileStream fs = new FileStream(path + "/" + fileName + ".xml", FileMode.Open, FileAccess.ReadWrite);
         XmlSerializer xmlDeserialilize = new XmlSerializer(typeof(T));
-        T result = xmlDeserialilize.Deserialize(fs) as T;
-        fs.Close();
-        return result;
+        try
+        {
+            return xmlDeserialilize.Deserialize(fs) as T;
+        }
+        finally
+        {
+            fs.Close();
+        }
     }
     #endregion
 
