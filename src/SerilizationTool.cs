@@ -40,9 +40,14 @@ public class SerilizationTool : MonoBehaviour
         }
         FileStream fs = new FileStream(path + "/" + fileName + ".xml", FileMode.Open, FileAccess.ReadWrite);
         XmlSerializer xmlDeserialilize = new XmlSerializer(typeof(T));
-        T result = xmlDeserialilize.Deserialize(fs) as T;
-        fs.Close();
-        return result;
+        try
+        {
+            return xmlDeserialilize.Deserialize(fs) as T;
+        }
+        finally
+        {
+            fs.Close();
+        }
     }
     #endregion
 
@@ -91,7 +96,10 @@ public class SerilizationTool : MonoBehaviour
     /// </summary>
     public static bool HasBinaryFile(string fileName, string path = null)
     {
-        path = GetPathForWWWLoad(path);
+        if (string.IsNullOrEmpty(path))
+        {
+            path = StreamingFilePath;
+        }
         return File.Exists(path + "/" + fileName + ".bytes");
     }
 
@@ -112,7 +120,7 @@ public class SerilizationTool : MonoBehaviour
         }
         else
         {
-            path = "file:///" + path;
+            path = "file:///" + path + "/";
         }
         return path;
     }

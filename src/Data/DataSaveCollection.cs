@@ -416,10 +416,12 @@ namespace Data
 
         /// <summary>
         /// PlaceData[0] is the footprint width and PlaceData[1] its height, both from refPos toward
-        /// larger x and y. Cells past the grid are not bounds-checked here.
+        /// larger x and y. A footprint reaching past the grid does not fit.
         /// </summary>
         public bool IsBuildingSatisfiedPlaceRule(Vector2Int refPos, int[] placeData)
         {
+            if (refPos.x < 0 || refPos.y < 0 || refPos.x + placeData[0] > Width || refPos.y + placeData[1] > Height)
+                return false;
             for (int i = 0; i < placeData[0]; i++)
             {
                 int lineCoord = refPos.x + i;
@@ -540,14 +542,13 @@ namespace Data
         }
         
         /// <summary>
-        /// New copies get PlaceTime one more than the count already placed; with two F001 already
-        /// down, the next one gets 3.
+        /// New copies get the PlaceTime their construction was started with (BuildSaveData.PlaceTime:
+        /// one more than the copies placed, in the inventory and under construction at that time).
         /// </summary>
-        public BuildingPlaceSaveData AddNewBuilding(Vector2Int refPos, BuildingData buildingData)
+        public BuildingPlaceSaveData AddNewBuilding(Vector2Int refPos, BuildingData buildingData, int placeTime)
         {
             AddBuildingOccupiedBlock(refPos, buildingData);
-            int amount = GetSameBuildingAmount(buildingData.BuildingCode);
-            BuildingPlaceSaveData buildingPlaceSaveData= new BuildingPlaceSaveData(buildingData.BuildingCode, 1, buildingData.ProductCode, amount + 1);
+            BuildingPlaceSaveData buildingPlaceSaveData= new BuildingPlaceSaveData(buildingData.BuildingCode, 1, buildingData.ProductCode, placeTime);
             // Add throws if a building already has its reference cell at this index.
             AllPlacedBuildings.Add(refPos.x + refPos.y * Width, buildingPlaceSaveData);
             return buildingPlaceSaveData;
