@@ -148,12 +148,16 @@ public class ProductionModel : ModelBase
 
     /// <summary>
     /// Throws for a building that had no production state, so buildings skipped on add must not be
-    /// passed here.
+    /// passed here. The building also stops waiting on any material.
     /// </summary>
     public ProductionTmpData OnFacilityRemoveFromMap(BuildingPlaceSaveData placeSaveData)
     {
         ProductionTmpData data = allProductionTmpDataDictionary[placeSaveData];
         allProductionTmpDataDictionary.Remove(placeSaveData);
+        foreach (List<BuildingPlaceSaveData> buildings in allLackMatBuildings.Values)
+        {
+            buildings.Remove(placeSaveData);
+        }
         return data;
     }
 

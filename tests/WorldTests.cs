@@ -32,5 +32,23 @@ namespace Tests
             Assert.Equal(1, playerModel.GetFacilityProductRealAmount(mill));
             Assert.NotEqual("Mill_Work", animator.GetCurrentAnimatorClipInfo(0)[0].clip.name);
         }
+
+        [Fact]
+        public void AWheatFieldBuiltAfterAMillWaitingForWheatIsRecycledFillsTheStorehouse()
+        {
+            var session = GameRun.StartSaved(out _);
+            GameRun.Build(session, "F100", 13, 11);
+            session.Click("UIManager/Background/MainBottomUI(Clone)/ChangeBuildingLayout");
+            var mill = EnvironmentManager.Instance.GetBuildingCtrl("F100", new Vector2Int(13, 11));
+            Vector3 point = Camera.main.WorldToScreenPoint(mill.transform.TransformPoint(mill.BoxCollider.center));
+            session.Tap(point.x, point.y);
+            session.Click("UIManager/Normal/EditLayoutUI(Clone)/RecycleBtn");
+            session.Click("UIManager/Normal/EditLayoutUI(Clone)/CompleteBtn");
+
+            GameRun.Build(session, "F002", 10, 11);
+            session.Wait(40);
+
+            Assert.True(CALRENOFrame.Instance.Model.GetModel<PlayerModel>(ModelFlag.Player).AllProductInStoreHouse["I002"] > 0);
+        }
     }
 }
