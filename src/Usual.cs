@@ -116,9 +116,11 @@ public static class Usual
             }
         }
 
-        // Integer division drops the remainder; with no production buildings the divisor is 0 and
-        // this throws.
-        averageProductValue /= productAmount1;
+        // Integer division drops the remainder; with no production buildings the average stays 0.
+        if (productAmount1 > 0)
+        {
+            averageProductValue /= productAmount1;
+        }
         // Truck units are whole numbers, so partial intervals pay nothing.
         int productAmount2 = seconds / DataManager.Instance.SValue.TruckOffline;
 

@@ -81,6 +81,18 @@ namespace Tests
         }
 
         [Fact]
+        public void TimeAwayWithoutAProductionFacilityPaysNothing()
+        {
+            GameRun.StartSaved(out string dir);
+            var offline = GameRun.Model<OfflineIncomeModel>(ModelFlag.OfflineIncome);
+            offline.LastOfflineDate = offline.LastOfflineDate.AddMinutes(-10);
+            GameRun.Save(dir);
+
+            GameRun.Start(dir);
+            Assert.Equal(0, GameRun.Model<OfflineIncomeModel>(ModelFlag.OfflineIncome).OfflineIncomeAccu);
+        }
+
+        [Fact]
         public void AConstructionDueDuringTheLoadingEndsAfterItWithTheBuildingPlacedOnce()
         {
             var first = GameRun.StartSaved(out string dir);
