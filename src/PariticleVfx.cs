@@ -68,8 +68,11 @@ public class PariticleVfx : VfxBase
     {
         for (int i = 0; i < allParticles.Length; i++)
         {
-            // Play also resumes paused systems; systems that had already finished may start again.
-            allParticles[i].Play();
+            // Only paused systems are resumed; Play would restart one that had already finished.
+            if (allParticles[i].isPaused)
+            {
+                allParticles[i].Play();
+            }
         }
 
         isRunning = true;

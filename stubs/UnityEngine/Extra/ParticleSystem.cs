@@ -20,6 +20,8 @@ namespace UnityEngine
 
         public bool isPlaying { get { return started && !paused && (loop || Elapsed < duration); } }
 
+        public bool isPaused { get { return paused; } }
+
         // Resumes a paused system; restarts one that has finished; a playing one goes on.
         public void Play()
         {
