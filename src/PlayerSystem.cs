@@ -265,10 +265,9 @@ public class PlayerSystem : SystemBase
     /// <param name="buildingCode"></param>
     public void OnBuildingConstructOver(string buildingCode)
     {
-        // A finished building can raise the farm level before the formula is unlocked, so the
-        // count checked here leaves out this building's formula.
-        CalculateCurrentFarmCanLevelUp();
+        // The formula is unlocked first, so the level check counts this building's formula.
         TryUnlockFormula(buildingCode);
+        CalculateCurrentFarmCanLevelUp();
     }
     /// <summary>
     /// 设备升级后检测一次农场等级
