@@ -208,7 +208,11 @@ public abstract class UsualProductionalFacility : BaseBuildingCtrl
             else
             {
                 mat.transform.DOLocalJump(targetPt, UnityEngine.Random.Range(1f, 1.5f), 1, time)
-                    .OnComplete(() => { mat.Recycle(); });
+                    .OnComplete(() =>
+                    {
+                        mat.Recycle();
+                        mat.transform.localScale = Vector3.one;
+                    });
             }
         }
     }
