@@ -126,6 +126,17 @@ public class WaterSource : UsualProductionalFacility
     }
 
     /// <summary>
+    /// The audio sources from OnPlaceToMap go back to the pool, as the wheat field's do.
+    /// </summary>
+    protected override void OnRecycle()
+    {
+        base.OnRecycle();
+        Singleton<FactoryManager>.Instance.AudioFactory.RecycleInstance(waterDroplet1Audio);
+        Singleton<FactoryManager>.Instance.AudioFactory.RecycleInstance(waterDroplet2Audio);
+        Singleton<FactoryManager>.Instance.AudioFactory.RecycleInstance(waterJLAudio);
+    }
+
+    /// <summary>
     /// Recomputes the priority when it may have changed. The sources from OnPlaceToMap must already
     /// exist.
     /// </summary>
