@@ -156,7 +156,7 @@ public class ProductionModel : ModelBase
         allProductionTmpDataDictionary.Remove(placeSaveData);
         foreach (List<BuildingPlaceSaveData> buildings in allLackMatBuildings.Values)
         {
-            buildings.Remove(placeSaveData);
+            buildings.RemoveAll(building => building == placeSaveData);
         }
         return data;
     }
