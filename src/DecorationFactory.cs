@@ -19,12 +19,13 @@ public class DecorationFactory : IFactory<SpriteRenderer>
 
         Transform parent = args[0] as Transform;
         DecorationData deco = args[1] as DecorationData;
-        // Pooled renderers are handed out unchanged: their parent, sprite and any extra script
-        // come from whichever call created them, not from this call's args.
-        if (allDecorationRendererPool.Count > 0)
+        // Pooled renderers carry no extra script (see RecycleInstance), so they serve only data
+        // without one; they are moved under this call's parent, and the caller sets the sprite.
+        if (allDecorationRendererPool.Count > 0 && deco.ExtraScripts.IsNullOrEmpty())
         {
             SpriteRenderer cache = allDecorationRendererPool.Dequeue();
             cache.gameObject.SetActive(true);
+            cache.transform.SetParent(parent);
             return cache;
         }
 
@@ -49,6 +50,12 @@ public class DecorationFactory : IFactory<SpriteRenderer>
     {
         //for idx 0是装饰物的spriteRenderer
         SpriteRenderer decoRenderer = args[0] as SpriteRenderer;
+        // A decoration with an extra script is destroyed with it instead of being pooled.
+        if (decoRenderer.GetComponent<MonoBehaviour>() != null)
+        {
+            Object.Destroy(decoRenderer.gameObject);
+            return;
+        }
         decoRenderer.gameObject.SetActive(false);
         allDecorationRendererPool.Enqueue(decoRenderer);
     }

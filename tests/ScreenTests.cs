@@ -253,6 +253,17 @@ namespace Tests
         }
 
         [Fact]
+        public void ALampAddedAfterAnUnlockRecycledATreeGetsItsScript()
+        {
+            var session = GameRun.StartSaved(out _);
+            OpenCheats(session);
+            session.Click(Cheats + "UnlockNextRegion");
+
+            Singleton<EnvironmentManager>.Instance.AddDecoration(new DecorationData("路灯", Vector3.zero) { ExtraScripts = "RoadLight" });
+            Assert.Equal(2, Object.FindObjectsOfType<RoadLight>().Length);
+        }
+
+        [Fact]
         public void EveryCatalogueTabListsItsRowsAfterUnlockingAllFacilities()
         {
             var session = GameRun.StartSaved(out _);
