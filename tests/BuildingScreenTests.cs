@@ -117,6 +117,23 @@ namespace Tests
         }
 
         [Fact]
+        public void AConstructionTappedAgainInLayoutEditingHasNoRecycleButtonAndLandsOnTheBuildingLayer()
+        {
+            var session = StartFarm();
+            GameRun.StartConstruction("F002", 14, 13);
+            var building = Object.FindObjectOfType<ConstructionHint>();
+            session.Click("UIManager/Background/MainBottomUI(Clone)/ChangeBuildingLayout");
+            Vector3 point = Camera.main.WorldToScreenPoint(building.transform.TransformPoint(building.BoxCollider.center));
+            session.Tap(point.x, point.y);
+            session.Wait(0.5f);
+            session.Tap(point.x, point.y);
+
+            Assert.False(Engine.FindByPath("UIManager/Normal/EditLayoutUI(Clone)/RecycleBtn").activeSelf);
+            session.Click("UIManager/Normal/EditLayoutUI(Clone)/CompleteBtn");
+            Assert.All(building.GetComponentsInChildren<SpriteRenderer>(), renderer => Assert.Equal("Building", renderer.sortingLayerName));
+        }
+
+        [Fact]
         public void UpgradingTheBakeryFromItsPanelChargesTheUpgradePrice()
         {
             var session = StartFarm();

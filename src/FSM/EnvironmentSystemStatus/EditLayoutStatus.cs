@@ -147,7 +147,9 @@ namespace FSM.EnvironmentSystemStatus
             {
                 // Leaving edit mode while a building is picked but not being dragged puts it back
                 // at its start cell and restores the occupied blocks; passing true also brings
-                // back the build time UI if the building has build save data.
+                // back the build time UI if the building has build save data. The building also
+                // leaves the BeyondWorldUI layer it was lifted to, as the cancel paths do.
+                parentStatus.currentLayoutBuildingCtrl.SetBuildingCurrentLayer("Building");
                 parentStatus.CancelPlaceBuildingWithoutSwitchStatus(true);
             }
 
@@ -174,12 +176,17 @@ namespace FSM.EnvironmentSystemStatus
 
                 if (hits.Length>0)
                 {
-                    // Only the nearest hit is checked here, so tapping the waiting building while
-                    // another one covers it does not resume dragging.
-                    BaseBuildingCtrl buildingCtrl = hits[0].transform.GetComponent<BaseBuildingCtrl>();
-                    if (buildingCtrl == parentStatus.currentLayoutBuildingCtrl)
+                    // The hits come in no order, so each is checked for the waiting building; an
+                    // under-construction one resumes its own drag state, without the recycle button.
+                    for (int i = 0; i < hits.Length; i++)
                     {
-                        parentStatus.SwitchStatus(new DraggingStatus(parentStatus));
+                        BaseBuildingCtrl buildingCtrl = hits[i].transform.GetComponent<BaseBuildingCtrl>();
+                        if (buildingCtrl == parentStatus.currentLayoutBuildingCtrl)
+                        {
+                            bool isUnderConstruction = CALRENOFrame.Instance.Model.GetModel<BuildModel>(ModelFlag.Build).IsBuildingUnderConstruction(buildingCtrl.RefPos, out _);
+                            parentStatus.SwitchStatus(isUnderConstruction ? new DraggingUnderConstructionStatus(parentStatus) : new DraggingStatus(parentStatus));
+                            return;
+                        }
                     }
                 }
             }
