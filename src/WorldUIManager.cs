@@ -165,8 +165,9 @@ public class WorldUIManager : Singleton<WorldUIManager>
     {
         if (allShowingFacilityBubbles.TryGetValue(buildingCtrl, out LackMatBubbleUI lackMatBubbleUI))
         {
-            // The bubble is closed but its entry stays, so later show calls for this building
-            // reuse the same bubble.
+            // The entry is removed before closing, as for rabbits, so the building gets a new
+            // bubble next time.
+            allShowingFacilityBubbles.Remove(buildingCtrl);
             lackMatBubbleUI.CloseLackMatUI();
         }
     }

@@ -111,6 +111,23 @@ namespace Tests
         }
 
         [Fact]
+        public void AMillBubbleHiddenByANewWheatFieldStaysHiddenAfterLayoutEditing()
+        {
+            var session = GameRun.StartSaved(out _);
+            GameRun.Build(session, "F100", 13, 11);
+            var mill = (UsualProductionalFacility)Singleton<EnvironmentManager>.Instance.GetBuildingCtrl("F100", new Vector2Int(13, 11));
+            Func<bool> bubbleShown = () => UnityEngine.Object.FindObjectsOfType<LackMatBubbleUI>()
+                .Any(bubble => bubble.transform.position == mill.GetFacilityLackMatBubblePoint());
+            Assert.True(WaitFor(session, bubbleShown, 10));
+            GameRun.Build(session, "F002", 10, 11);
+            Assert.False(bubbleShown());
+
+            session.Click("UIManager/Background/MainBottomUI(Clone)/ChangeBuildingLayout");
+            session.Click("UIManager/Normal/EditLayoutUI(Clone)/CompleteBtn");
+            Assert.False(bubbleShown());
+        }
+
+        [Fact]
         public void StorehouseConveyorTakesGoodsBroughtWhileItsShelfIsFull()
         {
             var session = GameRun.StartSaved(out _);
