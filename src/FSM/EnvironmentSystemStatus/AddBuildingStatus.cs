@@ -263,10 +263,12 @@ namespace FSM.EnvironmentSystemStatus
         }
 
         /// <summary>
-        /// Undoes the pauses made in OnEnter; rabbit move states ended there are not restored.
+        /// Undoes the pauses made in OnEnter and removes the sub-state's input handlers; rabbit
+        /// move states ended there are not restored.
         /// </summary>
         public override void OnExit()
         {
+            currentStatus.OnExit();
             CALRENOFrame.Instance.View.GetView<EnvironmentView>(ViewFlag.Environment).ResumeAllFacilityAnimation();
             CALRENOFrame.Instance.System.GetSystem<RabbitSystem>(SystemFlag.Rabbit).ShowAndResumeRabbitsBehaviour();
             CALRENOFrame.Instance.System.GetSystem<BuildSystem>(SystemFlag.Build).ResumeSystem();
