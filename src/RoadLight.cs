@@ -15,9 +15,15 @@ public class RoadLight : MonoBehaviour
     private Vector3 offSet = new Vector3(0.03f, 1.78f, 0);
     private void Start()
     {
-        // Handlers stay registered for the lamp's lifetime; nothing here removes them.
+        // Handlers stay registered for the lamp's lifetime; OnDestroy removes them.
         SingletonDontDestroy<CALRENOFrame>.Instance.System.GetSystem<DayNightSystem>(SystemFlag.DayNight).toNightEvent += ShowLightVFX;
         SingletonDontDestroy<CALRENOFrame>.Instance.System.GetSystem<DayNightSystem>(SystemFlag.DayNight).toDayEvent += HideLightVFX;
+    }
+
+    private void OnDestroy()
+    {
+        SingletonDontDestroy<CALRENOFrame>.Instance.System.GetSystem<DayNightSystem>(SystemFlag.DayNight).toNightEvent -= ShowLightVFX;
+        SingletonDontDestroy<CALRENOFrame>.Instance.System.GetSystem<DayNightSystem>(SystemFlag.DayNight).toDayEvent -= HideLightVFX;
     }
 
     public void ShowLightVFX()

@@ -32,5 +32,18 @@ namespace Tests
             Assert.Equal(1, playerModel.GetFacilityProductRealAmount(mill));
             Assert.NotEqual("Mill_Work", animator.GetCurrentAnimatorClipInfo(0)[0].clip.name);
         }
+
+        [Fact]
+        public void ADestroyedLampLightsNothingAtNight()
+        {
+            var session = GameRun.StartSaved(out _);
+            Object.Destroy(Object.FindObjectOfType<RoadLight>().gameObject);
+            session.Wait(0.1f);
+
+            var dayNight = CALRENOFrame.Instance.System.GetSystem<DayNightSystem>(SystemFlag.DayNight);
+            dayNight.SwitchDayNight();
+            dayNight.SwitchDayNight();
+            Assert.DoesNotContain(Object.FindObjectsOfType<VfxBase>(), vfx => vfx.name.StartsWith("LightVFX"));
+        }
     }
 }
