@@ -13,8 +13,14 @@ public class Ruins : MonoBehaviour
     {
         _renderer = GetComponent<SpriteRenderer>();
 
-        // Each ruin subscribes itself; DestroyRuins removes the subscription.
+        // Each ruin subscribes itself; DestroyRuins, or OnDestroy for a ruin destroyed before the
+        // event, removes the subscription.
         SingletonDontDestroy<Framework.Core.CALRENOFrame>.Instance.System.GetSystem<GuideSystem>(Framework.Core.SystemFlag.Guide).ClearRuinEvent += this.DestroyRuins;
+    }
+
+    private void OnDestroy()
+    {
+        SingletonDontDestroy<Framework.Core.CALRENOFrame>.Instance.System.GetSystem<GuideSystem>(Framework.Core.SystemFlag.Guide).ClearRuinEvent -= this.DestroyRuins;
     }
 
     public void DestroyRuins()
