@@ -50,7 +50,7 @@ public class NavMeshBaker : Singleton<NavMeshBaker>
         isInitialized = true;
 
         NavMeshData = NavMeshBuilder.BuildNavMeshData(GetSettings(), GetBuildSources(), GetBounds(),
-            Vector3.zero, Quaternion.Euler(Vector3.up));
+            Vector3.zero, Quaternion.identity);
     }
 
     /// <summary>
@@ -218,13 +218,13 @@ public class NavMeshBaker : Singleton<NavMeshBaker>
             float totalDistance = Vector3.Distance(prePoints[i], prePoints[i + 1]);
             pathLength += totalDistance;
 
-            // For a segment 10 long with spacing 3: amount 3, points at 0, 0.25, 0.5, 0.75 of the
-            // way; the start point is added twice.
+            // For a segment 10 long with spacing 3: amount 3, points at 0.25, 0.5, 0.75 of the
+            // way, after the start point added above.
             int amount = Mathf.FloorToInt(totalDistance / DistanceToAddPoint);
             if (amount > 0)
             {
                 float percent = 1f / (amount + 1);
-                for (int j = 0; j <= amount; j++)
+                for (int j = 1; j <= amount; j++)
                 {
                     newPoints.Add(prePoints[i] * (1 - percent * j) + prePoints[i + 1] * (percent * j));
                 }

@@ -123,7 +123,7 @@ namespace FSM.Rabbit
         {
             this._rabbit.IsMoving = false;
             this._rabbit.EndRunAnim();
-            // Clearing the path lets EndMoveStatus treat a later call as having nothing to end.
+            // IsMoving, cleared above, lets EndMoveStatus treat a later call as having nothing to end.
             this.path = null;
         }
 
@@ -134,8 +134,8 @@ namespace FSM.Rabbit
         
         public void EndMoveStatus()
         {
-            // Does nothing while the path is null.
-            if (this.path == null)
+            // Does nothing once the move has ended; a move still waiting for its path is ended too.
+            if (!this._rabbit.IsMoving)
             {
                 return;
             }
