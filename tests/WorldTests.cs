@@ -50,5 +50,18 @@ namespace Tests
 
             Assert.True(CALRENOFrame.Instance.Model.GetModel<PlayerModel>(ModelFlag.Player).AllProductInStoreHouse["I002"] > 0);
         }
+
+        [Fact]
+        public void ADestroyedLampLightsNothingAtNight()
+        {
+            var session = GameRun.StartSaved(out _);
+            Object.Destroy(Object.FindObjectOfType<RoadLight>().gameObject);
+            session.Wait(0.1f);
+
+            var dayNight = CALRENOFrame.Instance.System.GetSystem<DayNightSystem>(SystemFlag.DayNight);
+            dayNight.SwitchDayNight();
+            dayNight.SwitchDayNight();
+            Assert.DoesNotContain(Object.FindObjectsOfType<VfxBase>(), vfx => vfx.name.StartsWith("LightVFX"));
+        }
     }
 }
