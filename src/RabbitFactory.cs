@@ -39,9 +39,10 @@ public class RabbitFactory : IFactory<Rabbit>
         // Must be the same code passed to GetInstance, or the rabbit is pooled under a different
         // key.
         string code = args[1] as string;
-        // Cleared before SetActive(false) so that deactivating a recycled rabbit does not put it
-        // in its paused-on-disable state.
+        // Cleared before the behaviour is disabled so that a recycled rabbit's tree is ended, not
+        // paused; a tree paused in layout mode (rabbit already inactive) is ended too.
         rabbit.SetPauseWhenDisable(false);
+        rabbit.GetComponent<BehaviorDesigner.Runtime.BehaviorTree>().DisableBehavior();
         rabbit.gameObject.SetActive(false);
         if (allRabbitsPool.TryGetValue(code, out var pool))
         {

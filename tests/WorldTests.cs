@@ -50,5 +50,24 @@ namespace Tests
 
             Assert.True(CALRENOFrame.Instance.Model.GetModel<PlayerModel>(ModelFlag.Player).AllProductInStoreHouse["I002"] > 0);
         }
+
+        [Fact]
+        public void ARabbitOfAMillRecycledInLayoutModeGoesToTheNextBuildingWithoutAnError()
+        {
+            var session = GameRun.StartSaved(out _);
+            GameRun.Build(session, "F100", 13, 11);
+            var errors = new System.Text.StringBuilder();
+            Application.logMessageReceived += (message, stackTrace, type) => errors.Append(type == LogType.Exception ? message : "");
+            session.Click("UIManager/Background/MainBottomUI(Clone)/ChangeBuildingLayout");
+            var mill = EnvironmentManager.Instance.GetBuildingCtrl("F100", new Vector2Int(13, 11));
+            Vector3 point = Camera.main.WorldToScreenPoint(mill.transform.TransformPoint(mill.BoxCollider.center));
+            session.Tap(point.x, point.y);
+            session.Click("UIManager/Normal/EditLayoutUI(Clone)/RecycleBtn");
+            session.Click("UIManager/Normal/EditLayoutUI(Clone)/CompleteBtn");
+
+            GameRun.Build(session, "F002", 10, 11);
+
+            Assert.Equal("", errors.ToString());
+        }
     }
 }

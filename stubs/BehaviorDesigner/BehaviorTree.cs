@@ -23,7 +23,8 @@
 // root ends, RestartWhenComplete calls OnBehaviorRestart on every task and runs the root again the next frame;
 // otherwise the tree stops. Disabling the component or its GameObject pauses the tree with PauseWhenDisabled
 // (OnPause(true) on the running tasks; enabling or EnableBehavior resumes it with OnPause(false)) and stops it
-// otherwise (OnEnd on the running tasks, innermost first). EnableBehavior on a running tree does nothing.
+// otherwise (OnEnd on the running tasks, innermost first); DisableBehavior does the same, and stops a paused tree
+// without PauseWhenDisabled without resuming it. EnableBehavior on a running tree does nothing.
 // StartWhenEnabled is true by default; with no Tree the component does nothing.
 using System;
 using System.Collections.Generic;
@@ -95,6 +96,15 @@ namespace BehaviorDesigner.Runtime
             bindings.Clear();
             root = Tree == null ? null : Create(Tree);
             isRunning = true;
+        }
+
+        public void DisableBehavior()
+        {
+            if (!isPaused || !PauseWhenDisabled)
+            {
+                isPaused = false;
+                OnDisable();
+            }
         }
 
         void OnEnable()
