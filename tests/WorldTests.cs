@@ -34,10 +34,12 @@ namespace Tests
         }
 
         [Fact]
-        public void AWheatFieldBuiltAfterAMillWaitingForWheatIsRecycledFillsTheStorehouse()
+        public void AWheatFieldBuiltAfterAMillWaitingForWheatIsRecycledFillsTheStorehouseWithTheMillsRabbit()
         {
             var session = GameRun.StartSaved(out _);
             GameRun.Build(session, "F100", 13, 11);
+            var errors = new System.Text.StringBuilder();
+            Application.logMessageReceived += (message, stackTrace, type) => errors.Append(type == LogType.Exception ? message : "");
             session.Click("UIManager/Background/MainBottomUI(Clone)/ChangeBuildingLayout");
             var mill = EnvironmentManager.Instance.GetBuildingCtrl("F100", new Vector2Int(13, 11));
             Vector3 point = Camera.main.WorldToScreenPoint(mill.transform.TransformPoint(mill.BoxCollider.center));
@@ -49,6 +51,8 @@ namespace Tests
             session.Wait(40);
 
             Assert.True(CALRENOFrame.Instance.Model.GetModel<PlayerModel>(ModelFlag.Player).AllProductInStoreHouse["I002"] > 0);
+            // The mill's pooled rabbit, reused by the field, does not resume the tree it was paused in.
+            Assert.Equal("", errors.ToString());
         }
 
         [Fact]
