@@ -61,7 +61,7 @@ public class MapDecorationPanel : MonoBehaviour
             {
                 isPressedInWorld = !UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject();
             }
-            if (Input.GetMouseButtonDown(0) && !UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject())
+            if (Input.GetMouseButtonDown(0) && isPressedInWorld)
             {
                 Vector3 worldMousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
                 // The press position is recorded here so that the first drag frame measures from

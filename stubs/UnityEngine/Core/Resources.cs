@@ -69,11 +69,6 @@ namespace UnityEngine
         }
 
         // Loads at once; the request is done from the next frame, like an asynchronous load.
-        public static ResourceRequest LoadAsync(string path)
-        {
-            return new ResourceRequest(Load(path));
-        }
-
         public static ResourceRequest LoadAsync<T>(string path) where T : Object
         {
             return new ResourceRequest(Load<T>(path));

@@ -25,11 +25,6 @@ namespace UnityEngine
             return Resources.Load<T>(name);
         }
 
-        public AssetBundleRequest LoadAssetAsync(string name)
-        {
-            return new AssetBundleRequest(Resources.Load(name));
-        }
-
         public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object
         {
             return new AssetBundleRequest(Resources.Load<T>(name));
