@@ -83,12 +83,7 @@ namespace Tests
         public void AMillBuiltWhileOneIsInTheInventoryIsTheNextCopy()
         {
             var session = StartFarm();
-            session.Click("UIManager/Background/MainBottomUI(Clone)/ChangeBuildingLayout");
-            var mill = Singleton<EnvironmentManager>.Instance.GetBuildingCtrl("F100", new Vector2Int(11, 10));
-            Vector3 point = Camera.main.WorldToScreenPoint(mill.transform.TransformPoint(mill.BoxCollider.center));
-            session.Tap(point.x, point.y);
-            session.Click("UIManager/Normal/EditLayoutUI(Clone)/RecycleBtn");
-            session.Click("UIManager/Normal/EditLayoutUI(Clone)/CompleteBtn");
+            GameRun.RecycleInLayoutEditing(session, "F100", 11, 10);
             Assert.Equal(1, Player.GetBuildingAmountInInventory("F100"));
 
             GameRun.StartConstruction("F100", 11, 10);

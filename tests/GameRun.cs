@@ -120,6 +120,20 @@ namespace Tests
         }
 
         /// <summary>
+        /// What the layout screen does to put the building at that cell away: the layout button, a tap on the
+        /// building, RecycleBtn, then CompleteBtn.
+        /// </summary>
+        public static void RecycleInLayoutEditing(Session session, string code, int x, int y)
+        {
+            session.Click("UIManager/Background/MainBottomUI(Clone)/ChangeBuildingLayout");
+            var building = Singleton<EnvironmentManager>.Instance.GetBuildingCtrl(code, new Vector2Int(x, y));
+            Vector3 point = Camera.main.WorldToScreenPoint(building.transform.TransformPoint(building.BoxCollider.center));
+            session.Tap(point.x, point.y);
+            session.Click("UIManager/Normal/EditLayoutUI(Clone)/RecycleBtn");
+            session.Click("UIManager/Normal/EditLayoutUI(Clone)/CompleteBtn");
+        }
+
+        /// <summary>
         /// GameSave.SaveGame, waited for.
         /// </summary>
         public static string Save(string dataFolder)

@@ -40,12 +40,7 @@ namespace Tests
             GameRun.Build(session, "F100", 13, 11);
             var errors = new System.Text.StringBuilder();
             Application.logMessageReceived += (message, stackTrace, type) => errors.Append(type == LogType.Exception ? message : "");
-            session.Click("UIManager/Background/MainBottomUI(Clone)/ChangeBuildingLayout");
-            var mill = EnvironmentManager.Instance.GetBuildingCtrl("F100", new Vector2Int(13, 11));
-            Vector3 point = Camera.main.WorldToScreenPoint(mill.transform.TransformPoint(mill.BoxCollider.center));
-            session.Tap(point.x, point.y);
-            session.Click("UIManager/Normal/EditLayoutUI(Clone)/RecycleBtn");
-            session.Click("UIManager/Normal/EditLayoutUI(Clone)/CompleteBtn");
+            GameRun.RecycleInLayoutEditing(session, "F100", 13, 11);
 
             GameRun.Build(session, "F002", 10, 11);
             session.Wait(40);
