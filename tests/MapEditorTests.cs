@@ -19,13 +19,21 @@ namespace Tests
             return point.x.ToString(CultureInfo.InvariantCulture) + " " + point.y.ToString(CultureInfo.InvariantCulture);
         }
 
+        /// <summary>
+        /// The editor on a new data folder whose decoration list holds one tree, 树_1.
+        /// </summary>
+        private static Session StartWithATree(out string dir)
+        {
+            dir = Directory.CreateTempSubdirectory("mapeditor").FullName;
+            Directory.CreateDirectory(Path.Combine(dir, "Assets/Resources/Sprites/Decoration"));
+            File.WriteAllBytes(Path.Combine(dir, "Assets/Resources/Sprites/Decoration/树_1.png"), new byte[0]);
+            return MapEditorScene.Start(dir);
+        }
+
         [Fact]
         public void EditsAreSavedToMapJson()
         {
-            string dir = Directory.CreateTempSubdirectory("mapeditor").FullName;
-            Directory.CreateDirectory(Path.Combine(dir, "Assets/Resources/Sprites/Decoration"));
-            File.WriteAllBytes(Path.Combine(dir, "Assets/Resources/Sprites/Decoration/树_1.png"), new byte[0]);
-            var session = MapEditorScene.Start(dir);
+            var session = StartWithATree(out string dir);
             const string region1 = "MapEditorUI/MapRegionPanel/Mask/Content/Region1Info/";
             foreach (string line in new[]
             {
@@ -86,10 +94,7 @@ namespace Tests
         [Fact]
         public void APressOverThePanelDragsNoDecoration()
         {
-            string dir = Directory.CreateTempSubdirectory("mapeditor").FullName;
-            Directory.CreateDirectory(Path.Combine(dir, "Assets/Resources/Sprites/Decoration"));
-            File.WriteAllBytes(Path.Combine(dir, "Assets/Resources/Sprites/Decoration/树_1.png"), new byte[0]);
-            var session = MapEditorScene.Start(dir);
+            var session = StartWithATree(out _);
             foreach (string line in new[]
             {
                 "click MapEditorUI/EditDecorator", "click MapEditorUI/MapDecorationPanel/OpenCloseBtn",
