@@ -51,11 +51,11 @@ public static class AllExtension
     /// <param name="b"></param>
     /// <param name="a"></param>
     /// <returns></returns>
-    public static Color WithCol(this Color origin, float? r = null, float? g = null, float? b = null, float? a = null, float? alpha = null)
+    public static Color WithCol(this Color origin, float? r = null, float? g = null, float? b = null, float? a = null)
     {
         // Unspecified channels keep their current value; callers mostly pass only a to change
         // alpha.
-        return new Color(r ?? origin.r, g ?? origin.g, b ?? origin.b, a ?? alpha ?? origin.a);
+        return new Color(r ?? origin.r, g ?? origin.g, b ?? origin.b, a ?? origin.a);
     }
 
     /// <summary>
