@@ -100,7 +100,7 @@ public static class Usual
         // Uses the plain average value across all production buildings, then pays one unit per
         // TruckOffline seconds.
         System.Numerics.BigInteger averageProductValue = 0;
-        int productAmount1 = 0;
+        int productionBuildingCount = 0;
         PlayerModel playerModel = SingletonDontDestroy<Framework.Core.CALRENOFrame>.Instance.Model.GetModel<PlayerModel>(Framework.Core.ModelFlag.Player);
 
         foreach (var v in SingletonDontDestroy<Framework.Core.CALRENOFrame>.Instance.Model.GetModel<EnvironmentModel>(Framework.Core.ModelFlag.Environment).MapSave.AllPlacedBuildings)
@@ -112,14 +112,14 @@ public static class Usual
                 FormulaLevelData formulaLevelData = DataManager.Instance.GetFormulaLevelData(productData.ProductType, formulaLevel - 1);
                 System.Numerics.BigInteger productValue = productData.Value + formulaLevelData.ProductValue.Value;
                 averageProductValue += productValue;
-                productAmount1++;
+                productionBuildingCount++;
             }
         }
 
         // Integer division drops the remainder; with no production buildings the average stays 0.
-        if (productAmount1 > 0)
+        if (productionBuildingCount > 0)
         {
-            averageProductValue /= productAmount1;
+            averageProductValue /= productionBuildingCount;
         }
         // Truck units are whole numbers, so partial intervals pay nothing.
         int productAmount2 = seconds / DataManager.Instance.SValue.TruckOffline;
