@@ -122,9 +122,9 @@ public static class Usual
             averageProductValue /= productionBuildingCount;
         }
         // Truck units are whole numbers, so partial intervals pay nothing.
-        int productAmount2 = seconds / DataManager.Instance.SValue.TruckOffline;
+        int truckProductAmount = seconds / DataManager.Instance.SValue.TruckOffline;
 
-        return averageProductValue * productAmount2;
+        return averageProductValue * truckProductAmount;
     }
 
     /// <summary>
