@@ -142,8 +142,8 @@ public static class Usual
         // The center is taken as position plus half the collider size on X and Z, which assumes
         // the position sits at a corner of the footprint.
         Vector2 middle = new Vector2(buildingCtrl.transform.position.x + (buildingCtrl.BoxCollider.size.x / 2), buildingCtrl.transform.position.z + (buildingCtrl.BoxCollider.size.z / 2));
-        Vector2 middle1_2 = SingletonDontDestroy<CameraController>.Instance.GetCameraMiddleHorizontalPoint;
-        float distance = Vector2.Distance(middle, middle1_2);
+        Vector2 cameraMiddle = SingletonDontDestroy<CameraController>.Instance.GetCameraMiddleHorizontalPoint;
+        float distance = Vector2.Distance(middle, cameraMiddle);
 
         float normalizedPriority = 0;
 
