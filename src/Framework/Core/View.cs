@@ -45,11 +45,11 @@ namespace Framework.Core
 
         public T GetView<T>(ViewFlag viewFlag) where T : ViewBase
         {
-            ViewBase modelBase;
-            if (allRegistedViews.TryGetValue(viewFlag, out modelBase))
+            ViewBase viewBase;
+            if (allRegistedViews.TryGetValue(viewFlag, out viewBase))
             {
                 // Throws InvalidCastException if T does not match. An unknown flag returns null.
-                return (T)modelBase;
+                return (T)viewBase;
             }
 
             return null;
