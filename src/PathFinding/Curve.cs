@@ -49,9 +49,7 @@ namespace PathFinding
                 t = 1;
             var point1_2 = p1 * (1 - t) + p2 * t;
             var point2_3 = p2 * (1 - t) + p3 * t;
-            var point = point1_2 * (1 - t) + point2_3 * t;
-
-            return point;
+            return point1_2 * (1 - t) + point2_3 * t;
         }
 
 
