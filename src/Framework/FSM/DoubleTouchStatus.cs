@@ -43,12 +43,10 @@ namespace Framework.FSM
                         data.TouchesPosition[1] = touches[1].position;
                         data.MoveDeltas[0] = touches[0].deltaPosition;
                         data.MoveDeltas[1] = touches[1].deltaPosition;
-                        float delta;
                         var newDis = Vector2.Distance(touches[0].position, touches[1].position);
                         // Positive when the fingers spread and negative when they close. Example:
                         // 200 then 230 pixels apart gives +30.
-                        delta = newDis - data.DoubleTouchDis;
-                        data.DoubleTouchDelta = delta;
+                        data.DoubleTouchDelta = newDis - data.DoubleTouchDis;
                         data.DoubleTouchDis = newDis;
                     }
                     break;
