@@ -100,7 +100,7 @@ public static class Usual
         // Uses the plain average value across all production buildings, then pays one unit per
         // TruckOffline seconds.
         System.Numerics.BigInteger averageProductValue = 0;
-        int productAmount1 = 0;
+        int productionBuildingCount = 0;
         PlayerModel playerModel = SingletonDontDestroy<Framework.Core.CALRENOFrame>.Instance.Model.GetModel<PlayerModel>(Framework.Core.ModelFlag.Player);
 
         foreach (var v in SingletonDontDestroy<Framework.Core.CALRENOFrame>.Instance.Model.GetModel<EnvironmentModel>(Framework.Core.ModelFlag.Environment).MapSave.AllPlacedBuildings)
@@ -112,19 +112,19 @@ public static class Usual
                 FormulaLevelData formulaLevelData = DataManager.Instance.GetFormulaLevelData(productData.ProductType, formulaLevel - 1);
                 System.Numerics.BigInteger productValue = productData.Value + formulaLevelData.ProductValue.Value;
                 averageProductValue += productValue;
-                productAmount1++;
+                productionBuildingCount++;
             }
         }
 
         // Integer division drops the remainder; with no production buildings the average stays 0.
-        if (productAmount1 > 0)
+        if (productionBuildingCount > 0)
         {
-            averageProductValue /= productAmount1;
+            averageProductValue /= productionBuildingCount;
         }
         // Truck units are whole numbers, so partial intervals pay nothing.
-        int productAmount2 = seconds / DataManager.Instance.SValue.TruckOffline;
+        int truckProductAmount = seconds / DataManager.Instance.SValue.TruckOffline;
 
-        return averageProductValue * productAmount2;
+        return averageProductValue * truckProductAmount;
     }
 
     /// <summary>
@@ -142,8 +142,8 @@ public static class Usual
         // The center is taken as position plus half the collider size on X and Z, which assumes
         // the position sits at a corner of the footprint.
         Vector2 middle = new Vector2(buildingCtrl.transform.position.x + (buildingCtrl.BoxCollider.size.x / 2), buildingCtrl.transform.position.z + (buildingCtrl.BoxCollider.size.z / 2));
-        Vector2 middle1_2 = SingletonDontDestroy<CameraController>.Instance.GetCameraMiddleHorizontalPoint;
-        float distance = Vector2.Distance(middle, middle1_2);
+        Vector2 cameraMiddle = SingletonDontDestroy<CameraController>.Instance.GetCameraMiddleHorizontalPoint;
+        float distance = Vector2.Distance(middle, cameraMiddle);
 
         float normalizedPriority = 0;
 
