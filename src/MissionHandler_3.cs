@@ -4,7 +4,7 @@ using Data;
 using Framework;
 using Framework.Core;
 
-using CorePlayerModel=Framework.Core.ModelFlag;
+using CoreModelFlag=Framework.Core.ModelFlag;
 
 /// <summary>
 /// 任务类型3:研发某个物品达到某个等级
@@ -26,7 +26,7 @@ public class MissionHandler_3 : MissionHandler
 
     public override void StartMission()
     {
-        isMissionComplete = SingletonDontDestroy<CALRENOFrame>.Instance.Model.GetModel<PlayerModel>(CorePlayerModel.Player).GetFormulaLevel(targetProductType)>=targetLevel;
+        isMissionComplete = SingletonDontDestroy<CALRENOFrame>.Instance.Model.GetModel<PlayerModel>(CoreModelFlag.Player).GetFormulaLevel(targetProductType)>=targetLevel;
         if (!isMissionComplete)
         {
             //监听升级
@@ -46,7 +46,7 @@ public class MissionHandler_3 : MissionHandler
     public override int GetMissionCurrentProgress()
     {
         //当前物品的等级
-        int productLevel = SingletonDontDestroy<CALRENOFrame>.Instance.Model.GetModel<PlayerModel>(CorePlayerModel.Player).GetFormulaLevel(targetProductType);
+        int productLevel = SingletonDontDestroy<CALRENOFrame>.Instance.Model.GetModel<PlayerModel>(CoreModelFlag.Player).GetFormulaLevel(targetProductType);
 
         return Mathf.Min(targetLevel, productLevel);
     }
@@ -61,7 +61,7 @@ public class MissionHandler_3 : MissionHandler
     private void OnFormulaUpgrade(ProductType productType)
     {
         // Any formula upgrade fires this, so the product type is checked before the level.
-        if (productType == targetProductType&& SingletonDontDestroy<CALRENOFrame>.Instance.Model.GetModel<PlayerModel>(CorePlayerModel.Player).GetFormulaLevel(targetProductType)>=targetLevel)
+        if (productType == targetProductType&& SingletonDontDestroy<CALRENOFrame>.Instance.Model.GetModel<PlayerModel>(CoreModelFlag.Player).GetFormulaLevel(targetProductType)>=targetLevel)
         {
             isMissionComplete = true;
             MissionComplete();
