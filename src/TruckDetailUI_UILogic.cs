@@ -172,32 +172,32 @@ public class TruckDetailUI_UILogic : Framework.UILogic
         {
             SetNextLevelStyle();
             FacilityUpgradeData nextLevelData = DataManager.Instance.GetFacilityUpgradeData(BuildingData.BuildingCode, BuildingData.PlaceTime, BuildingData.BuildingLevel);
-            LocalizationTextFormatCache tempSb1 = new LocalizationTextFormatCache(8);
+            LocalizationTextFormatCache formatCache = new LocalizationTextFormatCache(8);
             // Each stat line is added only when the next level raises it, e.g. capacity 10 to 12
             // shows "+2"; if nothing rises the description is empty.
             if (nextLevelData.para > currentLevelData.para)
             {
-                tempSb1.AppendFormat(new LocalizationTextData("<quad name=货车载货量图标size=55width=1/>", false));
-                tempSb1.AppendFormat(new LocalizationTextData("TRUCKCAPCITY", true));
-                tempSb1.AppendFormat(new LocalizationTextData(" +", false));
-                tempSb1.AppendFormat(new LocalizationTextData((nextLevelData.para - currentLevelData.para).ToString(), false));
+                formatCache.AppendFormat(new LocalizationTextData("<quad name=货车载货量图标size=55width=1/>", false));
+                formatCache.AppendFormat(new LocalizationTextData("TRUCKCAPCITY", true));
+                formatCache.AppendFormat(new LocalizationTextData(" +", false));
+                formatCache.AppendFormat(new LocalizationTextData((nextLevelData.para - currentLevelData.para).ToString(), false));
             }
             if (nextLevelData.FacilityRabAmount - currentLevelData.FacilityRabAmount > 0)
             {
-                tempSb1.AppendFormat(new LocalizationTextData("<quad name=兔子数图标size=55width=1/>", false));
-                tempSb1.AppendFormat(new LocalizationTextData("RABBITAMOUNT", true));
-                tempSb1.AppendFormat(new LocalizationTextData(" +", false));
-                tempSb1.AppendFormat(new LocalizationTextData((nextLevelData.FacilityRabAmount - currentLevelData.FacilityRabAmount).ToString(), false));
+                formatCache.AppendFormat(new LocalizationTextData("<quad name=兔子数图标size=55width=1/>", false));
+                formatCache.AppendFormat(new LocalizationTextData("RABBITAMOUNT", true));
+                formatCache.AppendFormat(new LocalizationTextData(" +", false));
+                formatCache.AppendFormat(new LocalizationTextData((nextLevelData.FacilityRabAmount - currentLevelData.FacilityRabAmount).ToString(), false));
             }
             if (nextLevelData.RabbitCarryAmount - currentLevelData.RabbitCarryAmount > 0)
             {
-                tempSb1.AppendFormat(new LocalizationTextData("<quad name=搬运数图标size=55width=1/>", false));
-                tempSb1.AppendFormat(new LocalizationTextData("CARRYAMOUNT", true));
-                tempSb1.AppendFormat(new LocalizationTextData(" +", false));
-                tempSb1.AppendFormat(new LocalizationTextData((nextLevelData.RabbitCarryAmount - currentLevelData.RabbitCarryAmount).ToString(), false));
+                formatCache.AppendFormat(new LocalizationTextData("<quad name=搬运数图标size=55width=1/>", false));
+                formatCache.AppendFormat(new LocalizationTextData("CARRYAMOUNT", true));
+                formatCache.AppendFormat(new LocalizationTextData(" +", false));
+                formatCache.AppendFormat(new LocalizationTextData((nextLevelData.RabbitCarryAmount - currentLevelData.RabbitCarryAmount).ToString(), false));
             }
 
-            nextLevelEffectDes.SetTextFormat(tempSb1);
+            nextLevelEffectDes.SetTextFormat(formatCache);
             nextLevelEffectDes.OnLocalization();
 
             // The current level's CoinConsume is the price of upgrading to the next one, matching
@@ -209,14 +209,14 @@ public class TruckDetailUI_UILogic : Framework.UILogic
         }
         buildingLevelText.ChangeTextFormat(1, BuildingData.BuildingLevel.ToString());
         buildingLevelText.OnLocalization();
-        LocalizationTextFormatCache tempSb = new LocalizationTextFormatCache(6);
-        tempSb.AppendFormat(new LocalizationTextData("   <quad name=货车载货量图标size=55width=1/> ", false));
-        tempSb.AppendFormat(new LocalizationTextData((currentLevelData.para).ToString(), false));
-        tempSb.AppendFormat(new LocalizationTextData("   <quad name=兔子数图标size=55width=1/> ", false));
-        tempSb.AppendFormat(new LocalizationTextData((currentLevelData.FacilityRabAmount).ToString(), false));
-        tempSb.AppendFormat(new LocalizationTextData("   <quad name=搬运数图标size=55width=1/> ", false));
-        tempSb.AppendFormat(new LocalizationTextData((currentLevelData.RabbitCarryAmount).ToString(), false));
-        buildingDesText.SetTextFormat(tempSb);
+        LocalizationTextFormatCache desFormat = new LocalizationTextFormatCache(6);
+        desFormat.AppendFormat(new LocalizationTextData("   <quad name=货车载货量图标size=55width=1/> ", false));
+        desFormat.AppendFormat(new LocalizationTextData((currentLevelData.para).ToString(), false));
+        desFormat.AppendFormat(new LocalizationTextData("   <quad name=兔子数图标size=55width=1/> ", false));
+        desFormat.AppendFormat(new LocalizationTextData((currentLevelData.FacilityRabAmount).ToString(), false));
+        desFormat.AppendFormat(new LocalizationTextData("   <quad name=搬运数图标size=55width=1/> ", false));
+        desFormat.AppendFormat(new LocalizationTextData((currentLevelData.RabbitCarryAmount).ToString(), false));
+        buildingDesText.SetTextFormat(desFormat);
         buildingDesText.OnLocalization();
 
         // The flash background starts transparent so it only shows during the upgrade effect.
