@@ -68,12 +68,12 @@ public class OfflineIncomeSystem : SystemBase
 
             // Clamped to the configured range. Example: min 5, max 120 minutes, away 300 minutes
             // gives 7200 seconds.
-            int seconds = Mathf.Clamp((int)interval.TotalSeconds, (int)(sValue.minOfflineMin * 60), (int)(sValue.maxOfflineMin * 60));
+            int seconds = Mathf.Clamp((int)interval.TotalSeconds, sValue.minOfflineMin * 60, sValue.maxOfflineMin * 60);
             BigInteger truckIncome = Usual.CalculateTruckIncome(seconds);
             BigInteger bakeryIncome = Usual.CalculateBakeryIncome(seconds);
             // Takes the smaller of truck and bakery income and scales it by ratio[0]/ratio[1].
             // Integer division rounds down, so small incomes can become 0.
-            BigInteger min = (truckIncome> bakeryIncome?bakeryIncome:truckIncome) * (BigInteger)(sValue.offlineRewardRatio[0]) / (BigInteger)(sValue.offlineRewardRatio[1]);
+            BigInteger min = (truckIncome> bakeryIncome?bakeryIncome:truckIncome) * sValue.offlineRewardRatio[0] / sValue.offlineRewardRatio[1];
 
             if (min > 0)
             {

@@ -50,7 +50,7 @@ public class SingleMissionCtrl : UnityEngine.MonoBehaviour
         int targetProgress = missionHandler.GetMissionTargetProgress();
         missionProgressText.text = string.Format("{0}/{1}", currentProgress, targetProgress);
         // Fill ratio, e.g. 3 of 10 gives 0.3; a target of zero yields a non-finite float.
-        missionProgressImg.fillAmount = (float)currentProgress / (float)targetProgress;
+        missionProgressImg.fillAmount = (float)currentProgress / targetProgress;
 
         rewardText.text = MissionHandler.GetMissionRewardDes(DataManager.Instance.GetMissionData(missionIndex));
 
