@@ -52,8 +52,7 @@ public class MainTopUI_UILogic : UILogic
         UpdateCrystal(playerModel.Crystal);
         UpdateRabbitAmount(SingletonDontDestroy<CALRENOFrame>.Instance.Model.GetModel<Model.RabbitModel>(ModelFlag.Rabbit).GetRabbitAmount());
 
-        var facPointSummary = playerModel.GetPlayerFacilityPointSummary();
-        UpdateFacitlityPoint(facPointSummary);
+        UpdateFacitlityPoint(playerModel.GetPlayerFacilityPointSummary());
 
         UpdateFormulaAmount(playerModel.GetFormulaAmount());
     }

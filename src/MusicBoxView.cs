@@ -12,8 +12,6 @@ public class MusicBoxView : ViewBase
     /// </summary>
     public void SwitchBGM(string preMusicName, string currentMusicName)
     {
-        var musicBoxUI = SingletonDontDestroy<UIManager>.Instance.GetView<MusicBoxUI>("MusicBoxUI");
-
-        musicBoxUI.SwitchMusic(preMusicName, currentMusicName);
+        SingletonDontDestroy<UIManager>.Instance.GetView<MusicBoxUI>("MusicBoxUI").SwitchMusic(preMusicName, currentMusicName);
     }
 }

@@ -31,7 +31,7 @@ public class ShuShuDynamicProp : IDynamicSuperProperties
         var rabbitModel= CALRENOFrame.Instance.Model.GetModel<Model.RabbitModel>(Framework.Core.ModelFlag.Rabbit);
         // Coin goes out as a string while the others keep their numeric type, so coin values
         // larger than a numeric column can hold are still recorded.
-        Dictionary<string, object> properties = new Dictionary<string, object>(7)
+        return new Dictionary<string, object>(7)
         {
              {Rabbit_coin,player.Coin.ToString() },
              {Rabbit_diamond,player.Crystal },
@@ -41,6 +41,5 @@ public class ShuShuDynamicProp : IDynamicSuperProperties
              {Rabbit_cake_level,player.GetFormulaLevel(ProductType.Cake) },
              {total_play_time,Singleton<GameTime>.Instance.GetTotalPlayTime()}
         };
-        return properties;
     }
 }

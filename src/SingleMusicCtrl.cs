@@ -45,8 +45,7 @@ public class SingleMusicCtrl : MonoBehaviour
 
     private void UpdateMusicProgress()
     {
-        float playProgress = SingletonDontDestroy<AudioManager>.Instance.GetMusicPlayProgress(MusicName);
-        progressImg.fillAmount = playProgress;
+        progressImg.fillAmount = SingletonDontDestroy<AudioManager>.Instance.GetMusicPlayProgress(MusicName);
         iconImg.transform.Rotate(Vector3.back, RotateSpeed * Time.deltaTime);
     }
 
