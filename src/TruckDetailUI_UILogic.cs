@@ -220,7 +220,7 @@ public class TruckDetailUI_UILogic : Framework.UILogic
         buildingDesText.OnLocalization();
 
         // The flash background starts transparent so it only shows during the upgrade effect.
-        shiningBG.color = shiningBG.color.WithCol(alpha: 0);
+        shiningBG.color = shiningBG.color.WithCol(a: 0);
     }
 
     private void SetMaxLevelStyle()
