@@ -10,16 +10,16 @@ public class ExtraSDK
     /// </summary>
     public void InitSDK()
     {
-        AndroidJavaClass jc2 = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        context = jc2.GetStatic<AndroidJavaObject>("currentActivity");
+        AndroidJavaClass unityPlayerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        context = unityPlayerClass.GetStatic<AndroidJavaObject>("currentActivity");
 
-        AndroidJavaClass jc = new AndroidJavaClass("com.superera.market.SupereraMarketSDK");
-        marketSdk = jc.CallStatic<AndroidJavaObject>("getInstance");
+        AndroidJavaClass marketSdkClass = new AndroidJavaClass("com.superera.market.SupereraMarketSDK");
+        marketSdk = marketSdkClass.CallStatic<AndroidJavaObject>("getInstance");
 
-        AndroidJavaClass jc1 = new AndroidJavaClass("com.superera.market.SupereraMarketSDK");
-        AndroidJavaObject sdk = jc1.CallStatic<AndroidJavaObject>("getInstance");
-        AndroidJavaClass jc3 = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject jo = jc3.GetStatic<AndroidJavaObject>("currentActivity");
+        AndroidJavaClass sdkClass = new AndroidJavaClass("com.superera.market.SupereraMarketSDK");
+        AndroidJavaObject sdk = sdkClass.CallStatic<AndroidJavaObject>("getInstance");
+        AndroidJavaClass playerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject jo = playerClass.GetStatic<AndroidJavaObject>("currentActivity");
 
         sdk.Call("init", jo, "userActionSetID", "YOUR_USER_ACTION_SET_ID", "ksAppId", "appName", "appSecretKey", false, true);
         // The attribution plugin starts right after the market SDK.
@@ -27,10 +27,10 @@ public class ExtraSDK
     }
     public void invokeAttributeSdk()
     {
-        AndroidJavaClass jc = new AndroidJavaClass("com.superera.plugin.AttributeUnityPlugin");
-        AndroidJavaClass jc3 = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject jo = jc3.GetStatic<AndroidJavaObject>("currentActivity");
-        jc.CallStatic("attribute", jo, true, true);
+        AndroidJavaClass attributePluginClass = new AndroidJavaClass("com.superera.plugin.AttributeUnityPlugin");
+        AndroidJavaClass unityPlayerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject jo = unityPlayerClass.GetStatic<AndroidJavaObject>("currentActivity");
+        attributePluginClass.CallStatic("attribute", jo, true, true);
     }
 
     /// <summary>
