@@ -234,8 +234,8 @@ public class CreateBuildingUI_UILogic : UILogic
                     }
                 }
                 //现有等级
-                int currentLevel = (buildingAmount.TryGetValue(allDatas[i].BuildingCode, out int tmpAmount1) ? tmpAmount1 : 0)
-                                   + (constructionAmount.TryGetValue(allDatas[i].BuildingCode, out int tmpAmount2) ? tmpAmount2 : 0)
+                int currentLevel = (buildingAmount.TryGetValue(allDatas[i].BuildingCode, out int placedAmount) ? placedAmount : 0)
+                                   + (constructionAmount.TryGetValue(allDatas[i].BuildingCode, out int constructingAmount) ? constructingAmount : 0)
                                    + inventoryAmount;
                 
                 //已解锁改建筑等级
