@@ -286,11 +286,9 @@ public class CreateBuildingUI_UILogic : UILogic
             return ctrl;
         }
 
-        var infoCtrl = SingletonDontDestroy<ResourceManager>.Instance.LoadPrefabInstance("SingleBuildingInfo", 
+        return SingletonDontDestroy<ResourceManager>.Instance.LoadPrefabInstance("SingleBuildingInfo", 
                 "Prefabs/UIPart", buildingListRoot, true)
             .GetComponent<SingleBuildingInfoCtrl>();
-
-        return infoCtrl;
     }
 
     private void RecycleAllBuildingList()
