@@ -115,8 +115,8 @@ public class FarmDetailUI_UILogic : UILogic
             formulaAmountText.text = string.Format("{0}/{1}", playerModel.GetFormulaAmount(), farmLevelData.foodRate);
             // Fill is current / target, e.g. 30 points against facRate 120 gives 0.25. Values
             // above the target go over 1, and a zero target would give infinity or NaN.
-            facPointProgressImg.fillAmount = (float)playerModel.GetPlayerFacilityPointSummary() / (float)farmLevelData.facRate;
-            formulaAmountProgressImg.fillAmount = (float)playerModel.GetFormulaAmount() / (float)farmLevelData.foodRate;
+            facPointProgressImg.fillAmount = (float)playerModel.GetPlayerFacilityPointSummary() / farmLevelData.facRate;
+            formulaAmountProgressImg.fillAmount = (float)playerModel.GetFormulaAmount() / farmLevelData.foodRate;
             List<LocalizationTextData> levelTextDatas = new List<LocalizationTextData>(4);
             levelTextDatas.Add(new LocalizationTextData("CURRENTFARMLEVEL", true));
             // The quad tag is passed as non-localized text so the rich-text level icon goes in
