@@ -175,9 +175,8 @@ public class GuideClickHintUI_UILogic : UILogic
         // The region size comes in as reference-resolution units on a 1080-wide canvas, and is
         // scaled to real pixels. For example, on a 2160-wide screen a width of 200 becomes 400
         // pixels.
-        float screenHeight = SingletonDontDestroy<UIManager>.Instance.ScreenRefHeight;
         regionSize.x = regionSize.x * SingletonDontDestroy<UIManager>.Instance.ScreenWidth / SingletonDontDestroy<UIManager>.Instance.ScreenRefWidth;
-        regionSize.y = regionSize.y * SingletonDontDestroy<UIManager>.Instance.ScreenHeight / screenHeight;
+        regionSize.y = regionSize.y * SingletonDontDestroy<UIManager>.Instance.ScreenHeight / SingletonDontDestroy<UIManager>.Instance.ScreenRefHeight;
         
         // The shader expects edges normalized to 0 to 1 of the screen. For example, centre x 540
         // with width 400 on a 1080-pixel screen gives a left edge of 0.315 and a right edge of
