@@ -4,8 +4,6 @@ using Framework.Core;
 using UnityEngine;
 using UnityEngine.UI;
 
-using UnityEngine;
-using UnityEngine.UI;
 using UnityEngine.Events;
 using System.Collections.Generic;
 using Data;
