@@ -159,13 +159,13 @@ public class BuildSystem : SystemBase
     /// <param name="buildSaveData"></param>
     public void CompleteConstructByUsingDiamond(BuildSaveData buildSaveData)
     {
-        int passTime_s = buildSaveData.TotalBuildTime - (int) buildSaveData.PassBuildTime;
-        int consumeCrystalAmount = Usual.GetBuildSpeedUpCrystalAmount(passTime_s);
+        int secondsRemain = buildSaveData.TotalBuildTime - (int) buildSaveData.PassBuildTime;
+        int consumeCrystalAmount = Usual.GetBuildSpeedUpCrystalAmount(secondsRemain);
         CALRENOFrame.Instance.System.GetSystem<PlayerSystem>(SystemFlag.Player).ConsumeCrystal(consumeCrystalAmount, "建筑加速");
         buildSaveData.UpdateTime(buildSaveData.TotalBuildTime);
         
         //SDK相关
-        SDKManager.Instance.RabbitBuildAccelerate(buildSaveData.BuildingCode, passTime_s, consumeCrystalAmount, false);
+        SDKManager.Instance.RabbitBuildAccelerate(buildSaveData.BuildingCode, secondsRemain, consumeCrystalAmount, false);
 
     }
 
@@ -175,9 +175,9 @@ public class BuildSystem : SystemBase
     /// <param name="buildSaveData"></param>
     public void SpeedUpConstructByWatchAd(BuildSaveData buildSaveData)
     {
-        int passTime_s = buildSaveData.TotalBuildTime - (int) buildSaveData.PassBuildTime;
-        int consumeCrystalAmountIfBuy = Usual.GetBuildSpeedUpCrystalAmount(passTime_s);
-        SDKManager.Instance.RabbitBuildAccelerate(buildSaveData.BuildingCode, passTime_s, consumeCrystalAmountIfBuy, true);
+        int secondsRemain = buildSaveData.TotalBuildTime - (int) buildSaveData.PassBuildTime;
+        int consumeCrystalAmountIfBuy = Usual.GetBuildSpeedUpCrystalAmount(secondsRemain);
+        SDKManager.Instance.RabbitBuildAccelerate(buildSaveData.BuildingCode, secondsRemain, consumeCrystalAmountIfBuy, true);
         buildSaveData.UpdateTime(600);
     }
 
