@@ -201,9 +201,9 @@ namespace FSM.EnvironmentSystemStatus
             public override void Update(float deltaTime)
             {
 
-                var lastPos = TouchInput.Instance.GetTouchDelta(0);
+                var touchDelta = TouchInput.Instance.GetTouchDelta(0);
                 var currentPos = TouchInput.Instance.GetTouchPosition(0);
-                var oldPos = currentPos - lastPos;
+                var oldPos = currentPos - touchDelta;
 
                 var camera = CameraController.Instance.MainCamera;
                 var deltaRealWorldPos = camera.ScreenToWorldPoint(currentPos) - camera.ScreenToWorldPoint(oldPos);
@@ -253,9 +253,9 @@ namespace FSM.EnvironmentSystemStatus
             public override void Update(float deltaTime)
             {
 
-                var lastPos = TouchInput.Instance.GetTouchDelta(0);
+                var touchDelta = TouchInput.Instance.GetTouchDelta(0);
                 var currentPos = TouchInput.Instance.GetTouchPosition(0);
-                var oldPos = currentPos - lastPos;
+                var oldPos = currentPos - touchDelta;
 
                 var camera = CameraController.Instance.MainCamera;
                 var deltaRealWorldPos = camera.ScreenToWorldPoint(currentPos) - camera.ScreenToWorldPoint(oldPos);
@@ -365,9 +365,9 @@ namespace FSM.EnvironmentSystemStatus
 
             public override void Update(float deltaTime)
             {
-                var lastPos = TouchInput.Instance.GetTouchDelta(0);
+                var touchDelta = TouchInput.Instance.GetTouchDelta(0);
                 var currentPos = TouchInput.Instance.GetTouchPosition(0);
-                var oldPos = currentPos - lastPos;
+                var oldPos = currentPos - touchDelta;
 
                 var camera = CameraController.Instance.MainCamera;
                 var deltaRealWorldPos = camera.ScreenToWorldPoint(currentPos) - camera.ScreenToWorldPoint(oldPos);
