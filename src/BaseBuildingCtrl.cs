@@ -164,12 +164,12 @@ public abstract class BaseBuildingCtrl : InteractiveItem
                 // Multiplies the colour by the saved tint so tinted parts keep their hue under day
                 // and night light.
                 allSpriteRenderers[i].DOColor(Usual.DaySpriteColor * intialCol,
-                    3f).SetEase(Ease.Linear);
+                    Usual.SwitchDayNightDuration).SetEase(Ease.Linear);
             }
             else
             {
                 allSpriteRenderers[i].DOColor(Usual.DaySpriteColor,
-                    3f).SetEase(Ease.Linear);
+                    Usual.SwitchDayNightDuration).SetEase(Ease.Linear);
             }
         }
 
@@ -193,12 +193,12 @@ public abstract class BaseBuildingCtrl : InteractiveItem
             if(originalCol.TryGetValue(i,out Color intialCol))
             {
                 allSpriteRenderers[i].DOColor(Usual.NightSpriteColor * intialCol,
-                    3f).SetEase(Ease.Linear);
+                    Usual.SwitchDayNightDuration).SetEase(Ease.Linear);
             }
             else
             {
                 allSpriteRenderers[i].DOColor(Usual.NightSpriteColor,
-                    3f).SetEase(Ease.Linear);
+                    Usual.SwitchDayNightDuration).SetEase(Ease.Linear);
             }
         }
 

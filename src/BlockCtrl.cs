@@ -188,14 +188,14 @@ public class BlockCtrl : MonoBehaviour
     /// </summary>
     public void SwitchToDay()
     {
-        glassRenderer.DOColor(Usual.DaySpriteColor, 3f).SetEase(Ease.Linear);
-        regionRenderer.DOColor(Usual.DaySpriteColor, 3f).SetEase(Ease.Linear);
+        glassRenderer.DOColor(Usual.DaySpriteColor, Usual.SwitchDayNightDuration).SetEase(Ease.Linear);
+        regionRenderer.DOColor(Usual.DaySpriteColor, Usual.SwitchDayNightDuration).SetEase(Ease.Linear);
     }
     
     public void SwitchToNight()
     {
-        glassRenderer.DOColor(Usual.NightSpriteColor, 3f).SetEase(Ease.Linear);
-        regionRenderer.DOColor(Usual.NightSpriteColor, 3f).SetEase(Ease.Linear);
+        glassRenderer.DOColor(Usual.NightSpriteColor, Usual.SwitchDayNightDuration).SetEase(Ease.Linear);
+        regionRenderer.DOColor(Usual.NightSpriteColor, Usual.SwitchDayNightDuration).SetEase(Ease.Linear);
     }
 
     /// <summary>
