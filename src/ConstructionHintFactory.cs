@@ -28,9 +28,8 @@ public class ConstructionHintFactory : IFactory<ConstructionHint>
             return cacheHint;
         }
 
-        var constructionHint = SingletonDontDestroy<ResourceManager>.Instance.LoadPrefabInstance(name, "Prefabs/ConstructionHint", transform, true).
+        return SingletonDontDestroy<ResourceManager>.Instance.LoadPrefabInstance(name, "Prefabs/ConstructionHint", transform, true).
             GetComponent<ConstructionHint>();
-        return constructionHint;
     }
 
     /// <summary>

@@ -31,8 +31,7 @@ public class ItemFactory:Framework.IFactory<ItemBaseCtrl>
         }
         // New items are loaded with no parent; the caller places them.
         var itemGo = Framework.SingletonDontDestroy<Framework.ResourceManager>.Instance.LoadPrefabInstance(code, "Prefabs/Items", null, true);
-        var newItem=itemGo.GetComponent<ItemBaseCtrl>();
-        return newItem;
+        return itemGo.GetComponent<ItemBaseCtrl>();
     }
 
     public void RecycleInstance(params object[] args)
