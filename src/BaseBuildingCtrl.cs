@@ -66,7 +66,7 @@ public abstract class BaseBuildingCtrl : InteractiveItem
         RefPos = refPos;
         // One grid cell is 2.56 world units on X and Z, so refPos (3,5) is placed at (7.68, 0,
         // 12.8). The draw order then follows the new Z.
-        transform.position = new Vector3(refPos.x * 2.56f, 0, refPos.y * 2.56f);
+        transform.position = new Vector3(refPos.x * EnvironmentManager.BlockSize, 0, refPos.y * EnvironmentManager.BlockSize);
         AutoSetBuildingCurrentSortingOrder();
     }
     

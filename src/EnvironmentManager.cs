@@ -14,7 +14,7 @@ using UnityEngine.UI;
 /// </summary>
 public class EnvironmentManager : Singleton<EnvironmentManager>
 {
-    private const float BlockSize = 2.56f;
+    public const float BlockSize = 2.56f;
 
     private Transform blockRoot;
     private Transform buildingRoot;
