@@ -6,8 +6,7 @@ using DG.Tweening;
 using UnityEngine;
 
 /// <summary>
-/// The component is required on the prefab, but the field below is not filled from it in the code
-/// shown.
+/// The component is required on the prefab, but no code fills the field below from it.
 /// </summary>
 [RequireComponent(typeof(NavMeshBuildingData))]
 
