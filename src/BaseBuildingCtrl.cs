@@ -6,8 +6,7 @@ using DG.Tweening;
 using UnityEngine;
 
 /// <summary>
-/// The component is required on the prefab, but the field below is not filled from it in the code
-/// shown.
+/// The component is required on the prefab, but no code fills the field below from it.
 /// </summary>
 [RequireComponent(typeof(NavMeshBuildingData))]
 
@@ -66,7 +65,7 @@ public abstract class BaseBuildingCtrl : InteractiveItem
         RefPos = refPos;
         // One grid cell is 2.56 world units on X and Z, so refPos (3,5) is placed at (7.68, 0,
         // 12.8). The draw order then follows the new Z.
-        transform.position = new Vector3(refPos.x * 2.56f, 0, refPos.y * 2.56f);
+        transform.position = new Vector3(refPos.x * EnvironmentManager.BlockSize, 0, refPos.y * EnvironmentManager.BlockSize);
         AutoSetBuildingCurrentSortingOrder();
     }
     
@@ -164,12 +163,12 @@ public abstract class BaseBuildingCtrl : InteractiveItem
                 // Multiplies the colour by the saved tint so tinted parts keep their hue under day
                 // and night light.
                 allSpriteRenderers[i].DOColor(Usual.DaySpriteColor * intialCol,
-                    3f).SetEase(Ease.Linear);
+                    Usual.SwitchDayNightDuration).SetEase(Ease.Linear);
             }
             else
             {
                 allSpriteRenderers[i].DOColor(Usual.DaySpriteColor,
-                    3f).SetEase(Ease.Linear);
+                    Usual.SwitchDayNightDuration).SetEase(Ease.Linear);
             }
         }
 
@@ -193,12 +192,12 @@ public abstract class BaseBuildingCtrl : InteractiveItem
             if(originalCol.TryGetValue(i,out Color intialCol))
             {
                 allSpriteRenderers[i].DOColor(Usual.NightSpriteColor * intialCol,
-                    3f).SetEase(Ease.Linear);
+                    Usual.SwitchDayNightDuration).SetEase(Ease.Linear);
             }
             else
             {
                 allSpriteRenderers[i].DOColor(Usual.NightSpriteColor,
-                    3f).SetEase(Ease.Linear);
+                    Usual.SwitchDayNightDuration).SetEase(Ease.Linear);
             }
         }
 
