@@ -139,29 +139,29 @@ public class WheatField : UsualProductionalFacility
 
     public void PlayVacuumVFX()
     {
-        var vacuT = Singleton<VFXManager>.Instance.ShowVFX("VacuumPar");
-        vacuT.transform.SetParent(VacuumParTf);
-        vacuT.transform.localPosition = Vector3.zero;
-        vacuT.PlayVfx();
+        var vacuumVfx = Singleton<VFXManager>.Instance.ShowVFX("VacuumPar");
+        vacuumVfx.transform.SetParent(VacuumParTf);
+        vacuumVfx.transform.localPosition = Vector3.zero;
+        vacuumVfx.PlayVfx();
     }
     
     public void PlayWaterParVFX()
     {
-        var vacuT = Singleton<VFXManager>.Instance.ShowVFX("WaterPar");
-        vacuT.transform.SetParent(waterSpray);
-        vacuT.transform.localPosition = Vector3.zero;
-        vacuT.transform.localRotation = Quaternion.identity;
-        vacuT.transform.localScale = Vector3.one;
-        vacuT.PlayVfx();
+        var spray = Singleton<VFXManager>.Instance.ShowVFX("WaterPar");
+        spray.transform.SetParent(waterSpray);
+        spray.transform.localPosition = Vector3.zero;
+        spray.transform.localRotation = Quaternion.identity;
+        spray.transform.localScale = Vector3.one;
+        spray.PlayVfx();
         
         // A second spray, rotated 180°, so that water falls on both sides of the nozzle.
-        var vacuT2 = Singleton<VFXManager>.Instance.ShowVFX("WaterPar");
-        vacuT2.transform.SetParent(waterSpray);
-        vacuT2.transform.localPosition = Vector3.zero;
-        vacuT2.transform.localRotation = Quaternion.identity;
-        vacuT2.transform.Rotate(new Vector3(0,0,180));
-        vacuT2.transform.localScale = Vector3.one;
-        vacuT2.PlayVfx();
+        var mirroredSpray = Singleton<VFXManager>.Instance.ShowVFX("WaterPar");
+        mirroredSpray.transform.SetParent(waterSpray);
+        mirroredSpray.transform.localPosition = Vector3.zero;
+        mirroredSpray.transform.localRotation = Quaternion.identity;
+        mirroredSpray.transform.Rotate(new Vector3(0,0,180));
+        mirroredSpray.transform.localScale = Vector3.one;
+        mirroredSpray.PlayVfx();
     }
     
     /// <summary>
