@@ -378,14 +378,14 @@ public class TruckRabbitReserveProduct : global::BehaviorDesigner.Runtime.Tasks.
         playerModel.GetStoreHouseMostExpensiveProduct(Rabbit.Value.RabbitCarryAmount, out targetProductCode, out targetProductRealAmount);
         // Clamp to what one trip can carry first, then to the truck space left. For example, 12 in
         // stock, carry 5 and space 3 gives 3.
-        int realAmount_1 = targetProductRealAmount >= Rabbit.Value.RabbitCarryAmount ? Rabbit.Value.RabbitCarryAmount : targetProductRealAmount;
-        int realAmount_2 = capcityRemain >= realAmount_1 ? realAmount_1 : capcityRemain;
+        int tripAmount = targetProductRealAmount >= Rabbit.Value.RabbitCarryAmount ? Rabbit.Value.RabbitCarryAmount : targetProductRealAmount;
+        int loadAmount = capcityRemain >= tripAmount ? tripAmount : capcityRemain;
         Rabbit.Value.ItemCarried = targetProductCode;
-        Rabbit.Value.RabbitRealCarryAmount = realAmount_2;
+        Rabbit.Value.RabbitRealCarryAmount = loadAmount;
         // The same clamped amount is reserved in both the storehouse and the truck, so the two
         // reservations stay equal to RabbitRealCarryAmount.
-        playerModel.ReserveStoreHouseItem(targetProductCode, realAmount_2);
-        SingletonDontDestroy<CALRENOFrame>.Instance.Model.GetModel<TruckModel>(ModelFlag.Truck).ReserveProductToTruck(targetProductCode, realAmount_2);
+        playerModel.ReserveStoreHouseItem(targetProductCode, loadAmount);
+        SingletonDontDestroy<CALRENOFrame>.Instance.Model.GetModel<TruckModel>(ModelFlag.Truck).ReserveProductToTruck(targetProductCode, loadAmount);
     }
 }
 public class TruckRabbitRecycleLogic : global::BehaviorDesigner.Runtime.Tasks.Action
