@@ -615,10 +615,10 @@ public class CheckMatExistNearby : global::BehaviorDesigner.Runtime.Tasks.Compos
         // tasks read it.
         Rabbit.Value.ItemCarried = SingletonDontDestroy<CALRENOFrame>.Instance.Model.GetModel<ProductionModel>(ModelFlag.Production).GetFacilityNeededMatCode(Rabbit.Value.FacilityBelongTo);
         BuildingPlaceSaveData nearByBuilding;
-        bool IsExistNearByCurrentItem = SingletonDontDestroy<CALRENOFrame>.Instance.Model.GetModel<PlayerModel>(ModelFlag.Player).GetNearbyFacilityContainItem(Rabbit.Value.ItemCarried, Rabbit.Value.FacilityBelongTo, out nearByBuilding);
+        bool useStoreHouse = SingletonDontDestroy<CALRENOFrame>.Instance.Model.GetModel<PlayerModel>(ModelFlag.Player).GetNearbyFacilityContainItem(Rabbit.Value.ItemCarried, Rabbit.Value.FacilityBelongTo, out nearByBuilding);
         // MoveTargetFacility is changed only on the second branch. On the first branch it keeps
         // its previous value.
-        if (IsExistNearByCurrentItem)
+        if (useStoreHouse)
         {
             currentChildIndex = 0;
             return;
