@@ -26,21 +26,20 @@ public class PariticleVfx : VfxBase
     {
         while (true)
         {
-            // Despite its name, this flag is true while any system is still playing.
-            bool allPlayedOut = false;
+            bool anyPlaying = false;
 
             for (int i = 0; i < allParticles.Length; ++i)
             {
                 if (allParticles[i].isPlaying)
                 {
-                    allPlayedOut = true;
+                    anyPlaying = true;
                     break;
                 }
             }
 
             // Finishing counts only while running, so a paused effect is never recycled even
             // though its particles report not playing.
-            if (!allPlayedOut && isRunning)
+            if (!anyPlaying && isRunning)
                 break;
 
             yield return null;
