@@ -26,9 +26,9 @@ public class VfxFactory:IFactory<VfxBase>
         Transform parent = args[1] as Transform;
         // Queues are keyed by effect name; RecycleInstance uses vfx.VfxName, so that must equal
         // the name passed here.
-        if (allVfxCached.TryGetValue(vfxName, out var vfxNormalFlyingQ) &&vfxNormalFlyingQ.Count>0)
+        if (allVfxCached.TryGetValue(vfxName, out var pool) &&pool.Count>0)
         {
-            var vfx = vfxNormalFlyingQ.Dequeue();
+            var vfx = pool.Dequeue();
             vfx.gameObject.SetActive(true);
             return vfx;
         }
@@ -51,14 +51,14 @@ public class VfxFactory:IFactory<VfxBase>
     {
         VfxBase vfx = args[0] as VfxBase;
         vfx.gameObject.SetActive(false);
-        if (allVfxCached.TryGetValue(vfx.VfxName, out var vfxNormalFlyingQ))
+        if (allVfxCached.TryGetValue(vfx.VfxName, out var pool))
         {
-            vfxNormalFlyingQ.Enqueue(vfx);
+            pool.Enqueue(vfx);
             return;
         }
         // Queue created on first recycle of this effect name, initial capacity 5.
-        vfxNormalFlyingQ=new Queue<VfxBase>(5);
-        vfxNormalFlyingQ.Enqueue(vfx);
-        allVfxCached.Add(vfx.VfxName, vfxNormalFlyingQ);
+        pool=new Queue<VfxBase>(5);
+        pool.Enqueue(vfx);
+        allVfxCached.Add(vfx.VfxName, pool);
     }
 }
