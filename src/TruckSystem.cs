@@ -124,10 +124,10 @@ public class TruckSystem : SystemBase
     {
         // Takes the first placed building with this code. It throws if there is none.
         BuildingPlaceSaveData truckGarageBuildingData = CALRENOFrame.Instance.Model.GetModel<EnvironmentModel>(ModelFlag.Environment).GetTargetBuildData("F201")[0];
-        var trucks = CALRENOFrame.Instance.Model.GetModel<RabbitModel>(ModelFlag.Rabbit).GetRabbitList(truckGarageBuildingData);
-        for (int i = 0; i < trucks.Count; i++)
+        var truckRabbits = CALRENOFrame.Instance.Model.GetModel<RabbitModel>(ModelFlag.Rabbit).GetRabbitList(truckGarageBuildingData);
+        for (int i = 0; i < truckRabbits.Count; i++)
         {
-            ((TruckRabbit)trucks[i]).SetRabbitStartWorking();
+            ((TruckRabbit)truckRabbits[i]).SetRabbitStartWorking();
         }
     }
 }
