@@ -101,7 +101,7 @@ public class Rabbit : SerializedMonoBehaviour, Framework.FSM.IFSM
 
         // Exposes this rabbit to the behavior tree under the shared variable name Rabbit, which
         // the tree's tasks must use.
-        _behaviorTree.SetVariable("Rabbit", (SharedVariable)(SharedRabbit)this);
+        _behaviorTree.SetVariable("Rabbit", (SharedRabbit)this);
 
         // Needs a child named Model with an Animator, otherwise Awake throws.
         m_Animator = transform.Find("Model").GetComponent<Animator>();

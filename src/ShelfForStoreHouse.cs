@@ -76,7 +76,7 @@ public class ShelfForStoreHouse : MonoBehaviour
             // remains.
             if (productNotShowingAtShelf.Count >0)
             {
-                ItemBaseCtrl item2 = Framework.Singleton<Framework.FactoryManager>.Instance.ItemFactory.GetInstance(productNotShowingAtShelf.Dequeue()) as ItemBaseCtrl;
+                ItemBaseCtrl item2 = Framework.Singleton<Framework.FactoryManager>.Instance.ItemFactory.GetInstance(productNotShowingAtShelf.Dequeue());
                 item2.transform.SetParent(itemStartPt);
                 item2.transform.localScale = Vector3.one;
                 item2.transform.localRotation = Quaternion.identity;
@@ -142,7 +142,7 @@ public class ShelfForStoreHouse : MonoBehaviour
 
         for (int i = 0; i < counter; i++)
         {
-            ItemBaseCtrl item= Framework.Singleton<Framework.FactoryManager>.Instance.ItemFactory.GetInstance(productCode) as ItemBaseCtrl;
+            ItemBaseCtrl item= Framework.Singleton<Framework.FactoryManager>.Instance.ItemFactory.GetInstance(productCode);
             item.transform.SetParent(itemStartPt);
             item.transform.localScale = Vector3.one;
             item.transform.localRotation = Quaternion.identity;

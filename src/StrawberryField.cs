@@ -173,9 +173,8 @@ public class StrawberryField : UsualProductionalFacility
     {
         foreach (SpriteRenderer berry in strawberrys)
         {
-            Component strawberry = berry as Component;
-            strawberry.transform.DOKill();
-            strawberry.transform.DOShakeRotation(2f, new Vector3(0, 0, 45), 15, 10);
+            berry.transform.DOKill();
+            berry.transform.DOShakeRotation(2f, new Vector3(0, 0, 45), 15, 10);
         }
     }
 
