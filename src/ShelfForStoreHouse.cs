@@ -76,11 +76,11 @@ public class ShelfForStoreHouse : MonoBehaviour
             // remains.
             if (productNotShowingAtShelf.Count >0)
             {
-                ItemBaseCtrl item2 = Framework.Singleton<Framework.FactoryManager>.Instance.ItemFactory.GetInstance(productNotShowingAtShelf.Dequeue());
-                item2.transform.SetParent(itemStartPt);
-                item2.transform.localScale = Vector3.one;
-                item2.transform.localRotation = Quaternion.identity;
-                allShowingItemAtShelf.Add(item2);
+                ItemBaseCtrl queuedItem = Framework.Singleton<Framework.FactoryManager>.Instance.ItemFactory.GetInstance(productNotShowingAtShelf.Dequeue());
+                queuedItem.transform.SetParent(itemStartPt);
+                queuedItem.transform.localScale = Vector3.one;
+                queuedItem.transform.localRotation = Quaternion.identity;
+                allShowingItemAtShelf.Add(queuedItem);
             }
           // The turntable is started before repositioning; the leaving item is no longer in the
           // list, so the loop does not move it.
