@@ -28,9 +28,7 @@ public class RabbitFactory : IFactory<Rabbit>
 
         GameObject go= SingletonDontDestroy<ResourceManager>.Instance.LoadPrefabInstance(code, "Prefabs/Rabbit",
             parent, true);
-        var comp= go.GetComponent<Rabbit>();
-
-        return comp;
+        return go.GetComponent<Rabbit>();
     }
 
     public void RecycleInstance(params object[] args)

@@ -185,7 +185,6 @@ public abstract class UsualProductionalFacility : BaseBuildingCtrl
     protected void MaterialsFlyToSupplier()
     {
         var mats = ProductData.Materials;
-        var matCount = ProductData.MateritalsQuantity;
         for (int i = 0; i < mats.Length; i++)
         {
             var mat = Singleton<FactoryManager>.Instance.ItemFactory.GetInstance(mats[i]) as CarriedItem;

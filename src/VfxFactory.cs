@@ -36,8 +36,7 @@ public class VfxFactory:IFactory<VfxBase>
         // New effects are instantiated under args[1]; reused ones keep their existing parent.
         GameObject vfxPrefab=SingletonDontDestroy<ResourceManager>.Instance.LoadVfxAsset(vfxName);
         GameObject go= FactoryManager.InstantiateInstance(vfxPrefab, parent);
-        var vfxComponent = go.GetComponent<VfxBase>();
-        return vfxComponent;
+        return go.GetComponent<VfxBase>();
         
     }
 

@@ -154,13 +154,11 @@ public class WaterSource : UsualProductionalFacility
     /// </summary>
     public void OnWaterDroplet1Down()
     {
-        var s = SingletonDontDestroy<ResourceManager>.Instance.LoadSoundAsset("水井水滴1");
-        waterDroplet1Audio.Play(s);
+        waterDroplet1Audio.Play(SingletonDontDestroy<ResourceManager>.Instance.LoadSoundAsset("水井水滴1"));
     }
     public void OnWaterDroplet2Down()
     {
-        var s = SingletonDontDestroy<ResourceManager>.Instance.LoadSoundAsset("水井水滴2");
-        waterDroplet2Audio.Play(s);
+        waterDroplet2Audio.Play(SingletonDontDestroy<ResourceManager>.Instance.LoadSoundAsset("水井水滴2"));
     }
     
     /// <summary>

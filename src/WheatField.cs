@@ -113,8 +113,7 @@ public class WheatField : UsualProductionalFacility
         if (animator.GetCurrentAnimatorClipInfo(0)[0].clip.name == "WheatField_Work")
         {
             // normalizedTime is 0 to 1 over one play. A looping state keeps counting past 1.
-            var p = animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
-            return p;
+            return animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
         }
         return 0f;
     }
