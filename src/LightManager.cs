@@ -34,9 +34,9 @@ public class LightManager : Singleton<LightManager>
     private void SwitchLightColor(Color targetColor)
     {
         Color startColor = LightColor;
-        float colorCache = 0;
-        DOTween.To(() => colorCache, x => colorCache = x, 1, Usual.SwitchDayNightDuration)
-            .OnUpdate(() => { LightColor = Color.Lerp(startColor, targetColor, colorCache); })
+        float blend = 0;
+        DOTween.To(() => blend, x => blend = x, 1, Usual.SwitchDayNightDuration)
+            .OnUpdate(() => { LightColor = Color.Lerp(startColor, targetColor, blend); })
             .SetEase(Ease.Linear);
     }
 }
