@@ -35,12 +35,12 @@ public class MapEditorRegionCtrl : MonoBehaviour
         RegionData regionData = Framework.Singleton<MapEditor>.Instance.CurrentMapData.GetRegionDataByIndex(RegionIndex);
         for(int i=0;i< regionData.AllRegionBuildings.Count;i++)
         {
-            MapEditBuildingCtrl becu = GetMapEditBuildingCtrl();
-            becu.LoadBuildingInfo(regionData.AllRegionBuildings[i]);
+            MapEditBuildingCtrl buildingCtrl = GetMapEditBuildingCtrl();
+            buildingCtrl.LoadBuildingInfo(regionData.AllRegionBuildings[i]);
             // Placing each new entry at index Count keeps list order equal to insertion order,
             // ahead of the add button and other children.
-            becu.transform.SetSiblingIndex(allShowingBuildingCtrls.Count);
-            allShowingBuildingCtrls.Add(regionData.AllRegionBuildings[i],becu);
+            buildingCtrl.transform.SetSiblingIndex(allShowingBuildingCtrls.Count);
+            allShowingBuildingCtrls.Add(regionData.AllRegionBuildings[i],buildingCtrl);
         }
         // Forces the layout now so sizes are right in the same frame rather than the next.
         LayoutRebuilder.ForceRebuildLayoutImmediate(m_RectTransform);
@@ -57,10 +57,10 @@ public class MapEditorRegionCtrl : MonoBehaviour
         {
             RegionBuildData rbdata = new RegionBuildData(buildingCode);
             Framework.Singleton<MapEditor>.Instance.AddNewBuilding(RegionIndex,rbdata);
-            MapEditBuildingCtrl becu = GetMapEditBuildingCtrl();
-            becu.LoadBuildingInfo(rbdata);
-            becu.transform.SetSiblingIndex(allShowingBuildingCtrls.Count);
-            allShowingBuildingCtrls.Add(rbdata, becu);
+            MapEditBuildingCtrl buildingCtrl = GetMapEditBuildingCtrl();
+            buildingCtrl.LoadBuildingInfo(rbdata);
+            buildingCtrl.transform.SetSiblingIndex(allShowingBuildingCtrls.Count);
+            allShowingBuildingCtrls.Add(rbdata, buildingCtrl);
         }
         
         LayoutRebuilder.ForceRebuildLayoutImmediate(m_RectTransform);
@@ -71,14 +71,14 @@ public class MapEditorRegionCtrl : MonoBehaviour
     {
         if(allBuildingPool.Count>0)
         {
-            MapEditBuildingCtrl becu2= allBuildingPool.Dequeue();
-            becu2.gameObject.SetActive(true);
-            return becu2;
+            MapEditBuildingCtrl pooledCtrl= allBuildingPool.Dequeue();
+            pooledCtrl.gameObject.SetActive(true);
+            return pooledCtrl;
         }
-        MapEditBuildingCtrl becu = Instantiate(InitBuildingListPrefab, transform).GetComponent<MapEditBuildingCtrl>();
+        MapEditBuildingCtrl buildingCtrl = Instantiate(InitBuildingListPrefab, transform).GetComponent<MapEditBuildingCtrl>();
         // Init runs only for new instances; pooled ones keep the owner given at creation.
-        becu.Init(this);
-        return becu;
+        buildingCtrl.Init(this);
+        return buildingCtrl;
     }
     public void DeleteBuilding(RegionBuildData buildData)
     {
