@@ -23,8 +23,8 @@ public class MapBlockAttrPanel : MonoBehaviour
         // Clicks over UI are ignored so pressing panel controls does not reselect a block.
         if (Input.GetMouseButtonDown(0) && !EventSystem.current.IsPointerOverGameObject())
         {
-            Vector3 screenPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            Singleton<MapEditor>.Instance.TrySetNewEditBlock(screenPos);
+            Vector3 worldMousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            Singleton<MapEditor>.Instance.TrySetNewEditBlock(worldMousePos);
         }
     }
     public void Show()
