@@ -180,8 +180,8 @@ public class MapEditor : Framework.Singleton<MapEditor>
     public void TryChooseEditDecoration(Vector3 worldMousePos)
     {
         //直观点的world到驻地面的点
-        Vector3 tacticGroundPos = new Vector3(worldMousePos.x, 0, worldMousePos.z + MapEditorCameraController.GetOffZ(worldMousePos.y));
-        DecorationData dd = Framework.Singleton<MapEditorEnvironmentManager>.Instance.GetCurrentMouseChosenDecoration(tacticGroundPos);
+        Vector3 groundPos = new Vector3(worldMousePos.x, 0, worldMousePos.z + MapEditorCameraController.GetOffZ(worldMousePos.y));
+        DecorationData dd = Framework.Singleton<MapEditorEnvironmentManager>.Instance.GetCurrentMouseChosenDecoration(groundPos);
 
         if (dd == null)//点击在空白地区或者其他物品上
         {
