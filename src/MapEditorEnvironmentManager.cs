@@ -54,8 +54,8 @@ public class MapEditorEnvironmentManager : Singleton<MapEditorEnvironmentManager
                 // exclusive, so 1..8.
                 blockCtrl.SetBlockRandomGlass(Resources.Load<Sprite>(string.Format("Sprites/Glass/草_{0}", UnityEngine.Random.Range(1, 9))));
                 //显示地块的状态
-                int num = h * width + w;
-                if(Singleton<MapEditor>.Instance.GetEditBlockStat(num))
+                int blockIndex = h * width + w;
+                if(Singleton<MapEditor>.Instance.GetEditBlockStat(blockIndex))
                 {
                     blockCtrl.ShowBuildableStyle();
                 }
@@ -467,9 +467,9 @@ public class MapEditorEnvironmentManager : Singleton<MapEditorEnvironmentManager
         // 16, ~, 8
         //  4,  2, 1
 
-        int num = blockRef.x+blockRef.y* Singleton<MapEditor>.Instance.CurrentMapData.Width;
+        int blockIndex = blockRef.x+blockRef.y* Singleton<MapEditor>.Instance.CurrentMapData.Width;
         // A cell that cannot render always shows the background, whatever its neighbours.
-        if (!Singleton<MapEditor>.Instance.IsCurrentRegionCanRender(num))
+        if (!Singleton<MapEditor>.Instance.IsCurrentRegionCanRender(blockIndex))
         {
             spriteRenderer.sprite = NoRegionBlockSprite;
             return;
