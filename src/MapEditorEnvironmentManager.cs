@@ -484,56 +484,56 @@ public class MapEditorEnvironmentManager : Singleton<MapEditorEnvironmentManager
         if (blockRef.x - 1 >= 0 && blockRef.y - 1 >= 0 &&
             Singleton<MapEditor>.Instance.IsCurrentRegionCanRender(t128index))
         {
-            maskValue |= 128;
+            maskValue |= (byte)EMapBlockRegionID.TopLeft;
         }
         // 64
         int t64index = blockRef.x + (blockRef.y - 1) * Singleton<MapEditor>.Instance.CurrentMapData.Width;
         if (blockRef.y - 1 >= 0 &&
             Singleton<MapEditor>.Instance.IsCurrentRegionCanRender(t64index))
         {
-            maskValue |= 64;
+            maskValue |= (byte)EMapBlockRegionID.TopMiddle;
         }
         // 32
         int t32index = blockRef.x + 1 + (blockRef.y - 1) * Singleton<MapEditor>.Instance.CurrentMapData.Width;
         if (blockRef.x + 1 < Singleton<MapEditor>.Instance.CurrentMapData.Width && blockRef.y - 1 >= 0 &&
             Singleton<MapEditor>.Instance.IsCurrentRegionCanRender(t32index))
         {
-            maskValue |= 32;
+            maskValue |= (byte)EMapBlockRegionID.TopRight;
         }
         // 16
         int t16index = blockRef.x - 1 + blockRef.y * Singleton<MapEditor>.Instance.CurrentMapData.Width;
         if (blockRef.x - 1 >= 0 &&
             Singleton<MapEditor>.Instance.IsCurrentRegionCanRender(t16index))
         {
-            maskValue |= 16;
+            maskValue |= (byte)EMapBlockRegionID.MiddleLeft;
         }
         // 8
         int t8index = blockRef.x + 1 + blockRef.y * Singleton<MapEditor>.Instance.CurrentMapData.Width;
         if (blockRef.x + 1 < Singleton<MapEditor>.Instance.CurrentMapData.Width &&
             Singleton<MapEditor>.Instance.IsCurrentRegionCanRender(t8index))
         {
-            maskValue |= 8;
+            maskValue |= (byte)EMapBlockRegionID.MiddleRight;
         }
         // 4
         int t4index = blockRef.x - 1 + (blockRef.y + 1) * Singleton<MapEditor>.Instance.CurrentMapData.Width;
         if (blockRef.x - 1 >= 0 && blockRef.y + 1 < Singleton<MapEditor>.Instance.CurrentMapData.Height &&
             Singleton<MapEditor>.Instance.IsCurrentRegionCanRender(t4index))
         {
-            maskValue |= 4;
+            maskValue |= (byte)EMapBlockRegionID.BottomLeft;
         }
         // 2
         int t2index = blockRef.x + (blockRef.y + 1) * Singleton<MapEditor>.Instance.CurrentMapData.Width;
         if (blockRef.y + 1 < Singleton<MapEditor>.Instance.CurrentMapData.Height &&
             Singleton<MapEditor>.Instance.IsCurrentRegionCanRender(t2index))
         {
-            maskValue |= 2;
+            maskValue |= (byte)EMapBlockRegionID.BottomMiddle;
         }
         // 1
         int t1index = blockRef.x + 1 + (blockRef.y + 1) * Singleton<MapEditor>.Instance.CurrentMapData.Width;
         if (blockRef.x + 1 < Singleton<MapEditor>.Instance.CurrentMapData.Width && blockRef.y + 1 < Singleton<MapEditor>.Instance.CurrentMapData.Height &&
             Singleton<MapEditor>.Instance.IsCurrentRegionCanRender(t1index))
         {
-            maskValue |= 1;
+            maskValue |= (byte)EMapBlockRegionID.BottomRight;
         }
 
 
