@@ -14,8 +14,7 @@ public class MapAttrPanel : MonoBehaviour
         widthInputField = transform.Find("MapWidthInput").GetComponent<InputField>();
         heightInputField = transform.Find("MapHeightInput").GetComponent<InputField>();
 
-        Button button = transform.Find("VarifyMapBtn").GetComponent<Button>();
-        button.onClick.AddListener(OnClickVarifyMapBtn);
+        transform.Find("VarifyMapBtn").GetComponent<Button>().onClick.AddListener(OnClickVarifyMapBtn);
     }
     public void Show()
     {

@@ -95,8 +95,7 @@ public class MapEditorEnvironmentManager : Singleton<MapEditorEnvironmentManager
     public void HighlightBlock(Vector2Int refPos)
     {
         // Throws if refPos was never loaded; LoadAllBlocks must run first.
-        BlockCtrl blockCtrl = allShowingBlocks[refPos];
-        blockCtrl.ShowPlaceIllegalStyle();
+        allShowingBlocks[refPos].ShowPlaceIllegalStyle();
     }
 
     /// <summary>
@@ -335,8 +334,7 @@ public class MapEditorEnvironmentManager : Singleton<MapEditorEnvironmentManager
         {
             for(int j=0;j<allBuildingDatas[i].Count;j++)
             {
-                RegionBuildData data = allBuildingDatas[i][j];
-                AddBuilding(data);
+                AddBuilding(allBuildingDatas[i][j]);
             }
         }
     }
