@@ -191,8 +191,8 @@ public class ExcelProcess
         List<string> paraNameList = paraType.Keys.ToList();                //存储参数名称的列表
 
         object theStruct = Assembly.GetExecutingAssembly().CreateInstance(className);
-        object cs = System.Activator.CreateInstance(typeof(List<>).MakeGenericType(theStruct.GetType()));            // 生成一个 list<》 的class 用于存整张表的数据         
-        MethodInfo method = cs.GetType().GetMethod("Add");
+        object dataList = System.Activator.CreateInstance(typeof(List<>).MakeGenericType(theStruct.GetType()));            // 生成一个 list<》 的class 用于存整张表的数据         
+        MethodInfo method = dataList.GetType().GetMethod("Add");
         for (int j = 4; j <= rowNum; j++)                                                    // j——行数
         {
             if (worksheet.Cells[j, 1].Text.Replace(" ", "") == "")                       //记住空行，表格判定
@@ -209,9 +209,9 @@ public class ExcelProcess
                 Field.SetValue(theStruct, CellDataToObject(worksheet.Cells[j, paraColumn[para]].Text, paraType[para]));         
                 k++;
             }
-            method.Invoke(cs, new object[] { theStruct });
+            method.Invoke(dataList, new object[] { theStruct });
         }
-        theAllDataStruct.GetType().GetField("AllDatas").SetValue(theAllDataStruct, cs);
+        theAllDataStruct.GetType().GetField("AllDatas").SetValue(theAllDataStruct, dataList);
         SerilizationTool.XmlSerilize(theAllDataStruct, tableName + "_data");
         SerilizationTool.JsonSerilization(theAllDataStruct, tableName, Application.dataPath + "/Resources/TextAsset");
     }
