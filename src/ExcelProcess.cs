@@ -174,12 +174,12 @@ public class ExcelProcess
         }
         object serilizedObject = System.Activator.CreateInstance(System.Type.GetType(className));
         var fields = serilizedObject.GetType().GetFields();
-        int ycolumn = 4;             //行
+        int row = 4;             //行
         Debug.Log(className + "  " + rowNum);
         foreach (var fieldInfo in fields)
         {
-            fieldInfo.SetValue(serilizedObject, CellDataToObject(worksheet.Cells[ycolumn, columnValue].Text, worksheet.Cells[ycolumn, columnType].Text));
-            ycolumn++;
+            fieldInfo.SetValue(serilizedObject, CellDataToObject(worksheet.Cells[row, columnValue].Text, worksheet.Cells[row, columnType].Text));
+            row++;
         }
         SerilizationTool.XmlSerilize(serilizedObject, tableName + "_data");
         SerilizationTool.JsonSerilization(serilizedObject, tableName, Application.dataPath + "/Resources/TextAsset");
