@@ -93,9 +93,9 @@ namespace Data
             playerDataSave.AllCreatableBuildings = new List<string>(playerModel.AllCreatableBuildings);
             
             playerDataSave.AllBuildingInInventory = new List<BuildingPlaceSaveData>(playerModel.AllBuildingInInventory.Count);
-            foreach (var productData in playerModel.AllBuildingInInventory)
+            foreach (var buildingData in playerModel.AllBuildingInInventory)
             {
-                playerDataSave.AllBuildingInInventory.Add(productData.Clone());
+                playerDataSave.AllBuildingInInventory.Add(buildingData.Clone());
             }
 
             playerDataSave.AllProductInStoreHouse = new List<KeyValuePair_Str_Int>(playerModel.AllProductInStoreHouse.Count);
