@@ -94,10 +94,10 @@ namespace Data
             // Upgrade data is looked up by level minus one, so level 1 reads entry 0. The required
             // amount is quantity times CostRate, so a need of 4 at CostRate 1.5 requires 6 stored.
             var upgradeData = Framework.DataManager.Instance.GetFacilityUpgradeData(BuildingPlaceSave.BuildingCode, BuildingPlaceSave.PlaceTime, BuildingPlaceSave.BuildingLevel - 1);
-            var factorDouble = upgradeData.CostRate;
+            var costRate = upgradeData.CostRate;
             foreach (var needPair in matsNeeded)
             {
-                if (containMats[needPair.Key] < needPair.Value * factorDouble)
+                if (containMats[needPair.Key] < needPair.Value * costRate)
                     return false;
             }
 
@@ -128,7 +128,7 @@ namespace Data
                 return false;
 
             var upgradeData = Framework.DataManager.Instance.GetFacilityUpgradeData(BuildingPlaceSave.BuildingCode, BuildingPlaceSave.PlaceTime, BuildingPlaceSave.BuildingLevel - 1);
-            var factorDouble = upgradeData.CostRate;
+            var costRate = upgradeData.CostRate;
 
             // Stock is checked before anything is deducted, so a failed start leaves containMats
             // unchanged.
@@ -140,7 +140,7 @@ namespace Data
                 {
                     foreach (var needPair in matsNeeded)
                     {
-                        containMats[needPair.Key] -= needPair.Value * factorDouble;
+                        containMats[needPair.Key] -= needPair.Value * costRate;
                     }
                 }
 
