@@ -322,8 +322,8 @@ public class PlayerModel : ModelBase
                     int playerLevel = player.GetFormulaLevel(product.ProductType);
                     // Formula levels start at 1, so level - 1 is the zero-based index into the
                     // level table.
-                    var formulaNextLevel = DataManager.Instance.GetFormulaLevelData(product.ProductType, playerLevel-1);
-                    var calculatedPrice = product.Value + formulaNextLevel.ProductValue.Value;
+                    var formulaLevelData = DataManager.Instance.GetFormulaLevelData(product.ProductType, playerLevel-1);
+                    var calculatedPrice = product.Value + formulaLevelData.ProductValue.Value;
                     if (maxValue < calculatedPrice)
                     {
                         maxValue = calculatedPrice;
