@@ -187,7 +187,7 @@ namespace Data
             {
                 // The lowest stored-to-needed ratio wins. Holding 3 of 6 gives 0.5, which beats 4
                 // of 4 at 1.0. On a tie the first key enumerated is kept.
-                var ratio = (float)pair.Value / (float)matsNeeded[pair.Key];
+                var ratio = (float)pair.Value / matsNeeded[pair.Key];
                 if (ratio < minRatio)
                 {
                     minRatio = ratio;
