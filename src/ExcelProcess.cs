@@ -251,8 +251,7 @@ public class ExcelProcess
     }
     private static object CellDataToObject(string cellTxt, string typeStr)
     {
-        string type = typeStr.ToUpper();
-        switch (type)
+        switch (typeStr.ToUpper())
         {
             case "STRING":
                 return cellTxt.ToString();

@@ -143,9 +143,7 @@ public static class GameSave
                 json = EncryptDecipherTool.Decipher(json);
             }
             
-            Save save = JsonUtility.FromJson<Save>(json);
-            
-            return save;
+            return JsonUtility.FromJson<Save>(json);
         }
         else
         {

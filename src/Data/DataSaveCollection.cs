@@ -215,11 +215,10 @@ namespace Data
         public static BuildDataSave Get()
         {
             var buildModel = CALRENOFrame.Instance.Model.GetModel<Model.BuildModel>(ModelFlag.Build);
-            var buildSaveData = new BuildDataSave
+            return new BuildDataSave
             {
                 AllBuildDatas = new List<BuildSaveData>(buildModel.AllUnderConstructionBuilding)
             };
-            return buildSaveData;
         }
     }
     
