@@ -54,8 +54,8 @@ public class MapEditorEnvironmentManager : Singleton<MapEditorEnvironmentManager
                 // exclusive, so 1..8.
                 blockCtrl.SetBlockRandomGlass(Resources.Load<Sprite>(string.Format("Sprites/Glass/草_{0}", UnityEngine.Random.Range(1, 9))));
                 //显示地块的状态
-                int num = h * width + w;
-                if(Singleton<MapEditor>.Instance.GetEditBlockStat(num))
+                int blockIndex = h * width + w;
+                if(Singleton<MapEditor>.Instance.GetEditBlockStat(blockIndex))
                 {
                     blockCtrl.ShowBuildableStyle();
                 }
@@ -95,8 +95,7 @@ public class MapEditorEnvironmentManager : Singleton<MapEditorEnvironmentManager
     public void HighlightBlock(Vector2Int refPos)
     {
         // Throws if refPos was never loaded; LoadAllBlocks must run first.
-        BlockCtrl blockCtrl = allShowingBlocks[refPos];
-        blockCtrl.ShowPlaceIllegalStyle();
+        allShowingBlocks[refPos].ShowPlaceIllegalStyle();
     }
 
     /// <summary>
@@ -335,8 +334,7 @@ public class MapEditorEnvironmentManager : Singleton<MapEditorEnvironmentManager
         {
             for(int j=0;j<allBuildingDatas[i].Count;j++)
             {
-                RegionBuildData data = allBuildingDatas[i][j];
-                AddBuilding(data);
+                AddBuilding(allBuildingDatas[i][j]);
             }
         }
     }
@@ -467,9 +465,9 @@ public class MapEditorEnvironmentManager : Singleton<MapEditorEnvironmentManager
         // 16, ~, 8
         //  4,  2, 1
 
-        int num = blockRef.x+blockRef.y* Singleton<MapEditor>.Instance.CurrentMapData.Width;
+        int blockIndex = blockRef.x+blockRef.y* Singleton<MapEditor>.Instance.CurrentMapData.Width;
         // A cell that cannot render always shows the background, whatever its neighbours.
-        if (!Singleton<MapEditor>.Instance.IsCurrentRegionCanRender(num))
+        if (!Singleton<MapEditor>.Instance.IsCurrentRegionCanRender(blockIndex))
         {
             spriteRenderer.sprite = NoRegionBlockSprite;
             return;
@@ -484,56 +482,56 @@ public class MapEditorEnvironmentManager : Singleton<MapEditorEnvironmentManager
         if (blockRef.x - 1 >= 0 && blockRef.y - 1 >= 0 &&
             Singleton<MapEditor>.Instance.IsCurrentRegionCanRender(t128index))
         {
-            maskValue |= 128;
+            maskValue |= (byte)EMapBlockRegionID.TopLeft;
         }
         // 64
         int t64index = blockRef.x + (blockRef.y - 1) * Singleton<MapEditor>.Instance.CurrentMapData.Width;
         if (blockRef.y - 1 >= 0 &&
             Singleton<MapEditor>.Instance.IsCurrentRegionCanRender(t64index))
         {
-            maskValue |= 64;
+            maskValue |= (byte)EMapBlockRegionID.TopMiddle;
         }
         // 32
         int t32index = blockRef.x + 1 + (blockRef.y - 1) * Singleton<MapEditor>.Instance.CurrentMapData.Width;
         if (blockRef.x + 1 < Singleton<MapEditor>.Instance.CurrentMapData.Width && blockRef.y - 1 >= 0 &&
             Singleton<MapEditor>.Instance.IsCurrentRegionCanRender(t32index))
         {
-            maskValue |= 32;
+            maskValue |= (byte)EMapBlockRegionID.TopRight;
         }
         // 16
         int t16index = blockRef.x - 1 + blockRef.y * Singleton<MapEditor>.Instance.CurrentMapData.Width;
         if (blockRef.x - 1 >= 0 &&
             Singleton<MapEditor>.Instance.IsCurrentRegionCanRender(t16index))
         {
-            maskValue |= 16;
+            maskValue |= (byte)EMapBlockRegionID.MiddleLeft;
         }
         // 8
         int t8index = blockRef.x + 1 + blockRef.y * Singleton<MapEditor>.Instance.CurrentMapData.Width;
         if (blockRef.x + 1 < Singleton<MapEditor>.Instance.CurrentMapData.Width &&
             Singleton<MapEditor>.Instance.IsCurrentRegionCanRender(t8index))
         {
-            maskValue |= 8;
+            maskValue |= (byte)EMapBlockRegionID.MiddleRight;
         }
         // 4
         int t4index = blockRef.x - 1 + (blockRef.y + 1) * Singleton<MapEditor>.Instance.CurrentMapData.Width;
         if (blockRef.x - 1 >= 0 && blockRef.y + 1 < Singleton<MapEditor>.Instance.CurrentMapData.Height &&
             Singleton<MapEditor>.Instance.IsCurrentRegionCanRender(t4index))
         {
-            maskValue |= 4;
+            maskValue |= (byte)EMapBlockRegionID.BottomLeft;
         }
         // 2
         int t2index = blockRef.x + (blockRef.y + 1) * Singleton<MapEditor>.Instance.CurrentMapData.Width;
         if (blockRef.y + 1 < Singleton<MapEditor>.Instance.CurrentMapData.Height &&
             Singleton<MapEditor>.Instance.IsCurrentRegionCanRender(t2index))
         {
-            maskValue |= 2;
+            maskValue |= (byte)EMapBlockRegionID.BottomMiddle;
         }
         // 1
         int t1index = blockRef.x + 1 + (blockRef.y + 1) * Singleton<MapEditor>.Instance.CurrentMapData.Width;
         if (blockRef.x + 1 < Singleton<MapEditor>.Instance.CurrentMapData.Width && blockRef.y + 1 < Singleton<MapEditor>.Instance.CurrentMapData.Height &&
             Singleton<MapEditor>.Instance.IsCurrentRegionCanRender(t1index))
         {
-            maskValue |= 1;
+            maskValue |= (byte)EMapBlockRegionID.BottomRight;
         }
 
 

@@ -93,9 +93,9 @@ namespace Data
             playerDataSave.AllCreatableBuildings = new List<string>(playerModel.AllCreatableBuildings);
             
             playerDataSave.AllBuildingInInventory = new List<BuildingPlaceSaveData>(playerModel.AllBuildingInInventory.Count);
-            foreach (var productData in playerModel.AllBuildingInInventory)
+            foreach (var buildingData in playerModel.AllBuildingInInventory)
             {
-                playerDataSave.AllBuildingInInventory.Add(productData.Clone());
+                playerDataSave.AllBuildingInInventory.Add(buildingData.Clone());
             }
 
             playerDataSave.AllProductInStoreHouse = new List<KeyValuePair_Str_Int>(playerModel.AllProductInStoreHouse.Count);
@@ -215,11 +215,10 @@ namespace Data
         public static BuildDataSave Get()
         {
             var buildModel = CALRENOFrame.Instance.Model.GetModel<Model.BuildModel>(ModelFlag.Build);
-            var buildSaveData = new BuildDataSave
+            return new BuildDataSave
             {
                 AllBuildDatas = new List<BuildSaveData>(buildModel.AllUnderConstructionBuilding)
             };
-            return buildSaveData;
         }
     }
     
