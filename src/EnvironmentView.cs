@@ -135,7 +135,7 @@ public class EnvironmentView : ViewBase
         Singleton<EnvironmentManager>.Instance.ShowHintBuildingPosition(buildingPos);
         // The edit UI sits at the footprint centre: half of width and depth in cells times 2.56
         // units per cell, e.g. a 2x4 building gives (2.56, 0, 5.12) plus the world UI offset.
-        Singleton<EnvironmentManager>.Instance.ShowBuildingEditUI(confirmAddAction, cancelAddAction, new Vector3(buildingData.PlaceData[0] * 2.56f / 2, 0, buildingData.PlaceData[1] * 2.56f / 2) + UIManager.WorldUIOffset);
+        Singleton<EnvironmentManager>.Instance.ShowBuildingEditUI(confirmAddAction, cancelAddAction, new Vector3(buildingData.PlaceData[0] * EnvironmentManager.BlockSize / 2, 0, buildingData.PlaceData[1] * EnvironmentManager.BlockSize / 2) + UIManager.WorldUIOffset);
     }
 
     public void EndAddBuilding()
@@ -157,7 +157,7 @@ public class EnvironmentView : ViewBase
     {
         Singleton<EnvironmentManager>.Instance.ShowHintBuilding(buildingData);
         Singleton<EnvironmentManager>.Instance.ShowHintBuildingPosition(buildingPos);
-        Singleton<EnvironmentManager>.Instance.ShowBuildingEditUI(confirmAddAction, cancelAddAction, new Vector3(buildingData.PlaceData[0] * 2.56f / 2, 0, buildingData.PlaceData[1] * 2.56f / 2) + UIManager.WorldUIOffset);
+        Singleton<EnvironmentManager>.Instance.ShowBuildingEditUI(confirmAddAction, cancelAddAction, new Vector3(buildingData.PlaceData[0] * EnvironmentManager.BlockSize / 2, 0, buildingData.PlaceData[1] * EnvironmentManager.BlockSize / 2) + UIManager.WorldUIOffset);
     }
 
     public BaseBuildingCtrl AddBuildingFromInventory(BuildingPlaceSaveData buildingPlaceSaveData, BuildingData buildingData, Vector2Int refPos)
@@ -176,7 +176,7 @@ public class EnvironmentView : ViewBase
     /// </summary>
     public void ShowAllHintForLayout(BaseBuildingCtrl buildingCtrl, BuildingData buildingData,  System.Action conformAction, System.Action cancelAction)
     {
-        Singleton<EnvironmentManager>.Instance.ShowBuildingEditUI(buildingCtrl.transform, conformAction, cancelAction, new Vector3(buildingData.PlaceData[0] * 2.56f / 2, 0, buildingData.PlaceData[1] * 2.56f / 2) + UIManager.WorldUIOffset );
+        Singleton<EnvironmentManager>.Instance.ShowBuildingEditUI(buildingCtrl.transform, conformAction, cancelAction, new Vector3(buildingData.PlaceData[0] * EnvironmentManager.BlockSize / 2, 0, buildingData.PlaceData[1] * EnvironmentManager.BlockSize / 2) + UIManager.WorldUIOffset );
     }
     public void EndLayout()
     {

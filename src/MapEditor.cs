@@ -142,8 +142,8 @@ public class MapEditor : Framework.Singleton<MapEditor>
         Vector3 groundPos = new Vector3(worldMousePos.x, 0, worldMousePos.z + MapEditorCameraController.GetOffZ(worldMousePos.y));
         // Blocks are 2.56 world units wide: ground x 5.2 gives column 2, and x -0.1 gives column
         // -1.
-        int refPosX = Mathf.FloorToInt(groundPos.x / 2.56f);
-        int refPosY = Mathf.FloorToInt(groundPos.z / 2.56f);
+        int refPosX = Mathf.FloorToInt(groundPos.x / EnvironmentManager.BlockSize);
+        int refPosY = Mathf.FloorToInt(groundPos.z / EnvironmentManager.BlockSize);
 
         // A click off the map selects no block, since its index would lie outside the grid or wrap
         // into another row.

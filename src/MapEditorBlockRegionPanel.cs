@@ -51,8 +51,8 @@ public class MapEditorBlockRegionPanel : MonoBehaviour
 
         // The ground-to-block mapping matches MapEditor.TrySetNewEditBlock: 2.56 units per block,
         // floored.
-        int refPosX = Mathf.FloorToInt(groundPos.x / 2.56f);
-        int refPosY = Mathf.FloorToInt(groundPos.z / 2.56f);
+        int refPosX = Mathf.FloorToInt(groundPos.x / EnvironmentManager.BlockSize);
+        int refPosY = Mathf.FloorToInt(groundPos.z / EnvironmentManager.BlockSize);
         Framework.Singleton<MapEditor>.Instance.TryChangeBlockRegion(refPosX, refPosY);
     }
     #endregion

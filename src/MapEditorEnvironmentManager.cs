@@ -46,7 +46,7 @@ public class MapEditorEnvironmentManager : Singleton<MapEditorEnvironmentManager
                 BlockCtrl blockCtrl = Instantiate(blockPrefab, blockRoot).GetComponent<BlockCtrl>();
                 // Each tile is 2.56 units wide and centred in its cell, so cell (0,0) sits at
                 // (1.28, 0, 1.28).
-                blockCtrl.transform.position = new Vector3((w + 0.5f) * 2.56f, 0, (h + 0.5f) * 2.56f);
+                blockCtrl.transform.position = new Vector3((w + 0.5f) * EnvironmentManager.BlockSize, 0, (h + 0.5f) * EnvironmentManager.BlockSize);
 
                 allShowingBlocks.Add(refPos, blockCtrl);
 
@@ -350,8 +350,8 @@ public class MapEditorEnvironmentManager : Singleton<MapEditorEnvironmentManager
 
         GameObject buildingHintObj = Instantiate(buildingHintPrefab, buildingRoot);
         // Buildings are placed at the cell corner, not its centre, unlike ground blocks.
-        buildingHintObj.transform.position = new Vector3(buildData.RefPosX * 2.56f, 0,
-            buildData.RefPosY * 2.56f);
+        buildingHintObj.transform.position = new Vector3(buildData.RefPosX * EnvironmentManager.BlockSize, 0,
+            buildData.RefPosY * EnvironmentManager.BlockSize);
         buildingHintObj.transform.localScale = new Vector3(buildData_building.PlaceData[0], buildData_building.PlaceData[1], 1);
 
         allShowingBuildings.Add(buildData, buildingHintObj);
@@ -366,8 +366,8 @@ public class MapEditorEnvironmentManager : Singleton<MapEditorEnvironmentManager
         GameObject buildingHintObj;
         if (allShowingBuildings.TryGetValue(buildData,out buildingHintObj))
         {
-            buildingHintObj.transform.position = new Vector3(buildData.RefPosX * 2.56f, 0,
-                buildData.RefPosY * 2.56f);
+            buildingHintObj.transform.position = new Vector3(buildData.RefPosX * EnvironmentManager.BlockSize, 0,
+                buildData.RefPosY * EnvironmentManager.BlockSize);
         }
     }
 
@@ -433,7 +433,7 @@ public class MapEditorEnvironmentManager : Singleton<MapEditorEnvironmentManager
             {
                 Vector2Int refPos = new Vector2Int(w, h);
                 SpriteRenderer spriteRenderer = Instantiate(BlockRegionPrefab, blockRegionRoot).GetComponent<SpriteRenderer>();
-                spriteRenderer.transform.position = new Vector3((w + 0.5f) * 2.56f, 0, (h + 0.5f) * 2.56f);
+                spriteRenderer.transform.position = new Vector3((w + 0.5f) * EnvironmentManager.BlockSize, 0, (h + 0.5f) * EnvironmentManager.BlockSize);
 
                 allShowingBlockRegions.Add(refPos, spriteRenderer);
                 SetBlockRegionRendererIsSupposeToBe(spriteRenderer, new Vector2Int(w,h));

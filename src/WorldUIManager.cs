@@ -218,7 +218,7 @@ public class WorldUIManager : Singleton<WorldUIManager>
         BuildTimeUI buildTimeUI = Singleton<FactoryManager>.Instance.BuildTimeUIFactory.GetInstance(transform);
         // Places the timer at the footprint centre: footprint cells halved times 2.56 per cell, so
         // a 2x4 building sits at (2.56, 0, 5.12) plus the world UI offset.
-        buildTimeUI.Show(saveData, hint, new Vector3(buildingData.PlaceData[0] / 2f * 2.56f, 0, buildingData.PlaceData[1] / 2f * 2.56f)+UIManager.WorldUIOffset);
+        buildTimeUI.Show(saveData, hint, new Vector3(buildingData.PlaceData[0] / 2f * EnvironmentManager.BlockSize, 0, buildingData.PlaceData[1] / 2f * EnvironmentManager.BlockSize)+UIManager.WorldUIOffset);
         // Add throws if this save data already has a timer, so each build may show one only once
         // until EndShowBuildTimeUI.
         allShowingBuildTimeUI.Add(saveData, buildTimeUI);

@@ -27,7 +27,7 @@ namespace Framework
         /// <summary>
         /// 开始时看向地图中心（28 x 20 格，每格 2.56）；Init 时地图数据还没有读取
         /// </summary>
-        private static readonly Vector3 MapCenter = new Vector3(14 * 2.56f, 0, 10 * 2.56f);
+        private static readonly Vector3 MapCenter = new Vector3(14 * EnvironmentManager.BlockSize, 0, 10 * EnvironmentManager.BlockSize);
 
         public float CameraMinSize = 8f;
         public float CameraMaxSize = 14f;
@@ -137,8 +137,8 @@ namespace Framework
             MapData mapData = DataManager.Instance.MapData;
             Vector2 middle = GetCameraMiddleHorizontalPoint;
             MainCamera.transform.position += new Vector3(
-                Mathf.Clamp(middle.x, 0, mapData.Width * 2.56f) - middle.x, 0,
-                Mathf.Clamp(middle.y, 0, mapData.Height * 2.56f) - middle.y);
+                Mathf.Clamp(middle.x, 0, mapData.Width * EnvironmentManager.BlockSize) - middle.x, 0,
+                Mathf.Clamp(middle.y, 0, mapData.Height * EnvironmentManager.BlockSize) - middle.y);
             OnCameraMove?.Invoke();
         }
 
@@ -194,7 +194,7 @@ namespace Framework
         /// </summary>
         public void FocusRefPos(Vector2Int refPos, int[] placeData)
         {
-            MoveCamera(GetCameraPosition(new Vector3((refPos.x + placeData[0] / 2f) * 2.56f, 0, (refPos.y + placeData[1] / 2f) * 2.56f)), FocusDuration);
+            MoveCamera(GetCameraPosition(new Vector3((refPos.x + placeData[0] / 2f) * EnvironmentManager.BlockSize, 0, (refPos.y + placeData[1] / 2f) * EnvironmentManager.BlockSize)), FocusDuration);
         }
 
         /// <summary>
